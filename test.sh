@@ -1,0 +1,8 @@
+#!/usr/bin/env bash
+# Builds everything and runs the tests under Mono and Xvfb.
+set -e
+cd "$(dirname "$0")"
+dotnet build all.slnx -nologo -v q
+export MONO_IOMAP=all MONO_REGISTRY_PATH="$(mktemp -d)"
+runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow "$@"
