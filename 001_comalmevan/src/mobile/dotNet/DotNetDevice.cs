@@ -80,6 +80,11 @@ namespace com.almevan.mobile.dotNet
                 // Drops exactly the six characters of the "file:\" prefix.
                 path = path.Substring(6);
             }
+            // Under Mono it is a 'file:' URI prefix before the absolute path
+            else if (path.StartsWith("file:"))
+            {
+                path = path.Substring(5);
+            }
             this.dataDir = path;
         }
 

@@ -37,6 +37,11 @@ public class WindowsMobileDevice : DotNetDevice
     {
         String dataDir = null;
         dataDir = IO.Path.GetDirectoryName( Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.ToString() );
+        // Under Mono CodeBase is a 'file:///' URI, so the folder comes back as 'file:/...'
+        if (dataDir.StartsWith("file:"))
+        {
+            dataDir = dataDir.Substring(5);
+        }
         dataDir += "\\";
         return dataDir;
     }
@@ -1150,6 +1155,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
             }
         }
 
+        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
         public class LINEINITIALIZEEXPARAMS
         {
             public const int LINEINITIALIZEEXOPTION_USEEVENT = 0x00000002;
