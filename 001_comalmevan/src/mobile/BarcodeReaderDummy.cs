@@ -1,4 +1,5 @@
 using System;
+using com.almevan.mobile.ui;
 
 namespace com.almevan.mobile
 {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using Symbol.Barcode;
 using com.almevan.mobile.data;
 using IOPath = System.IO.Path;
 using DateTime = System.DateTime;

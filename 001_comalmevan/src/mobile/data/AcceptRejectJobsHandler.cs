@@ -6,6 +6,11 @@ namespace com.almevan.mobile.data
 	////////////////////////////////////////////////////////////////////////////////
     public class AcceptRejectJobsHandler : StopListHandlerBase
     {
+		/// <summary>
+		/// Event type of the event written for each accepted job.
+		/// </summary>
+		public const string EV_DESC_ACCEPT_JOB = "AcceptJob";
+
 		////////////////////////////////////////////////////////////////////////////////
         public AcceptRejectJobsHandler(IApplication app)
             : base(app)
@@ -87,35 +92,35 @@ namespace com.almevan.mobile.data
 
 				if (bAccept)
 				{
-					if (ParameterSet.getInt(ParameterSet.CONFIG_ENABLE_SIGN_JOB) == 2)
+					if (ParameterSet.getInt(ParameterSet.AcceptRejectNewJobs) == 2)
 					{
-						app.transitionState(ecMobileConstants.STATE_ID_SIGN_JOB, true);
+						app.transitionState(StateMachine.CHECK_SEND_DATA_STATE, true);
 					}
 					else
 					{
-						app.transitionState(EcUIAppBase.STATE_ID_REQUEST_WAIT, new Integer(ecMobileConstants.HTTP_RPC_TRANSFER_RECEIVED_DATA));
+						app.transitionState(StateMachine.HTTP_STATE, new Integer(1000006));
 					}
 				}
 				else
 				{
 					if (jobStopIDs.length() > 0)
 					{
-						if (ParameterSet.getInt(ParameterSet.CONFIG_ACCEPT_JOBS_CONFIRM_REJECT) == 2)
+						if (ParameterSet.getInt(ParameterSet.AcceptRejectNewJobs) == 2)
 						{
                             // The IDs are set as state output only on Yes, just before the reject
                             // request.
                             ButtonListener buttonListener = delegate(object data)
                             {
                                 state.setStateOutput(jobStopIDs);
-                                app.transitionState(EcUIAppBase.STATE_ID_REQUEST_WAIT, new Integer(ecMobileConstants.HTTP_RPC_REJECT_JOB));
+                                app.transitionState(StateMachine.HTTP_STATE, new Integer(1000004));
                             };
 
-							app.showDialog(EcUIAppBase.ALERT_ID_YES_IF_SHIFT_ENDED, null, "Are you sure you want to reject these jobs?", new ButtonSpec.Yes(buttonListener), ButtonSpec.No.NoOp);
+							app.showDialog(ApplicationData.DIALOG_CONFIRM_REJECT_JOBS, null, "Are you sure you want to reject these jobs?", new ButtonSpec.Yes(buttonListener), ButtonSpec.No.NoOp);
 						}
 						else
 						{
 							state.setStateOutput(jobStopIDs);
-							app.transitionState(EcUIAppBase.STATE_ID_REQUEST_WAIT, new Integer(ecMobileConstants.HTTP_RPC_REJECT_JOB));
+							app.transitionState(StateMachine.HTTP_STATE, new Integer(1000004));
 						}
 					}
 				}
@@ -147,7 +152,7 @@ namespace com.almevan.mobile.data
 							// job, even when a job has several job stops here.
 							appData.ackStop(stopIndex);
 
-							string mode = ecMobileConstants.EV_DESC_ACCEPT_JOB;
+							string mode = EV_DESC_ACCEPT_JOB;
 							bool sendMessage = ParameterSet.getCurrent().shouldSendMessage(mode);
 
 							Hashtable processedIDs = new Hashtable();

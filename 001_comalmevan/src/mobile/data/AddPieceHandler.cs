@@ -114,7 +114,7 @@ namespace com.almevan.mobile.data {
 				} else {
 					pieceTypes = ParameterSet.getCurrent().getPieceTypes();
 				}
-				String defaultPieceTypeID = ParameterSet.get(ParameterSet.PIECETYPE_DEFAULT);
+				String defaultPieceTypeID = ParameterSet.get(ParameterSet.PieceType);
 				bool bDefaultFound = false;
 				for(int i = 0; i < pieceTypes.size(); ++i) {
 					PieceTypeItem pieceType = (PieceTypeItem) pieceTypes.elementAt(i);
@@ -147,8 +147,8 @@ namespace com.almevan.mobile.data {
 		/// </summary>
 		public virtual void loadPackageType() {
 			cbPackageType.deleteAll();
-            if((ParameterSet.getInt(ParameterSet.PACKAGETYPE_SCANON_LIST) == 1 && scanMode == 1) || (ParameterSet.getInt(ParameterSet.PACKAGETYPE_SCANOFF_LIST) == 1 && scanMode == 0)) {
-				String defaultPackageTypeID = ParameterSet.get(ParameterSet.PACKAGETYPE_DEFAULT);
+            if((ParameterSet.getInt(ParameterSet.DisplayPackageTypePU) == 1 && scanMode == 1) || (ParameterSet.getInt(ParameterSet.DisplayPackageTypeDL) == 1 && scanMode == 0)) {
+				String defaultPackageTypeID = ParameterSet.get(ParameterSet.PackageType);
 				Vector packageTypes = ParameterSet.getCurrent().getPackageTypes();
 				for(int i = 0; i < packageTypes.size(); ++i) {
 					PackageTypeItem packageType = (PackageTypeItem) packageTypes.elementAt(i);
@@ -170,10 +170,10 @@ namespace com.almevan.mobile.data {
 			int requireContainer = 0;
             switch(scanMode) {
                 case 1:
-    				requireContainer = ParameterSet.getInt(ParameterSet.CONTAINER_SCANON);
+    				requireContainer = ParameterSet.getInt(ParameterSet.DisplayContainerPickup);
                     break;
                 case 0:
-                    requireContainer = ParameterSet.getInt(ParameterSet.CONTAINER_SCANOFF);
+                    requireContainer = ParameterSet.getInt(ParameterSet.DisplayContainerDelivery);
                     break;
             }
 			if(requireContainer > 0)
@@ -204,7 +204,7 @@ namespace com.almevan.mobile.data {
 		/// </summary>
 		public override bool showContainer() {
 			bool bShowContainer = false;
-            if((ParameterSet.getInt(ParameterSet.CONTAINER_SCANON) > 0 && scanMode == 1) || (ParameterSet.getInt(ParameterSet.CONTAINER_SCANOFF) > 0 && scanMode == 0)) {
+            if((ParameterSet.getInt(ParameterSet.DisplayContainerPickup) > 0 && scanMode == 1) || (ParameterSet.getInt(ParameterSet.DisplayContainerDelivery) > 0 && scanMode == 0)) {
     			switch(promptMode) {
     				case 2:
     				case 3:
@@ -512,12 +512,12 @@ namespace com.almevan.mobile.data {
 						bContinue = false;
 					}
 				} else if(!StringExtensions.equals(sPieceReference, this.previousPieceReference)) {
-				    if(ParameterSet.getInt(ParameterSet.PROMPT_ADD_SHIPTO_NOT_FOUND) == 1) {
+				    if(ParameterSet.getInt(ParameterSet.RequireShiptoMatch) == 1) {
 						String sMsg = "No matching ShipTo code found.  Piece will NOT be added.";
                         app.showOkDialog(28, null, sMsg);
 						clearReference();
 						bContinue = false;
-					} else if(ParameterSet.getInt(ParameterSet.AUTOSELECT_LAST_DELIVERY_STOP) != 1) { 
+					} else if(ParameterSet.getInt(ParameterSet.AddPickupPieceToAllDeliveryStops) != 1) { 
 						String sMsg = "No matching ShipTo code found.  Please select the correct delivery stop.";
                         app.showOkDialog(28, null, sMsg);
 						Integer index_PU = (Integer)this.cbJobStopPU.getSelectedObject();
@@ -637,10 +637,10 @@ namespace com.almevan.mobile.data {
                 if(showContainer()) {
                     switch(scanMode) {
                         case 1:
-                            bCheckContainer = ParameterSet.getInt(ParameterSet.CONTAINER_VALIDATE_SCANON) > 0;
+                            bCheckContainer = ParameterSet.getInt(ParameterSet.RequireContainerPickup) > 0;
                             break;
                         case 0:
-                            bCheckContainer = ParameterSet.getInt(ParameterSet.CONTAINER_VALIDATE_SCANOFF) > 0;
+                            bCheckContainer = ParameterSet.getInt(ParameterSet.RequireContainerDelivery) > 0;
                             break;
                     }
                 }
@@ -682,9 +682,9 @@ namespace com.almevan.mobile.data {
 								this.addPiece(false, bFromBarcodeScanner);
 								if(bFromBarcodeScanner) {
 									args = new int[]{scanMode, promptMode};
-									this.app.transitionState(EcTask.SCAN_PIECE_MODAL, args);
+									this.app.transitionState(StateMachine.SCAN_MATCH_STATE, args);
 								} else {
-									this.app.transitionState(EcTask.SCAN_PIECE);
+									this.app.transitionState(StateMachine.MENU_STATE);
 								}
 								break;
 							case 1:
@@ -709,14 +709,14 @@ namespace com.almevan.mobile.data {
 		}
 		
 		/// <summary>
-		/// With SCANOFF_ADD_PIECES_FROM_REGEXP set, a short number from 1 to 999 is a piece count:
+		/// With AutoGeneratePieces set, a short number from 1 to 999 is a piece count:
 		/// mode 1 uses the number, mode 2 one piece matched by its Pieces value. Example: "12" in
 		/// mode 1 adds or marks 12 pieces. Anything else goes through normal scan processing.
 		/// </summary>
 		public virtual void interpretPieceReference(bool bFromBarcodeScanner) {
 			int numberOfPieces = 0;
 			String sCurrentReference = this.tfPieceReference.getText();
-			if(ParameterSet.getInt(ParameterSet.SCANOFF_ADD_PIECES_FROM_REGEXP) > 0) {
+			if(ParameterSet.getInt(ParameterSet.AutoGeneratePieces) > 0) {
 				int ici = 0;
 				// Only strings under four characters are parsed, which keeps counts under 1000 and
 				// treats longer barcodes as references.
@@ -728,7 +728,7 @@ namespace com.almevan.mobile.data {
 					}
 				}
 				if(1 <= ici && ici < 1000) {
-					switch(ParameterSet.getInt(ParameterSet.SCANOFF_ADD_PIECES_FROM_REGEXP)) {
+					switch(ParameterSet.getInt(ParameterSet.AutoGeneratePieces)) {
 						case 1:
 							/* Match exactly piece count of 1 to 999 */
 							numberOfPieces = ici;
@@ -759,7 +759,7 @@ namespace com.almevan.mobile.data {
                                    StringExtensions.equals(pi.PieceAction, "D") && 
                                    StringExtensions.equals(pi.PieceActionStatus, "")) {
 									bool bMatch = true;
-									if(ParameterSet.getInt(ParameterSet.SCANOFF_ADD_PIECES_FROM_REGEXP) == 2) {
+									if(ParameterSet.getInt(ParameterSet.AutoGeneratePieces) == 2) {
 										bMatch = StringExtensions.equals(pi.Pieces, sCurrentReference);
 									}
 									if(bMatch) {
@@ -870,8 +870,8 @@ namespace com.almevan.mobile.data {
 		/// </summary>
 		protected virtual bool showSelectDeliveryDialog(ListSelectionListener listener) {
 			bool bShownListDialog = false;
-			if(ParameterSet.getInt(ParameterSet.AUTOSELECT_LAST_DELIVERY_STOP) != 1 && 
-			   ParameterSet.getInt(ParameterSet.PROMPT_ADD_SHIPTO_SELECT_LIST) > 0 &&
+			if(ParameterSet.getInt(ParameterSet.AddPickupPieceToAllDeliveryStops) != 1 && 
+			   ParameterSet.getInt(ParameterSet.ChooseDelivery) > 0 &&
 			   this.cbJobStopDL.size() > 1 && !this.bDlWasAutomaticallySelected) {
 				bShownListDialog = true;
 				Vector selectItems = new Vector();
@@ -928,7 +928,7 @@ namespace com.almevan.mobile.data {
 				}
 			}
 			if(EcUtil.isNullEmpty(item.PieceTypeID)) {
-				item.PieceTypeID = ParameterSet.get(ParameterSet.PIECETYPE_DEFAULT);
+				item.PieceTypeID = ParameterSet.get(ParameterSet.PieceType);
 			}
 			if(cbPackageType != null) {
 				int packageTypeIndex = this.cbPackageType.getSelectedIndex();
@@ -941,7 +941,7 @@ namespace com.almevan.mobile.data {
 				}
 			}
 			if(EcUtil.isNullEmpty(item.PackageTypeID)) {
-				item.PackageTypeID = ParameterSet.get(ParameterSet.PACKAGETYPE_DEFAULT);
+				item.PackageTypeID = ParameterSet.get(ParameterSet.PackageType);
 			}
 			IChoiceBox cb = scanMode == 1 ? cbJobStopPU : cbJobStopDL;
 			int intData = -1;
@@ -1011,7 +1011,7 @@ namespace com.almevan.mobile.data {
 				if(cbJobStopDL != null) {
                     // With auto-select, the piece links to every listed delivery job stop, colon
                     // separated; otherwise only the selected one.
-                    if(ParameterSet.getInt(ParameterSet.AUTOSELECT_LAST_DELIVERY_STOP) == 1) {
+                    if(ParameterSet.getInt(ParameterSet.AddPickupPieceToAllDeliveryStops) == 1) {
                         String sJobStopIDs = "";
                         for(int i = 0; i < cbJobStopDL.size(); ++i) {
                             selectedObject = cbJobStopDL.getObject(i);
@@ -1043,7 +1043,7 @@ namespace com.almevan.mobile.data {
 					} else {
 						item.Reference = AUTOGEN_STRING;
 					}
-					if(ParameterSet.getInt(ParameterSet.SCANOFF_ADD_PIECES_FROM_REGEXP) == 2) {
+					if(ParameterSet.getInt(ParameterSet.AutoGeneratePieces) == 2) {
 						try {
 							int ici = Integer.parseInt(this.tfPieceReference.getText());
 							if(0 < ici && ici < 1000) {
@@ -1055,8 +1055,8 @@ namespace com.almevan.mobile.data {
 				}
 			}
 			if(this.tfPieceAlias != null && !EcUtil.isNullEmpty(this.tfPieceAlias.getText())) {
-				if((scanMode == 1 && ParameterSet.getInt(ParameterSet.SCANON_SCAN_ALIASES) > 0) ||
-				   (scanMode == 0 && ParameterSet.getInt(ParameterSet.SCANOFF_SCAN_ALIASES) > 0)) {
+				if((scanMode == 1 && ParameterSet.getInt(ParameterSet.DisplayPieceAliasPickup) > 0) ||
+				   (scanMode == 0 && ParameterSet.getInt(ParameterSet.DisplayPieceAliasDelivery) > 0)) {
 					item.PieceAlias = this.tfPieceAlias.getText();
 				}
 			}

@@ -21,6 +21,10 @@ namespace com.almevan.mobile.data
 		public const int WINDOWS_MOBILE = 0x02;
 		public const int IOS = 0x03;
 		public const int WINDOWS_PHONE = 0x04;
+		// Platforms MenuHandler and ParameterSet tell apart; no device here reports them.
+		public const int WIN32 = 0x05;
+		public const int WINDOWS_POCKET_PC = 0x06;
+		public const int ENTERPRISE_PRIORITIZATION = 0x07;
 
 		public const int NO_STOP_SELECTED = -1;
 
@@ -163,6 +167,32 @@ namespace com.almevan.mobile.data
 		public const int STOP_COMPLETE_STEP_CHECK_COD = 3;
 		public const int STOP_COMPLETE_STEP_CHECK_SUP_FORMS = 4;
 		public const int STOP_COMPLETE_STEP_SET_COMPLETE = 5;
+
+		// StopType of a job stop or stop: pickup, delivery, or both.
+		public const String STOPTYPE_PICKUP = "P";
+		public const String STOPTYPE_DELIVERY = "D";
+		public const String STOPTYPE_BOTH = "B";
+
+		// PieceAction, and the PieceActionStatus that completes it: a pickup piece is scanned on
+		// ("+") and a delivery piece scanned off ("-"). "C" counts as done for either.
+		public const String PIECEACTION_PICKUP = "P";
+		public const String PIECEACTION_DELIVERY = "D";
+		public const String PIECE_COMPLETED_PICKUP = "+";
+		public const String PIECE_COMPLETED_DELIVERY = "-";
+		public const String PIECE_COMPLETED_STATUS = "C";
+
+		// SendStatus "C" marks a piece or job stop changed and waiting to be sent; "C" is also the
+		// JobStopStatus of a completed job stop.
+		public const String PIECE_COMPLETED_SEND_STATUS = "C";
+		public const String JOBSTOP_SEND_STATUS_COMPLETED = "C";
+
+		// Bits of StopItem.checkAckStopAndArriveLocation.
+		public const int ACK_STOP_PENDING = 1;
+		public const int ARRIVE_LOCATION_PENDING = 2;
+
+		// The match kind of Arrived at Stop on the menu: no code was matched, so the arrival
+		// source is plain "Man".
+		public const int ARRIVE_LOCATION_FROM_MENU_BUTTON = 0;
 		
 		public const int MANIFESTS_FOR_DRIVER_ID = 0;
 		public const int MANIFESTS_FOR_DRIVER_CODE = 1;
@@ -184,6 +214,12 @@ namespace com.almevan.mobile.data
 		public const int FILETYPE_KEY_VALUE_PAIRS = 2;
 		public const int FILETYPE_IMAGE_TABLE = 3;
 		public const int FILETYPE_ORDERFILE_TABLE = 4;
+
+		/// <summary>
+		/// Server version 1.8.12.0 in the yyMMddHHmm form of ServerVersion: from it on, events
+		/// carry a photo count and their photos are sent apart.
+		/// </summary>
+		public const long VERSION_1_8_12_0 = 1812000000L;
 
 		public static bool bDebugMemory = false;
 

@@ -6,6 +6,26 @@ namespace com.almevan.mobile.data
 	////////////////////////////////////////////////////////////////////////////////
 	public class ArriveLocationHandler : DataHandler
 	{
+		// Bit positions in ScanFromMenu, for a code scanned on the menu: arrive at the stop whose
+		// location it matches, and self-assign it when nothing matched.
+		public const int MATCH_LOCATION = 1;
+		public const int SELF_ASSIGN_ON_UNMATCHED = 2;
+
+		// How a location code found its stop, in the order matchLocation tries them; the kind is
+		// added to the arrival source, e.g. "Scan1".
+		public const int MATCH_STOP_BY_EXACT_LOCATION_CODE = 1;
+		public const int MATCH_STOP_BY_EXACT_PIECE_LABEL_OR_BARCODE = 2;
+		public const int MATCH_STOP_BY_EXACT_JOBSTOP_ALIAS = 3;
+		public const int MATCH_STOP_BY_EXACT_ORDER_NUMBER = 4;
+		public const int MATCH_STOP_BY_EXACT_ORDER_AUTH = 5;
+
+		// Bit positions in ArriveLocationSendEvent (parameter 93) that send the GPS arrive event:
+		// for every stop, for pickup stops, for delivery stops (StopDetailHandler reads the same
+		// bits).
+		public const int GPS_EVENT_ARRIVE_LOCATION = 2;
+		public const int GPS_EVENT_PICKUP = 3;
+		public const int GPS_EVENT_DELIVERY = 4;
+
 		////////////////////////////////////////////////////////////////////////////////
 		public ITextField tfLocationCode;
 
@@ -65,8 +85,8 @@ namespace com.almevan.mobile.data
 				{
 					if (!bSilent)
 					{
-						app.getDevice().playSound((string)appData.hNvConfig.get(ecMobileConstants.NVCFG_MOBILE_SOUND_ARRIVE_LOCATION_LOCATION_NOT_FOUND), ecMobileConstants.SOUND_ERROR);
-						app.showOkDialog(ecMobileConstants.ERROR_LABEL, null, "Location Code '" + locationCode + "' not found");
+						app.getDevice().playSound((string)appData.hNvConfig.get("MobileNvcfgSoundArriveLocationLocationNotFound"), ApplicationData.ALERT_ERROR);
+						app.showOkDialog(ApplicationData.DIALOG_LOCATION_NOT_FOUND, null, "Location Code '" + locationCode + "' not found");
 					}
 
 					if (tfLocationCode != null)
@@ -102,19 +122,19 @@ namespace com.almevan.mobile.data
 						if (!hasPendingJobStop)
 						{
 							foundIndex = i;
-							matchIndicator = ecMobileConstants.MATCH_STOP_BY_EXACT_LOCATION_CODE;
+							matchIndicator = MATCH_STOP_BY_EXACT_LOCATION_CODE;
 							break;
 						}
 					}
 				} // for
 
 				// Look through other sDetails codes
-				if (foundIndex == -1 && ParameterSet.getInt(ParameterSet.CONFIG_ARRIVE_LOCATION_MATCH_SDETAIL) > 1)
+				if (foundIndex == -1 && ParameterSet.getInt(ParameterSet.MenuArriveLocation) > 1)
 				{
-					matchIndicator = ecMobileConstants.MATCH_STOP_BY_EXACT_LOCATION_CODE;
+					matchIndicator = MATCH_STOP_BY_EXACT_LOCATION_CODE;
 					// matchIndicator is incremented once more after the hit, so the value passed
 					// on is one past the kind that matched.
-					for (; matchIndicator <= ecMobileConstants.MATCH_STOP_BY_EXACT_ORDER_AUTH && foundIndex == -1; matchIndicator++)
+					for (; matchIndicator <= MATCH_STOP_BY_EXACT_ORDER_AUTH && foundIndex == -1; matchIndicator++)
 					{
 						for (int i = 0; i < appData.vJobStops.size() && foundIndex == -1; i++)
 						{
@@ -125,7 +145,7 @@ namespace com.almevan.mobile.data
 								switch (matchIndicator)
 								{
 									// Pieces
-									case ecMobileConstants.MATCH_STOP_BY_EXACT_PIECE_LABEL_OR_BARCODE:
+									case MATCH_STOP_BY_EXACT_PIECE_LABEL_OR_BARCODE:
 									{
 										for (int j = 0; j < jsitem.vPieces.size(); j++)
 										{
@@ -145,21 +165,21 @@ namespace com.almevan.mobile.data
 									break;
 
 									// Job Stop Alias
-									case ecMobileConstants.MATCH_STOP_BY_EXACT_JOBSTOP_ALIAS:
+									case MATCH_STOP_BY_EXACT_JOBSTOP_ALIAS:
 									{
 										sDetailsText = jsitem.OrderAlias;
 									}
 									break;
 
 									// Order Number
-									case ecMobileConstants.MATCH_STOP_BY_EXACT_ORDER_NUMBER:
+									case MATCH_STOP_BY_EXACT_ORDER_NUMBER:
 									{
 										sDetailsText = jsitem.OrderNumber;
 									}
 									break;
 
 									// Order Authorization
-									case ecMobileConstants.MATCH_STOP_BY_EXACT_ORDER_AUTH:
+									case MATCH_STOP_BY_EXACT_ORDER_AUTH:
 									{
 										sDetailsText = jsitem.Auth;
 									}
@@ -178,15 +198,15 @@ namespace com.almevan.mobile.data
 
 					} // for matchIndicator
 
-				} // if (foundIndex == -1 && ParameterSet.getInt(ParameterSet.CONFIG_ARRIVE_LOCATION_MATCH_SDETAIL) > 1)
+				} // if (foundIndex == -1 && ParameterSet.getInt(ParameterSet.MenuArriveLocation) > 1)
 
 				// No match found
 				if (foundIndex == -1)
 				{
 					if (!bSilent)
 					{
-						app.getDevice().playSound((string)appData.hNvConfig.get(ecMobileConstants.NVCFG_MOBILE_SOUND_ARRIVE_LOCATION_LOCATION_NOT_FOUND), ecMobileConstants.SOUND_ERROR);
-						app.showOkDialog(ecMobileConstants.ERROR_LABEL, null, "Location Code '" + locationCode + "' not found");
+						app.getDevice().playSound((string)appData.hNvConfig.get("MobileNvcfgSoundArriveLocationLocationNotFound"), ApplicationData.ALERT_ERROR);
+						app.showOkDialog(ApplicationData.DIALOG_LOCATION_NOT_FOUND, null, "Location Code '" + locationCode + "' not found");
 					}
 
 					if (tfLocationCode != null)
@@ -196,7 +216,7 @@ namespace com.almevan.mobile.data
 				}
 				else
 				{
-					if (ParameterSet.getInt(ParameterSet.CONFIG_ENFORCE_STOP_TYPE) == 2)
+					if (ParameterSet.getInt(ParameterSet.RequirePickupComplete) == 2)
 					{
 						StopItem stopItem = (StopItem)appData.vStops.elementAt(foundIndex);
 						// With enforcement level 2, an uncompleted pickup blocks the arrival.
@@ -206,7 +226,7 @@ namespace com.almevan.mobile.data
 							bStopMatched = true;
 
 							string message = "The corresponding pickup stop has not been completed yet.  You cannot arrive at subsequent stops until you complete the pickup stop.";
-							app.showOkDialog(EcUIAppBase.ALERT_ID_PICKUP_NOT_DONE, "Pickup not done", message);
+							app.showOkDialog(ApplicationData.DIALOG_PICKUP_NOT_DONE, "Pickup not done", message);
 							if (tfLocationCode != null)
 							{
 							  tfLocationCode.setText("");
@@ -272,9 +292,9 @@ namespace com.almevan.mobile.data
 							jsitem.ArriveDateTimeSource = sitem.ArriveDateTimeSource;
 							// Each job stop on this stop is marked for resend, and any of them
 							// being late sends the driver to the late-reason screen.
-							jsitem.SendStatus = ecMobileConstants.SEND_STATUS_UPDATED_AFTER_ACK;
+							jsitem.SendStatus = ApplicationData.JOBSTOP_SEND_STATUS_COMPLETED;
 							appData.bStopDataChanged = true;
-							if (!bLate && jsitem.isLate(ecMobileConstants.ARRIVE_EVENT))
+							if (!bLate && jsitem.isLate(LateReasonHandler.TRIGGER_ARRIVE_LOCATION))
 							{
 								bLate = true;
 							}
@@ -282,23 +302,23 @@ namespace com.almevan.mobile.data
 					}
 
 					// send GPS event
-					int gpsNvcfgEvents = ParameterSet.getInt(ParameterSet.CONFIG_GPS_NVCFGEVENTS);
+					int gpsNvcfgEvents = ParameterSet.getInt(ParameterSet.ArriveLocationSendEvent);
 					// A GPS arrive event is sent if the arrive bit is set, or else the bit for the
 					// stop type. "B" needs either the pickup or the delivery bit.
-					bool bSendGPSEvent = EcUtil.isBitSetAtPosition(ecMobileConstants.GPS_EVENT_ARRIVE_LOCATION, gpsNvcfgEvents); //NVCFGEVENTS_ARRIVE_LOCATION
+					bool bSendGPSEvent = EcUtil.isBitSetAtPosition(GPS_EVENT_ARRIVE_LOCATION, gpsNvcfgEvents); //NVCFGEVENTS_ARRIVE_LOCATION
 					if (!bSendGPSEvent)
 					{
 						if (sitem.StopType.equals("P"))
 						{
-							bSendGPSEvent = EcUtil.isBitSetAtPosition(ecMobileConstants.GPS_EVENT_PICKUP, gpsNvcfgEvents); //NVCFGEVENTS_PICKUP
+							bSendGPSEvent = EcUtil.isBitSetAtPosition(GPS_EVENT_PICKUP, gpsNvcfgEvents); //NVCFGEVENTS_PICKUP
 						}
 						else if (sitem.StopType.equals("D"))
 						{
-							bSendGPSEvent = EcUtil.isBitSetAtPosition(ecMobileConstants.GPS_EVENT_DELIVERY, gpsNvcfgEvents); //NVCFGEVENTS_DELIVERY
+							bSendGPSEvent = EcUtil.isBitSetAtPosition(GPS_EVENT_DELIVERY, gpsNvcfgEvents); //NVCFGEVENTS_DELIVERY
 						}
 						else if (sitem.StopType.equals("B"))
 						{
-							bSendGPSEvent = EcUtil.isBitSetAtPosition(ecMobileConstants.GPS_EVENT_PICKUP, gpsNvcfgEvents) || EcUtil.isBitSetAtPosition(ecMobileConstants.GPS_EVENT_DELIVERY, gpsNvcfgEvents); //NVCFGEVENTS_PICKUP, NVCFGEVENTS_DELIVERY
+							bSendGPSEvent = EcUtil.isBitSetAtPosition(GPS_EVENT_PICKUP, gpsNvcfgEvents) || EcUtil.isBitSetAtPosition(GPS_EVENT_DELIVERY, gpsNvcfgEvents); //NVCFGEVENTS_PICKUP, NVCFGEVENTS_DELIVERY
 						}
 					}
 					if (bSendGPSEvent)
@@ -315,18 +335,18 @@ namespace com.almevan.mobile.data
 
 					if (bLate)
 					{
-						app.transitionState(EcUIAppBase.STATE_ID_STOP_EVENT_REASON_CODE, new Integer(EcMobileResources.STR_LATE_REASON_CODES));
+						app.transitionState(StateMachine.LATE_REASON_STATE, new Integer(LateReasonHandler.TRIGGER_ARRIVE_LOCATION));
 					}
 					else
 					{
-						object config = SupplementalFormHandler.getConfig(ecMobileConstants.SF_LEVEL_JOB);
+						object config = SupplementalFormHandler.getConfig(SupplementalForm.TRIGGER_ARRIVE_LOCATION);
 						if (config != null)
 						{
-							app.transitionState(EcUIAppBase.STATE_ID_SUPPLEMENTAL_FORM, config);
+							app.transitionState(StateMachine.SUPPLEMENTAL_FORM_STATE, config);
 						}
 						else
 						{
-							app.transitionState(ecMobileConstants.STATE_ID_STOP_DETAIL);
+							app.transitionState(StateMachine.STOP_DETAIL_STATE);
 						}
 					}
 				};
@@ -401,14 +421,14 @@ namespace com.almevan.mobile.data
 				if (bUncompleted)
 				{
 					string message = "You cannot arrive at this stop until you have completed all the other stops you have arrived at previously.";
-					app.showOkDialog(EcUIAppBase.ALERT_ID_JOBSTOP_UNCOMPLETED, "Uncompleted Stops", message);
+					app.showOkDialog(ApplicationData.DIALOG_MUST_COMPLETE, "Uncompleted Stops", message);
 					return;
 				}
 
 				if (!bFirstNotUncompleted)
 				{
 					string message = "All stops prior to this stop, on all jobs related to this stop, must be completed in sequence prior to arriving at this stop.";
-					app.showOkDialog(EcUIAppBase.ALERT_ID_JOBSTOP_UNCOMPLETED, "Uncompleted Stops", message);
+					app.showOkDialog(ApplicationData.DIALOG_MUST_COMPLETE, "Uncompleted Stops", message);
 					return;
 				}
 
@@ -416,11 +436,11 @@ namespace com.almevan.mobile.data
 				{
 					string message = "You cannot arrive at this stop until at least ";
 					message += (EcUtil.isToday(earliestArriveDateTime) ? EcUtil.getTimeStr(earliestArriveDateTime, false, false, false) : EcUtil.getDateTimeStr(earliestArriveDateTime));
-					app.showOkDialog(EcUIAppBase.ALERT_ID_STOP_AT_TOO_EARLY, "Too Early", message);
+					app.showOkDialog(ApplicationData.DIALOG_TOO_EARLY, "Too Early", message);
 					return;
 				}
 
-				appData.checkProximity(ecMobileConstants.EV_ARRIVE_LOCATION, sitem, okListener, cancelListener);
+				appData.checkProximity(ApplicationData.PROXIMITY_ARRIVE_LOCATION, sitem, okListener, cancelListener);
 			}
 		}
 

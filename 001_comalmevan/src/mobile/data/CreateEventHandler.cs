@@ -92,7 +92,7 @@ namespace com.almevan.mobile.data
 			if (uri != null && !EcUtil.isNullEmpty(UriExtensions.getPath(uri)))
 			{
 				IFile file = null;
-				if (ParameterSet.getInt(ParameterSet.PARAM_IDX_VALIDATE_PIECES) > 0 && !appData.isStopSelected())
+				if (ParameterSet.getInt(ParameterSet.CreateEventValidate) > 0 && !appData.isStopSelected())
 				{
 					System.IO.StreamReader isr = null;
 					try
@@ -157,7 +157,7 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		private void  processValidReferences(System.String data)
 		{
-			if (ParameterSet.getInt(ParameterSet.PARAM_IDX_VALIDATE_PIECES) > 0 && !appData.isStopSelected())
+			if (ParameterSet.getInt(ParameterSet.CreateEventValidate) > 0 && !appData.isStopSelected())
 			{
 				if (hValidReferences == null)
 				{
@@ -523,7 +523,7 @@ namespace com.almevan.mobile.data
 		
 		public virtual bool setDefaultEvent()
 		{
-			return setDefaultEvent(ParameterSet.get(ParameterSet.PARAM_IDX_DEFAULT_EVENT));
+			return setDefaultEvent(ParameterSet.get(ParameterSet.CreateEventTypeDefault));
 		}
 		
 		/// <summary>
@@ -630,7 +630,7 @@ namespace com.almevan.mobile.data
 						cbOrderNumber.insert(0, "--None--", null);
 					}
 					
-					int defaultSelection = ParameterSet.getInt(ParameterSet.PARAM_IDX_ALL_JOBS_PRELOAD_MODE);
+					int defaultSelection = ParameterSet.getInt(ParameterSet.CreateEventJobsDefault);
 					switch (defaultSelection)
 					{
 						case ParameterSet.ALL_JOBS_PRELOAD_YES: 
@@ -981,14 +981,14 @@ namespace com.almevan.mobile.data
 				if (eventType != null)
 				{
 					bool bValidateReferences = true;
-					if (!bStop && ParameterSet.getInt(ParameterSet.PARAM_IDX_VALIDATE_PIECES) > 0 && hValidReferences != null && !hValidReferences.containsKey(eventRef))
+					if (!bStop && ParameterSet.getInt(ParameterSet.CreateEventValidate) > 0 && hValidReferences != null && !hValidReferences.containsKey(eventRef))
 					{
 						bValidateReferences = false;
 					}
 					
 					if (!bValidateReferences)
 					{
-						app.showOkDialog(21, "Invalid Reference", "No matching reference found", EcMobileConstants.SOUND_NAME_SCAN_PIECE_NOT_FOUND, 2, - 1);
+						app.showOkDialog(21, "Invalid Reference", "No matching reference found", "MobileNvcfgSoundScanPieceNotFound", 2, - 1);
 					}
 					else
 					{
@@ -1020,7 +1020,7 @@ namespace com.almevan.mobile.data
 										// URIs inside the event. Newer servers receive only a
 										// photo count, and the photos are committed separately
 										// after success.
-										if (appData.ServerVersion < AppData.VERSION_1_8_12_0)
+										if (appData.ServerVersion < ApplicationData.VERSION_1_8_12_0)
 										{
 											eventItem = new CreateEventItem(jobItem.JobStopID, pieceRef, eventType, location, note, eventRef, newPiece, (appData.iStopIndex >= 0), eventRefSource, photoURIs);
 										}
@@ -1063,7 +1063,7 @@ namespace com.almevan.mobile.data
 						else
 						{
 							CreateEventItem eventItem;
-							if (appData.ServerVersion < AppData.VERSION_1_8_12_0)
+							if (appData.ServerVersion < ApplicationData.VERSION_1_8_12_0)
 							{
 								eventItem = new CreateEventItem(jobStopID, pieceRef, eventType, location, note, eventRef, newPiece, (appData.iStopIndex >= 0), eventRefSource, photoURIs);
 							}
@@ -1145,9 +1145,9 @@ namespace com.almevan.mobile.data
 						
 						if (bSuccess)
 						{
-							if (appData.ServerVersion >= AppData.VERSION_1_8_12_0)
+							if (appData.ServerVersion >= ApplicationData.VERSION_1_8_12_0)
 							{
-								commitPhotosToSend(EcMessageConstants.TYPE_CREATE_EVENT, tempIDs, true);
+								commitPhotosToSend(PhotoInfo.EVENT_PHOTO, tempIDs, true);
 							}
 							// The photos are cleared only on success, so a failed entry keeps the
 							// photos for the next try.
@@ -1387,12 +1387,12 @@ namespace com.almevan.mobile.data
 		{
 			// Simple and step modes apply only when a stop is selected. Without a stop, the screen
 			// always behaves as normal mode.
-			return appData.iStopIndex >= 0 && (ParameterSet.getInt(ParameterSet.PARAM_IDX_CREATE_EVENT_MODE) == SIMPLE_MODE);
+			return appData.iStopIndex >= 0 && (ParameterSet.getInt(ParameterSet.CreateEventMode) == SIMPLE_MODE);
 		}
 		
 		public virtual bool inStepMode()
 		{
-			return appData.iStopIndex >= 0 && (ParameterSet.getInt(ParameterSet.PARAM_IDX_CREATE_EVENT_MODE) == STEP_MODE);
+			return appData.iStopIndex >= 0 && (ParameterSet.getInt(ParameterSet.CreateEventMode) == STEP_MODE);
 		}
 		
 		public virtual void  toggleNoteStepMode()
@@ -1476,14 +1476,14 @@ namespace com.almevan.mobile.data
 		public virtual System.String[][] getToastMessage(System.String reference)
 		{
 			System.String[][] toastMessages = null;
-			if (!EcUtil.isNullEmpty(reference) && ParameterSet.getInt(ParameterSet.PARAM_IDX_VALIDATE_PIECES) > 0 && !appData.isStopSelected())
+			if (!EcUtil.isNullEmpty(reference) && ParameterSet.getInt(ParameterSet.CreateEventValidate) > 0 && !appData.isStopSelected())
 			{
 				System.Object obj = hValidReferences != null?hValidReferences.get(reference):null;
 				if (EcUtil.isInstanceOf(ValidReference.type, obj))
 				{
-					System.String routes = ParameterSet.getInt(ParameterSet.PARAM_IDX_DISPLAY_ROUTE) > 0?((ValidReference) obj).routes:"";
-					System.String manifests = ParameterSet.getInt(ParameterSet.PARAM_IDX_DISPLAY_MANIFEST) > 0?((ValidReference) obj).manifests:"";
-					System.String drivers = ParameterSet.getInt(ParameterSet.PARAM_IDX_DISPLAY_DRIVER) > 0?((ValidReference) obj).drivers:"";
+					System.String routes = ParameterSet.getInt(ParameterSet.CreateEventShowRoute) > 0?((ValidReference) obj).routes:"";
+					System.String manifests = ParameterSet.getInt(ParameterSet.CreateEventShowManifest) > 0?((ValidReference) obj).manifests:"";
+					System.String drivers = ParameterSet.getInt(ParameterSet.CreateEventShowDriver) > 0?((ValidReference) obj).drivers:"";
 					
 					System.String title = null;
 					System.String message = null;
@@ -1532,7 +1532,7 @@ namespace com.almevan.mobile.data
 		
 		public virtual bool showContainer()
 		{
-			return cbContainer != null && !inSimpleMode() && ParameterSet.getInt(ParameterSet.PARAM_IDX_USE_CONTAINERS) > 0;
+			return cbContainer != null && !inSimpleMode() && ParameterSet.getInt(ParameterSet.CreateEventSetContainerRef) > 0;
 		}
 		
 		/// <summary>
@@ -1663,7 +1663,7 @@ namespace com.almevan.mobile.data
 			}
 			else if (createEventRegExp != null && createEventRegExp.match(tfReference.getText()) == null)
 			{
-				this.app.showOkDialog(35, null, "Invalid Reference", EcMobileConstants.SOUND_NAME_BARCODE_SCANNER_ERROR, 3, - 1);
+				this.app.showOkDialog(35, null, "Invalid Reference", "MobileNvcfgSoundBarcodeScannerError", 3, - 1);
 				tfReference.setText("");
 			}
 			else if (appData.isStopSelected())
@@ -1711,7 +1711,7 @@ namespace com.almevan.mobile.data
 				System.Object pieceObj = cbPiece.getSelectedObject();
 				System.String selectedPieceTypeID = EcUtil.isInstanceOf(PieceItem.type, pieceObj)?((PieceItem) pieceObj).PieceTypeID:null;
 				
-				if (ParameterSet.getInt(ParameterSet.PARAM_IDX_DEFAULT_EVENT_BEHAVIOR) > 0)
+				if (ParameterSet.getInt(ParameterSet.CreateEventTypeReset) > 0)
 				{
 					setDefaultEvent();
 				}
@@ -1726,10 +1726,10 @@ namespace com.almevan.mobile.data
 				tfNote.setText("");
 				tfReference.setText("");
 				
-				System.Object supplForm = SupplementalFormHandler.getConfig(SupplementalFormHandler.TYPE_CREATE_EVENT, selectedEventTypeID, selectedPieceTypeID);
+				System.Object supplForm = SupplementalFormHandler.getConfig(SupplementalForm.TRIGGER_CREATE_EVENT, selectedEventTypeID, selectedPieceTypeID);
 				if (bSuccess && supplForm != null && SupplementalForm.vAllForms.size() > 0)
 				{
-					app.transitionState(AppState.SUPPLEMENTAL_FORMS, supplForm);
+					app.transitionState(StateMachine.SUPPLEMENTAL_FORM_STATE, supplForm);
 				}
 				else if (inStepMode())
 				{
@@ -1777,7 +1777,7 @@ namespace com.almevan.mobile.data
 				this.removeAllPhotos(true);
 				
 				bSuccess = true;
-				app.transitionState(AppState.DASHBOARD);
+				app.transitionState(StateMachine.MENU_STATE);
 			}
 			else
 			{
@@ -1802,7 +1802,7 @@ namespace com.almevan.mobile.data
 					// Simple mode always returns to the dashboard, even if the event could not be
 					// added.
 					bSuccess = enterButtonPressed(false);
-					app.transitionState(AppState.DASHBOARD);
+					app.transitionState(StateMachine.MENU_STATE);
 				}
 			}
 			else if (!inStepMode() || step == LAST_STEP)

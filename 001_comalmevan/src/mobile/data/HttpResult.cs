@@ -8,6 +8,7 @@ namespace com.almevan.mobile.data
 	public class HttpResult
 	{
 		////////////////////////////////////////////////////////////////////////////////
+		public const int RESULT_CONNECTED = 1;
 		public const int RESULT_WEAK_SIGNAL = -2;
 		public const int RESULT_NO_NETWORK = -1;
 		public const string STR_HTTP_STATUS = "HTTP Status: ";

@@ -98,7 +98,7 @@ namespace com.almevan.mobile.data
 		public virtual bool checkPreviousJobstopsComplete(ApplicationData appData, bool bStrict)
 		{
 			bool bResult = true;
-			int param = ParameterSet.getInt(ParameterSet.PARAM_ALLOW_DELIVERIES_TO_BE_OUT_OF_SEQ_159);
+			int param = ParameterSet.getInt(ParameterSet.RequirePriorJobstopsCompleteDelivery);
 			// The check runs only when parameter 159 is positive, and never for stops of type "P".
 			// Otherwise the result is true.
 			if (param > 0 && !StopType.Equals("P"))

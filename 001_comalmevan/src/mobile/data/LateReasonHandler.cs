@@ -50,7 +50,7 @@ namespace com.almevan.mobile.data
 			if (cbLateReason.size() > 1
 				&& ("--Please Select--").Equals(cbLateReason.getSelectedString()))
 			{
-				app.showOkDialog(DataHandler.DIALOG_NEED_LATE_REASON, null, "Please select a late reason");
+				app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, null, "Please select a late reason");
 				return;
 			}
 
@@ -103,7 +103,7 @@ namespace com.almevan.mobile.data
 							appData.messageHandler.queueMessageToSend("LateStopComplete: " + etItem.eventType + ", StopID(s): " + stopIDs
 								 + "\n" + address + ((!EcUtil.isNullEmpty(note)) ? ("\nNote: " + note) : ""));
 						}
-						appData.processStopComplete(ApplicationData.COMPLETE_STOP_OPTION_SCAN);
+						appData.processStopComplete(ApplicationData.STOP_COMPLETE_STEP_CHECK_COD);
 
 						break;
 					case TRIGGER_ARRIVE_LOCATION:
@@ -124,7 +124,7 @@ namespace com.almevan.mobile.data
 							if (jsItem.isLate(trigger))
 							{
 								CreateEventItem ceItem = new CreateEventItem(jsItem.JobStopID, null, null, etItem, address,
-									note, null, null, true, eventTypeStr);
+									note, null, null, true, eventTypeStr, 0);
 								appData.addEvent(ceItem);
 
 								if (stopIDs.length() > 0)
@@ -148,19 +148,19 @@ namespace com.almevan.mobile.data
 						// configured. Every other path returns to stop details.
 						if (trigger == TRIGGER_ARRIVE_LOCATION)
 						{
-							object config = SupplementalFormHandler.getConfig(SupplementalFormHandler.FORM_TRIGGER_ARRIVED);
+							object config = SupplementalFormHandler.getConfig(SupplementalForm.TRIGGER_ARRIVE_LOCATION);
 							if (config != null)
 							{
-								app.transitionState(IApplication.STATE_SUP_FORM_ANSWER, config);
+								app.transitionState(StateMachine.SUPPLEMENTAL_FORM_STATE, config);
 							}
 							else
 							{
-								app.transitionState(IApplication.STATE_STOP_DETAILS);
+								app.transitionState(StateMachine.STOP_DETAIL_STATE);
 							}
 						}
 						else
 						{
-							app.transitionState(IApplication.STATE_STOP_DETAILS);
+							app.transitionState(StateMachine.STOP_DETAIL_STATE);
 						}
 						break;
 				}

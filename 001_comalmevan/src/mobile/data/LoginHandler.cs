@@ -33,11 +33,11 @@ namespace com.almevan.mobile.data
 		{
 			bool bDidForceLogout = false;
 			if (EcUtil.isInstanceOf(Types.Integer_t, stateConfig)
-				&& ((Integer)stateConfig).intValue() == IApplication.STATE_FORCE_LOGOUT)
+				&& ((Integer)stateConfig).intValue() == ApplicationData.DIALOG_FORCE_LOGOUT)
 			{
 				bDidForceLogout = true;
 
-				app.showOkDialog(DataHandler.DIALOG_FORCE_LOGOUT_ALERT, "Idle Timeout",
+				app.showOkDialog(ApplicationData.DIALOG_FORCE_LOGOUT, "Idle Timeout",
 					"Logout enforced by courier company idle time rules.\n\nPlease log in again.");
 			}
 
@@ -59,7 +59,7 @@ namespace com.almevan.mobile.data
 					+ " needed to log in, and for all other support and training issues.";
 				app.showOkDialog(45, null, text);
 			}
-			else if ((app.getPlatform() == IApplication.PLATFORM_ANDROID))
+			else if ((app.getPlatform() == ApplicationData.ANDROID))
 			{
 				// On Android, a previous version below the threshold gets a one-time note about
 				// reversed buttons. A version that is not numeric is ignored.
@@ -218,16 +218,16 @@ namespace com.almevan.mobile.data
 			IFocusable focusable = null;
 			switch (dialogID)
 			{
-				case DataHandler.DIALOG_NEED_USERNAME:
+				case ApplicationData.DIALOG_ENTER_USERNAME:
 					focusable = tfUserName;
 					break;
-				case DataHandler.DIALOG_NEED_PASSWORD:
+				case ApplicationData.DIALOG_ENTER_PASSWORD:
 					focusable = tfPassword;
 					break;
-				case DataHandler.DIALOG_NEED_WEBSITE:
+				case ApplicationData.DIALOG_ENTER_WEBSITE:
 					focusable = tfWebSite;
 					break;
-				case DataHandler.DIALOG_NEED_SERVER:
+				case ApplicationData.DIALOG_ENTER_SERVER:
 					focusable = tfServer;
 					break;
 			}
@@ -243,12 +243,12 @@ namespace com.almevan.mobile.data
 			int iTab = -1;
 			switch (dialogID)
 			{
-				case DataHandler.DIALOG_NEED_USERNAME:
-				case DataHandler.DIALOG_NEED_PASSWORD:
+				case ApplicationData.DIALOG_ENTER_USERNAME:
+				case ApplicationData.DIALOG_ENTER_PASSWORD:
 					iTab = 0;
 					break;
-				case DataHandler.DIALOG_NEED_WEBSITE:
-				case DataHandler.DIALOG_NEED_SERVER:
+				case ApplicationData.DIALOG_ENTER_WEBSITE:
+				case ApplicationData.DIALOG_ENTER_SERVER:
 					iTab = 1;
 					break;
 			}
@@ -267,7 +267,7 @@ namespace com.almevan.mobile.data
 
 		/// <summary>
 		/// Returns -1 when login has started. Otherwise it returns the dialog ID of the first
-		/// missing field, or DIALOG_LOGIN_ERROR. Fields are checked in order, so only the first
+		/// missing field, or DIALOG_LOGIN_INVALID. Fields are checked in order, so only the first
 		/// missing one is reported.
 		/// </summary>
 		public virtual int login(string username, string password, string website, string server, bool bProvisionDevice)
@@ -285,22 +285,22 @@ namespace com.almevan.mobile.data
 				string message = "Internal Error";
 				if (EcUtil.isNullEmpty(username))
 				{
-					iMissingFieldID = DataHandler.DIALOG_NEED_USERNAME;
+					iMissingFieldID = ApplicationData.DIALOG_ENTER_USERNAME;
 					message = "Please enter a UserName";
 				}
 				else if (EcUtil.isNullEmpty(password))
 				{
-					iMissingFieldID = DataHandler.DIALOG_NEED_PASSWORD;
+					iMissingFieldID = ApplicationData.DIALOG_ENTER_PASSWORD;
 					message = "Please enter a Password";
 				}
 				else if (EcUtil.isNullEmpty(website))
 				{
-					iMissingFieldID = DataHandler.DIALOG_NEED_WEBSITE;
+					iMissingFieldID = ApplicationData.DIALOG_ENTER_WEBSITE;
 					message = "Please enter a WebSite";
 				}
 				else if (EcUtil.isNullEmpty(server))
 				{
-					iMissingFieldID = DataHandler.DIALOG_NEED_SERVER;
+					iMissingFieldID = ApplicationData.DIALOG_ENTER_SERVER;
 					message = "Please enter a Server";
 				}
 
@@ -359,7 +359,7 @@ namespace com.almevan.mobile.data
 						}
 					}
 
-					app.transitionState(IApplication.STATE_DOWNLOADING_DATA, new Integer(DataHandler.DOWNLOAD_DATA_LOGIN));
+					app.transitionState(StateMachine.HTTP_STATE, new Integer(StateMachine.LOGIN_STATE));
 
 					// The idle-logout timer restarts from the moment of login.
 					appData.ForceLogoutStart = EcUtil.currentTimeMillis();
@@ -368,7 +368,7 @@ namespace com.almevan.mobile.data
 			catch (Exception e)
 			{
 				e.printStackTrace();
-				iMissingFieldID = DataHandler.DIALOG_LOGIN_ERROR;
+				iMissingFieldID = ApplicationData.DIALOG_LOGIN_INVALID;
 			}
 			return iMissingFieldID;
 		}
@@ -381,19 +381,19 @@ namespace com.almevan.mobile.data
 		public static void transition(IApplication app)
 		{
 			IDevice device = Device.getDevice();
-			int prefScanLast = ParameterSet.getInt(ParameterSet.PREFERENCE_SCAN_LAST);
+			int prefScanLast = ParameterSet.getInt(ParameterSet.ScanDriverBadge);
 			if (prefScanLast > 0
 				&& (device.hasBarcodeReader() || device.hasCamera()))
 			{
-				app.transitionState(IApplication.STATE_REVIEW_SCANS);
+				app.transitionState(StateMachine.SCAN_DRIVER_BADGE_STATE);
 			}
 			else if (ParameterSet.getInt(ParameterSet.SUPPLEMENTAL_FORMS_ENABLED) == 1)
 			{
-				app.transitionState(IApplication.STATE_DOWNLOADING_DATA, new Integer(DataHandler.DOWNLOAD_DATA_SUP_FORMS));
+				app.transitionState(StateMachine.HTTP_STATE, new Integer(StateMachine.SUPPLEMENTAL_FORM_STATE));
 			}
 			else
 			{
-				app.transitionState(IApplication.STATE_SETUP_SCREEN);
+				app.transitionState(StateMachine.MENU_STATE);
 			}
 		}
 	}

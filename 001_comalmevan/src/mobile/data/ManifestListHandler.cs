@@ -61,7 +61,7 @@ namespace com.almevan.mobile.data
 
 			// "(No Manifests)" is shown only when the list is empty and adding is disabled. With
 			// adding enabled an empty list reads "(0)".
-			if (EcUtil.arrayLength(appData.aManifest) == 0 && ParameterSet.getInt(ParameterSet.CONFIG_ENABLE_MANIFEST_ADD) == 0)
+			if (EcUtil.arrayLength(appData.aManifest) == 0 && ParameterSet.getInt(ParameterSet.MenuCreateManifest) == 0)
 			{
 				title += " (No Manifests)";
 			}
@@ -217,7 +217,7 @@ namespace com.almevan.mobile.data
 				}
 			}
 
-			if (ParameterSet.getInt(ParameterSet.CONFIG_ENABLE_MANIFEST_ADD) == 1)
+			if (ParameterSet.getInt(ParameterSet.MenuCreateManifest) == 1)
 			{
 				// The "--New--" entry always goes at the top, after sorting, and carries the
 				// current target so the add screen receives it.
@@ -237,19 +237,19 @@ namespace com.almevan.mobile.data
 
 				// Matched on display text, so a real manifest named "--New--" would also be taken
 				// as the new-entry item.
-				if (ParameterSet.getInt(ParameterSet.CONFIG_ENABLE_MANIFEST_ADD) == 1 && "--New--".equals(selectedManifest.toString()))
+				if (ParameterSet.getInt(ParameterSet.MenuCreateManifest) == 1 && "--New--".equals(selectedManifest.toString()))
 				{
 					if (ui != null)
 					{
 						ui.setStateOutput(new object[] { new Integer(selectedManifest.intData), selectedManifest.objData });
 					}
-					app.transitionState(ecMobileConstants.STATE_ID_MANIFEST_ADD);
+					app.transitionState(StateMachine.CREATE_MANIFEST_STATE);
 					return;
 				}
 
 				int networkStatus = app.getDevice().checkNetworkStatus();
 
-				if (networkStatus == ecMobileConstants.AC_STATUS_CONNECTED)
+				if (networkStatus == HttpResult.RESULT_CONNECTED)
 				{
 					// intData is the aManifest index saved when the list was built. ManifestDate
 					// needs at least two '|' fields.
@@ -259,14 +259,14 @@ namespace com.almevan.mobile.data
 					appData.ManifestDate = manifestParts[1];
 					// Pending transfers are cleared before logging into the chosen manifest.
 					appData.hPendingTransfers.clear();
-					app.transitionState(EcUIAppBase.STATE_ID_REQUEST_WAIT, new Integer(ecMobileConstants.HTTP_RPC_LOGIN_TO_SELECTED));
-				} // if (networkStatus == ecMobileConstants.AC_STATUS_CONNECTED
+					app.transitionState(StateMachine.HTTP_STATE, new Integer(StateMachine.LIST_STOPS_STATE));
+				} // if (networkStatus == HttpResult.RESULT_CONNECTED
                 else
                 {
 				    ButtonListener buttonListener = null;
 				    // A poor signal gets the weak-signal text and any other non-connected status
 				    // gets the no-network text.
-				    app.showOkDialog(EcUIAppBase.ALERT_ID_OK, null, networkStatus == ecMobileConstants.AC_STATUS_POOR ? HttpResult.STR_WEAK_SIGNAL : HttpResult.STR_NO_NETWORK, buttonListener);
+				    app.showOkDialog(ApplicationData.DIALOG_HTTP_FAIL, null, networkStatus == HttpResult.RESULT_WEAK_SIGNAL ? HttpResult.STR_WEAK_SIGNAL : HttpResult.STR_NO_NETWORK, buttonListener);
                 }
 
 			} // if (EcUtil.isInstanceOf(EcListItem.type, selectedItem))

@@ -68,7 +68,7 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		public static com.almevan.mobile.ui.ButtonListener transitionToMenuState = delegate(System.Object data)
 		{
-			ApplicationData.app.transitionState(StateFactory.MENU_STATE);
+			ApplicationData.app.transitionState(StateMachine.MENU_STATE);
 		};
 		
 		public MenuHandler(IApplication app, com.almevan.mobile.ui.IUI ui):base(app)
@@ -89,7 +89,7 @@ namespace com.almevan.mobile.data
 			if (appData.checkForceLogout())
 			{
 				state.setStateOutput(new com.almevan.compatibility.java.Integer(- 2));
-				app.transitionState(state, StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000006));
+				app.transitionState(state, StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000006));
 				flag = false;
 			}
 			else
@@ -99,7 +99,7 @@ namespace com.almevan.mobile.data
 				appData.ForceLogoutStart = EcUtil.currentTimeMillis();
 				if (appData.shouldGetNewJobs())
 				{
-					app.transitionState(StateFactory.NEW_JOB_STATE);
+					app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
 					flag = false;
 				}
 				else
@@ -163,8 +163,8 @@ namespace com.almevan.mobile.data
                 default:
                     bShowMenuItemDetails = false;
                     break;
-                case StateMachine.MOBILE_CUSTOM_HANHELD:
-                case StateMachine.MOBILE_APPLE:
+                case ApplicationData.ANDROID:
+                case ApplicationData.IOS:
                     bShowMenuItemDetails = "Show detail lines".equals(userPrefMenuItemFormat);
                     break;
             }
@@ -233,7 +233,7 @@ namespace com.almevan.mobile.data
                     MENUITEM_UPDATE.text[1] = "!";
             }
             
-            if (ParameterSet.getInt(ParameterSet.CONFIG_SetSendStatus) != 0)
+            if (ParameterSet.getInt(ParameterSet.UpdateMode) != 0)
             {
                 int completedStops = 0;
                 int completedPieces = 0;
@@ -286,11 +286,11 @@ namespace com.almevan.mobile.data
         {
             int iAdHocMode = 0;
 
-			if (ParameterSet.getInt(ParameterSet.CONFIG_AllowCreateAdHocPickup) == 1)
+			if (ParameterSet.getInt(ParameterSet.AdHocPickup) == 1)
 			{
 				iAdHocMode = 1;
 			}
-			if (ParameterSet.getInt(ParameterSet.CONFIG_AllowCreateAdHocDelivery) == 1)
+			if (ParameterSet.getInt(ParameterSet.AdHocDelivery) == 1)
 			{
 				iAdHocMode += 2;
 			}
@@ -320,15 +320,15 @@ namespace com.almevan.mobile.data
             bool includeQuitMenuItem = true;
             switch (app.getPlatform())
             {
-                case StateMachine.MOBILE_WINDOWS_MOBILE:
-                case StateMachine.MOBILE_APPLE:
+                case ApplicationData.WINDOWS_MOBILE:
+                case ApplicationData.IOS:
                     includeQuitMenuItem = false;
                     break;
-                case StateMachine.MOBILE_WIN32:
+                case ApplicationData.WIN32:
                     includeQuitMenuItem = ParameterSet.getInt(ParameterSet.CONFIG_AllowWin32Quit) == 1;
                     break;
-                case StateMachine.MOBILE_CUSTOM_HANHELD:
-                case StateMachine.MOBILE_ENTERPRISE_PRIORITIZATION:
+                case ApplicationData.ANDROID:
+                case ApplicationData.ENTERPRISE_PRIORITIZATION:
                 default:
                     includeQuitMenuItem = true;
                     break;
@@ -342,20 +342,20 @@ namespace com.almevan.mobile.data
         /// </summary>
         private void manifestNotSelectedMenu(Vector vMenuItems)
         {
-            app.deletePersistenceStore(ApplicationData.PERSISTENCE_MOBILESTOPS_RECORD_NAME);
+            app.deletePersistenceStore(ApplicationData.PERSISTENCE_STORE_STOPS);
             appData.vJobStopsToSetCompleted.removeAllElements();
             vMenuItems.addElement(MENUITEM_CHOOSE_MANIFEST);
-            if (ParameterSet.getInt(ParameterSet.CONFIG_EnableQDispatch) == 1 && (app.getPlatform() == StateMachine.MOBILE_CUSTOM_HANHELD || app.getPlatform() == StateMachine.MOBILE_APPLE))
+            if (ParameterSet.getInt(ParameterSet.MenuQuickDispatch) == 1 && (app.getPlatform() == ApplicationData.ANDROID || app.getPlatform() == ApplicationData.IOS))
             {
                 vMenuItems.addElement(MENUITEM_QDISPATCH);
             }
 
-            if (ParameterSet.getInt(ParameterSet.CONFIG_AllowDriverCreateEvent) == 1)
+            if (ParameterSet.getInt(ParameterSet.MenuCreateEvents) == 1)
             {
 				if (ParameterSet.getCurrent().hasDriverCreateableEvents())
 				{
 					vMenuItems.addElement(MENUITEM_CREATE_EVENT);
-					if (ParameterSet.getInt(ParameterSet.CONFIG_SetSendStatus) != 0)
+					if (ParameterSet.getInt(ParameterSet.UpdateMode) != 0)
 					{
 						// Here Update carries no status text because no manifest is open.
 						MENUITEM_UPDATE.clearText(false);
@@ -364,13 +364,13 @@ namespace com.almevan.mobile.data
 				}
             }
 
-            if (app.getPlatform() == StateMachine.MOBILE_WINDOWS_POCKET_PC)
+            if (app.getPlatform() == ApplicationData.WINDOWS_POCKET_PC)
             {
                 IDevice device = app.getDevice();
 				
                 if (device is WindowsMobileDevice)
                 {
-                    int newVersionAvailable = ParameterSet.getInt(ParameterSet.Driver_NewVersionAvailable);
+                    int newVersionAvailable = ParameterSet.getInt(ParameterSet.NewVersion);
                     switch (newVersionAvailable)
                     {
 						
@@ -385,11 +385,11 @@ namespace com.almevan.mobile.data
 			
             switch (app.getPlatform())
             {
-                case StateMachine.MOBILE_CUSTOM_HANHELD: 
+                case ApplicationData.ANDROID: 
                     vMenuItems.addElement(MENUITEM_SETTINGS);
                     vMenuItems.addElement(MENUITEM_ABOUT);
                     break;
-                case StateMachine.MOBILE_APPLE:
+                case ApplicationData.IOS:
                     // The "apple" driver code hides Settings on Apple.
                     if (!appData.DriverCode.equals("apple"))
                     {
@@ -397,8 +397,8 @@ namespace com.almevan.mobile.data
                     }
                     vMenuItems.addElement(MENUITEM_ABOUT);
                     break;
-                case StateMachine.MOBILE_WINDOWS_POCKET_PC: 
-                case StateMachine.MOBILE_WINDOWS_MOBILE:
+                case ApplicationData.WINDOWS_POCKET_PC: 
+                case ApplicationData.WINDOWS_MOBILE:
                     vMenuItems.addElement(MENUITEM_ABOUT);
                     break;
             }
@@ -900,7 +900,7 @@ namespace com.almevan.mobile.data
             StopItem selectedStop = appData.getSelectedStop();
             bool bShowMenuDetailsVersion = showMenuItemDetails();
             
-            if (ParameterSet.getInt(ParameterSet.CONFIG_AllowOnDemandReject) == 1)
+            if (ParameterSet.getInt(ParameterSet.OnDemandJobs) == 1)
             {
                 vMenuItems.addElement(MENUITEM_REJECT_JOB);
             }
@@ -914,23 +914,23 @@ namespace com.almevan.mobile.data
                 vMenuItems.addElement(MENUITEM_ACK_STOP);
             }
             else if ((ackStopAndArriveLocation & ApplicationData.ARRIVE_LOCATION_PENDING) > 0
-                && ParameterSet.getInt(ParameterSet.CONFIG_AllowArrivedAtStop) > 0)
+                && ParameterSet.getInt(ParameterSet.MenuArrivedAtStop) > 0)
             {
                 vMenuItems.addElement(MENUITEM_ARRIVED_AT_STOP);
             }
 
-            if (ParameterSet.getInt(ParameterSet.CONFIG_AllowStopDetail) == 1)
+            if (ParameterSet.getInt(ParameterSet.MenuStopDetail) == 1)
             {
                 vMenuItems.addElement(MENUITEM_STOP_DETAIL);
             }
 
-			if (ParameterSet.getInt(ParameterSet.CONFIG_AllowMaps) >= 2)
+			if (ParameterSet.getInt(ParameterSet.MenuMaps) >= 2)
 			{
 				switch (app.getPlatform())
 				{
-					case StateMachine.MOBILE_CUSTOM_HANHELD:
-					case StateMachine.MOBILE_APPLE:
-					case StateMachine.MOBILE_WINDOWS_MOBILE:
+					case ApplicationData.ANDROID:
+					case ApplicationData.IOS:
+					case ApplicationData.WINDOWS_MOBILE:
 					{
 						if (appData.mapAddressOK(selectedStop))
 						{
@@ -938,7 +938,7 @@ namespace com.almevan.mobile.data
 						}
 						break;
 					}
-					case StateMachine.MOBILE_WINDOWS_POCKET_PC:
+					case ApplicationData.WINDOWS_POCKET_PC:
 						if (app.getDevice() is WindowsMobileDevice && appData.mapAddressOK(selectedStop))
 						{
 							vMenuItems.addElement(MENUITEM_MAPS);
@@ -958,19 +958,19 @@ namespace com.almevan.mobile.data
 			// An empty tally is used when no piece-related setting is on, so every count below
 			// reads 0 and stopType is empty.
 			PieceCountInfo pieceCounts = new PieceCountInfo();
-			if (ParameterSet.getInt(ParameterSet.CONFIG_SetPickupNYS_Scan) > 0
-				|| ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryUnscan) > 0
-				|| ParameterSet.getInt(ParameterSet.CONFIG_SetPieces) > 0
-				|| ParameterSet.getInt(ParameterSet.CONFIG_SetShowMissingPieces) > 0)
+			if (ParameterSet.getInt(ParameterSet.ScanOnPromptMode) > 0
+				|| ParameterSet.getInt(ParameterSet.ScanOffPromptMode) > 0
+				|| ParameterSet.getInt(ParameterSet.MenuPieces) > 0
+				|| ParameterSet.getInt(ParameterSet.MenuMissingPieces) > 0)
 			{
 				pieceCounts = new PieceCountInfo(appData, false);
 			}
 			
-			if (ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryUnscan) > 0)
+			if (ParameterSet.getInt(ParameterSet.ScanOffPromptMode) > 0)
 			{
 				bool bShowDeliverOption = false;
 				
-				switch (ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryStop_Scan))
+				switch (ParameterSet.getInt(ParameterSet.MenuScanOff))
 				{
 					case ParameterSet.PARAMETER_DELIVERY_STOP_SCAN_ALWAYS: 
 						bShowDeliverOption = true; 
@@ -1011,27 +1011,27 @@ namespace com.almevan.mobile.data
 						MENUITEM_DELIVER_PIECES.text[1] = pieceCounts.getScanOnOffStringOld(false);
 					}
 					
-					switch (ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryUnscan))
+					switch (ParameterSet.getInt(ParameterSet.ScanOffPromptMode))
 					{
 						case ParameterSet.PARAMETER_SET_DELIVERY_SCAN_ON_SCAN_MATCH: 
 						case ParameterSet.PARAMETER_SET_DELIVERY_SCAN_ON_CREATE_IF_NOT_ON: 
 							MENUITEM_DELIVER_PIECES.text[0] = "Scan Off Match";
-							MENUITEM_DELIVER_PIECES.intData = ApplicationData.SCANFLAGS_DELIVERY_SCAN_OFF;
+							MENUITEM_DELIVER_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH;
 							break;
 						case ParameterSet.PARAMETER_SET_DELIVERY_SCAN_ON_CREATE_ALWAYS: 
-							MENUITEM_DELIVER_PIECES.intData = ApplicationData.SCANFLAGS_DELIVERY_SCAN_OFF_CREATE_IF_NOT_ON;
+							MENUITEM_DELIVER_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH_ALWAYS_ADD;
 							break;
 						case ParameterSet.PARAMETER_SET_DELIVERY_SCAN_ON_SUBSTITUTE_IF_NOT_ON: 
-							MENUITEM_DELIVER_PIECES.intData = ApplicationData.SCANFLAGS_DELIVERY_SCAN_OFF_SUBSTITUTE_IF_NOT_ON;
+							MENUITEM_DELIVER_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH_ASK_ADD;
 							break;
 						case ParameterSet.PARAMETER_SET_DELIVERY_SCAN_ON_CREATE_ALWAYS_PLUS_SEPARATE_SCAN: 
-							MENUITEM_DELIVER_PIECES.intData = ApplicationData.SCANFLAGS_DELIVERY_SCAN_OFF_CREATE_ALWAYS_PLUS_SEPARATE_SCAN;
+							MENUITEM_DELIVER_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_CREATE;
 							break;
 						case ParameterSet.PARAMETER_SET_DELIVERY_SCAN_ON_NAME_MATCH_PLUS_CONFIRM_1: 
-							MENUITEM_DELIVER_PIECES.intData = ApplicationData.SCANFLAGS_DELIVERY_SCAN_OFF_NAME_MATCH_PLUS_FIRST_CONFIRM;
+							MENUITEM_DELIVER_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH_AUTO_ADD;
 							break;
 						default: 
-							MENUITEM_DELIVER_PIECES.intData = ApplicationData.SCANFLAGS_DELIVERY_SCAN_OFF_CREATE_IF_NOT_ON;
+							MENUITEM_DELIVER_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH_ALWAYS_ADD;
 							break;
 					}
 					
@@ -1039,9 +1039,9 @@ namespace com.almevan.mobile.data
 					
 					// Scan Off Add is shown only in create-if-not-on mode, and then only when
 					// scanning is gated on delivery pieces or the stop holds a single job stop.
-					if (ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryUnscan) == ParameterSet.PARAMETER_SET_DELIVERY_SCAN_ON_CREATE_IF_NOT_ON)
+					if (ParameterSet.getInt(ParameterSet.ScanOffPromptMode) == ParameterSet.PARAMETER_SET_DELIVERY_SCAN_ON_CREATE_IF_NOT_ON)
 					{
-						if (ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryStop_Scan) == ParameterSet.PARAMETER_DELIVERY_STOP_SCAN_ON_DELIVERY_PIECES
+						if (ParameterSet.getInt(ParameterSet.MenuScanOff) == ParameterSet.PARAMETER_DELIVERY_STOP_SCAN_ON_DELIVERY_PIECES
 							|| pieceCounts.numberOfJobStopsAtStop == 1)
 						{
 							vMenuItems.addElement(MENUITEM_SCAN_OFF_ADD);
@@ -1050,11 +1050,11 @@ namespace com.almevan.mobile.data
 				}
 			}
 			
-			if (ParameterSet.getInt(ParameterSet.CONFIG_SetPickupNYS_Scan) > 0)
+			if (ParameterSet.getInt(ParameterSet.ScanOnPromptMode) > 0)
 			{
 				bool bShowPickupOption = false;
 				
-				switch (ParameterSet.getInt(ParameterSet.CONFIG_SetPickupStop_Scan))
+				switch (ParameterSet.getInt(ParameterSet.MenuScanOn))
 				{
 					case ParameterSet.PARAMETER_PICKUP_STOP_SCAN_ALWAYS: 
 						bShowPickupOption = true; 
@@ -1092,33 +1092,33 @@ namespace com.almevan.mobile.data
 						MENUITEM_PICKUP_PIECES.text[1] = pieceCounts.getScanOnOffStringOld(true);
 					}
 
-					switch (ParameterSet.getInt(ParameterSet.CONFIG_SetPickupNYS_Scan))
+					switch (ParameterSet.getInt(ParameterSet.ScanOnPromptMode))
 					{
 						case ParameterSet.PARAMETER_SET_PICKUP_SCAN_ON_SCAN_MATCH: 
 						case ParameterSet.PARAMETER_SET_PICKUP_SCAN_ON_CREATE_IF_NOT_ON: 
 							MENUITEM_PICKUP_PIECES.text[0] = "Scan On Match";
-							MENUITEM_PICKUP_PIECES.intData = ApplicationData.SCANFLAGS_PICKUP_SCAN_ON;
+							MENUITEM_PICKUP_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH;
 							break;
 						case ParameterSet.PARAMETER_SET_PICKUP_SCAN_ON_CREATE_ALWAYS: 
-							MENUITEM_PICKUP_PIECES.intData = ApplicationData.SCANFLAGS_PICKUP_SCAN_ON_CREATE_IF_NOT_ON;
+							MENUITEM_PICKUP_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH_ALWAYS_ADD;
 							break;
 						case ParameterSet.PARAMETER_SET_PICKUP_SCAN_ON_SUBSTITUTE_IF_NOT_ON: 
-							MENUITEM_PICKUP_PIECES.intData = ApplicationData.SCANFLAGS_PICKUP_SCAN_ON_SUBSTITUTE_IF_NOT_ON;
+							MENUITEM_PICKUP_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH_ASK_ADD;
 							break;
 						case ParameterSet.PARAMETER_SET_PICKUP_SCAN_ON_CREATE_ALWAYS_PLUS_SEPARATE_SCAN: 
-							MENUITEM_PICKUP_PIECES.intData = ApplicationData.SCANFLAGS_PICKUP_SCAN_ON_CREATE_ALWAYS_PLUS_SEPARATE_SCAN;
+							MENUITEM_PICKUP_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_CREATE;
 							break;
 						case ParameterSet.PARAMETER_SET_PICKUP_SCAN_ON_NAME_MATCH_PLUS_CONFIRM_1: 
-							MENUITEM_PICKUP_PIECES.intData = ApplicationData.SCANFLAGS_PICKUP_SCAN_ON_NAME_MATCH_PLUS_FIRST_CONFIRM;
+							MENUITEM_PICKUP_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH_AUTO_ADD;
 							break;
 						default: 
-							MENUITEM_PICKUP_PIECES.intData = ApplicationData.SCANFLAGS_PICKUP_SCAN_ON_CREATE_IF_NOT_ON;
+							MENUITEM_PICKUP_PIECES.intData = ScanOnOffHandler.PROMPT_MODE_MATCH_ALWAYS_ADD;
 							break;
 					}
 					
 					vMenuItems.addElement(MENUITEM_PICKUP_PIECES);
 					
-					if (ParameterSet.getInt(ParameterSet.CONFIG_SetPickupNYS_Scan) == ParameterSet.PARAMETER_SET_PICKUP_SCAN_ON_CREATE_IF_NOT_ON)
+					if (ParameterSet.getInt(ParameterSet.ScanOnPromptMode) == ParameterSet.PARAMETER_SET_PICKUP_SCAN_ON_CREATE_IF_NOT_ON)
 					{
 						vMenuItems.addElement(MENUITEM_SCAN_ON_ADD);
 					}
@@ -1126,7 +1126,7 @@ namespace com.almevan.mobile.data
 			}
 
 			
-			if (ParameterSet.getInt(ParameterSet.CONFIG_AllowSelfAssignGlobal) == 1)
+			if (ParameterSet.getInt(ParameterSet.MenuAddStop) == 1)
 			{
 				vMenuItems.addElement(MENUITEM_ADD_STOPS);
 			}
@@ -1150,7 +1150,7 @@ namespace com.almevan.mobile.data
                     vMenuItems.addElement(MENUITEM_STOP_COMPLETE);
                 }
 			}
-            else if (ParameterSet.getInt(ParameterSet.CONFIG_AllowAckStop) > 0)
+            else if (ParameterSet.getInt(ParameterSet.MenuDepartLocation) > 0)
             {
                 MENUITEM_STOP_COMPLETE.text[0] = "Depart Location";
                 vMenuItems.addElement(MENUITEM_STOP_COMPLETE);
@@ -1164,7 +1164,7 @@ namespace com.almevan.mobile.data
 			// pieces.
 			if (pieceCounts.puTotalPieces + pieceCounts.dlTotalPieces > 0)
 			{
-				if (ParameterSet.getInt(ParameterSet.CONFIG_SetPieces) > 0)
+				if (ParameterSet.getInt(ParameterSet.MenuPieces) > 0)
 				{
 					MENUITEM_PIECES.clearText(false);
 					if (bShowMenuDetailsVersion)
@@ -1179,7 +1179,7 @@ namespace com.almevan.mobile.data
 					
 					vMenuItems.addElement(MENUITEM_PIECES);
 				}
-				if (ParameterSet.getInt(ParameterSet.CONFIG_SetShowMissingPieces) > 0)
+				if (ParameterSet.getInt(ParameterSet.MenuMissingPieces) > 0)
 				{
 					MENUITEM_PIECES_MISSING.clearText(false);
 					if (bShowMenuDetailsVersion)
@@ -1196,7 +1196,7 @@ namespace com.almevan.mobile.data
 				}
 			}
 			
-			if (ParameterSet.getInt(ParameterSet.CONFIG_AllowDriverCreateEvent) == 1)
+			if (ParameterSet.getInt(ParameterSet.MenuCreateEvents) == 1)
 			{
 				if (ParameterSet.getCurrent().hasDriverCreateableEvents())
 				{
@@ -1216,19 +1216,19 @@ namespace com.almevan.mobile.data
             {
                 ButtonListener yesButtonListener = delegate(System.Object data)
                 {
-                    app.transitionState(state, StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000008));
+                    app.transitionState(state, StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000008));
                 };
-                ButtonListener noButtonListener = app.getPlatform() == StateMachine.MOBILE_WIN32 ? transitionToMenuState : null;
+                ButtonListener noButtonListener = app.getPlatform() == ApplicationData.WIN32 ? transitionToMenuState : null;
                 ButtonSpec yesButton = new ButtonSpec.Yes(yesButtonListener);
                 ButtonSpec noButton = new ButtonSpec.No(noButtonListener);
                 // bButtonOneIsYes decides which of the two buttons comes first.
-                app.showDialog(StateFactory.QUESTION_STATE, null, "Do you want to Log Off?", bButtonOneIsYes ? yesButton : noButton, bButtonOneIsYes ? noButton : yesButton);
+                app.showDialog(ApplicationData.DIALOG_CONFIRM_LOGOFF, null, "Do you want to Log Off?", bButtonOneIsYes ? yesButton : noButton, bButtonOneIsYes ? noButton : yesButton);
 
             }
             else if (appData.checkForceLogout())
             {
                 state.setStateOutput(new com.almevan.compatibility.java.Integer(- 2));
-                app.transitionState(state, StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000006));
+                app.transitionState(state, StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000006));
             }
             else
             {
@@ -1243,7 +1243,7 @@ namespace com.almevan.mobile.data
                             if (HttpHandler.connectedToNetwork(app))
                             {
                                 ui.setStateOutput(new com.almevan.compatibility.java.Integer(- 5));
-                                app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000006));
+                                app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000006));
                             }
                         };
 
@@ -1252,50 +1252,50 @@ namespace com.almevan.mobile.data
                             ButtonListener yesButtonListener = delegate(System.Object data2)
                             {
                                 appData.abandonManifest();
-                                app.transitionState(StateFactory.MENU_STATE);
+                                app.transitionState(StateMachine.MENU_STATE);
                             };
-                            ButtonListener noButtonListener2 = app.getPlatform() == StateMachine.MOBILE_WIN32 ? transitionToMenuState : null;
+                            ButtonListener noButtonListener2 = app.getPlatform() == ApplicationData.WIN32 ? transitionToMenuState : null;
                             ButtonSpec eraseYesButton = new ButtonSpec.Yes(yesButtonListener);
                             ButtonSpec eraseNoButton = new ButtonSpec.No(noButtonListener2);
                             System.String warningMsg = "WARNING: If you exit this manifest, your data will be permanently lost.\n\nDO YOU WANT TO ERASE THIS DATA?";
-                            app.getDevice().playSound(null, StateMachine.SOUND_WARNING);
-                            app.showDialog(StateFactory.DATA_WARNING_STATE, "Data will be lost!", warningMsg, bButtonOneIsYes ? eraseYesButton : eraseNoButton, bButtonOneIsYes ? eraseNoButton : eraseYesButton);
+                            app.getDevice().playSound(null, ApplicationData.ALERT_WARNING);
+                            app.showDialog(ApplicationData.DIALOG_LOSE_MANIFEST, "Data will be lost!", warningMsg, bButtonOneIsYes ? eraseYesButton : eraseNoButton, bButtonOneIsYes ? eraseNoButton : eraseYesButton);
                         };
 
                         ButtonSpec yesButton = new ButtonSpec.Yes(sendUpdateListener);
                         ButtonSpec noButton = new ButtonSpec.No(noButtonListener);
                         System.String msg = "You have entered data that has not been sent to the server yet.\n\nDo you want to send it now?";
-                        app.showDialog(StateFactory.UPDATE_NEEDED_STATE, "Update needed", msg, yesButton, noButton);
+                        app.showDialog(ApplicationData.DIALOG_PROMPT_UPDATE, "Update needed", msg, yesButton, noButton);
                     }
                     else
                     {
                         appData.abandonManifest();
-                        app.transitionState(StateFactory.MENU_STATE);
+                        app.transitionState(StateMachine.MENU_STATE);
                     }
                 }
-                else if (ParameterSet.getInt(ParameterSet.CONFIG_AllowStopDetail) == 1)
+                else if (ParameterSet.getInt(ParameterSet.MenuStopDetail) == 1)
                 {
-                    app.transitionState(StateFactory.VIEW_STOPS_STATE);
+                    app.transitionState(StateMachine.LIST_STOPS_STATE);
                 }
                 else
                 {
                     if (appData.isStopSelected())
                     {
-                        if (app.getPlatform() == StateMachine.MOBILE_WIN32)
+                        if (app.getPlatform() == ApplicationData.WIN32)
                         {
                             StopItem selectedStop = appData.getSelectedStop();
                             if (selectedStop != null && selectedStop.numJobStops > 1)
                             {
-                                app.transitionState(StateFactory.SHOW_STOPS_DETAIL_STATE);
+                                app.transitionState(StateMachine.LIST_STOP_DETAIL_STATE);
                             }
                             else
                             {
-                                app.transitionState(StateFactory.VIEW_STOP_STATE);
+                                app.transitionState(StateMachine.STOP_DETAIL_STATE);
                             }
                         }
                         else
                         {
-                            app.transitionState(StateFactory.VIEW_STOP_STATE);
+                            app.transitionState(StateMachine.STOP_DETAIL_STATE);
                         }
                     }
                 }
@@ -1309,7 +1309,7 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		private void promptForEventFilter()
 		{
-			if (ParameterSet.getInt(ParameterSet.CONFIG_ShowRetrieveEventFilters) == 2 && !appData.isStopSelected())
+			if (ParameterSet.getInt(ParameterSet.CreateEventValidate) == 2 && !appData.isStopSelected())
 			{
 				ButtonListener okButtonListener = delegate(System.Object data)
 				{
@@ -1319,22 +1319,22 @@ namespace com.almevan.mobile.data
 						
 						ui.setStateOutput(result);
 					}
-					app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000002)); 
+					app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000002)); 
 				};
 				ButtonListener noButtonListener = delegate(System.Object data)
 				{
-					app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000002)); 
+					app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000002)); 
 				};
 				
-				app.showDialog(StateFactory.USER_INPUT_STATE, null, "Enter Filter Value", new ButtonSpec.Ok(okButtonListener), new ButtonSpec("No Filter", noButtonListener));
+				app.showDialog(ApplicationData.DIALOG_EDIT, null, "Enter Filter Value", new ButtonSpec.Ok(okButtonListener), new ButtonSpec("No Filter", noButtonListener));
 			}
-			else if (ParameterSet.getInt(ParameterSet.CONFIG_ShowRetrieveEventFilters) > 0 && !appData.isStopSelected())
+			else if (ParameterSet.getInt(ParameterSet.CreateEventValidate) > 0 && !appData.isStopSelected())
 			{
-				app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000002)); 
+				app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000002)); 
 			}
 			else
 			{
-				app.transitionState(StateFactory.CREATE_EVENTS_STATE);
+				app.transitionState(StateMachine.CREATE_EVENT_STATE);
 			}
 		}
 		
@@ -1348,7 +1348,7 @@ namespace com.almevan.mobile.data
 			{
 				// The scanning mode is a bit set. Location matching is tried first, and
 				// self-assign only for a scan that did not match.
-				int scanningMode = ParameterSet.getInt(ParameterSet.CONFIG_SetNYS_CommonArrive);
+				int scanningMode = ParameterSet.getInt(ParameterSet.ScanFromMenu);
 
 				if (EcUtil.isBitSetAtPosition(ArriveLocationHandler.MATCH_LOCATION, scanningMode))
 				{
@@ -1360,19 +1360,19 @@ namespace com.almevan.mobile.data
 				if (!bMatched && EcUtil.isBitSetAtPosition(ArriveLocationHandler.SELF_ASSIGN_ON_UNMATCHED, scanningMode))
 				{
 					SelfAssignHandler selfAssignHandler = new SelfAssignHandler(app);
-					System.String type = ParameterSet.get(ParameterSet.CONFIG_SetSelfAssignScanAssignMode);
+					System.String type = ParameterSet.get(ParameterSet.SelfAssignEvent);
 					bMatched = selfAssignHandler.addEvent(scanData, type, "", "", "", null, bFromScanner);
 					if (bMatched)
 					{
-						app.showOkDialog(StateFactory.NOTIFICATION_STATE, "Self-Assign", "Assigned '"+scanData+"' to you");
+						app.showOkDialog(ApplicationData.DIALOG_SELF_ASSIGNED, "Self-Assign", "Assigned '"+scanData+"' to you");
 					}
 				}
 				if (!bMatched)
 				{
 					// A failure dialog is shown whenever neither step matched. An empty scan
 					// returns false without any dialog.
-					app.getDevice().playSound((System.String) appData.hNvConfig.get("MobileNvcfgSoundArriveLocationLocationNotFound"), StateMachine.SOUND_CONFIRM);
-					app.showOkDialog(StateFactory.ARRIVE_LOCATION_FAILURE_STATE, null, "'"+scanData+"' not found");
+					app.getDevice().playSound((System.String) appData.hNvConfig.get("MobileNvcfgSoundArriveLocationLocationNotFound"), ApplicationData.ALERT_CONFIRMATION);
+					app.showOkDialog(ApplicationData.DIALOG_LOCATION_NOT_FOUND, null, "'"+scanData+"' not found");
 				}
 			}
 			return bMatched;
@@ -1387,16 +1387,16 @@ namespace com.almevan.mobile.data
 				// the driver picks which to reject.
 				if (selectedStop.numJobStops == 1)
 				{
-					app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000004));
+					app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000004));
 				}
 				else
 				{
-					app.transitionState(StateFactory.REJECT_JOB_STOPS_STATE);
+					app.transitionState(StateMachine.CHOOSE_REJECT_JOBS_STATE);
 				}
 			}
-			else if (app.getPlatform() == StateMachine.MOBILE_WIN32)
+			else if (app.getPlatform() == ApplicationData.WIN32)
 			{
-				app.transitionState(StateFactory.MENU_STATE);
+				app.transitionState(StateMachine.MENU_STATE);
 			}
 		}
 
@@ -1406,14 +1406,14 @@ namespace com.almevan.mobile.data
 			
 			switch (app.getPlatform())
 			{
-				case StateMachine.MOBILE_CUSTOM_HANHELD: 
-				case StateMachine.MOBILE_APPLE: 
+				case ApplicationData.ANDROID: 
+				case ApplicationData.IOS: 
 					bShouldShowConfirmationDialog = true;
 					break;
-				case StateMachine.MOBILE_WIN32: 
-				case StateMachine.MOBILE_WINDOWS_POCKET_PC: 
-				case StateMachine.MOBILE_WINDOWS_MOBILE: 
-				case StateMachine.MOBILE_ENTERPRISE_PRIORITIZATION: 
+				case ApplicationData.WIN32: 
+				case ApplicationData.WINDOWS_POCKET_PC: 
+				case ApplicationData.WINDOWS_MOBILE: 
+				case ApplicationData.ENTERPRISE_PRIORITIZATION: 
 					break;
 			}
 			
@@ -1439,7 +1439,7 @@ namespace com.almevan.mobile.data
 			// device has no GPS.
 			if (!(menuItem == MENUITEM_LOGOFF || menuItem == MENUITEM_QUIT) && !EcUtil.isNullEmpty(appData.ManifestID) && gps != null)
 			{
-				int gpsMode = ParameterSet.getInt(ParameterSet.CONFIG_ForceLocationsOn);
+				int gpsMode = ParameterSet.getInt(ParameterSet.DetectFakeGPS);
 				bForceLocationsOn = (gpsMode == ParameterSet.PARAMETER_FORCE_LOCATIONS_ON_DRIVER_PROMPT
 					|| gpsMode == ParameterSet.PARAMETER_FORCE_LOCATIONS_ON_ALERT)
 					&& !gps.isEnabled();
@@ -1453,7 +1453,7 @@ namespace com.almevan.mobile.data
 			if (!(menuItem == MENUITEM_QUIT) && appData.checkForceLogout())
 			{
 				state.setStateOutput(new com.almevan.compatibility.java.Integer(- 2));
-				app.transitionState(state, StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000006));
+				app.transitionState(state, StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000006));
 			}
 			else if (bForceLocationsOn)
 			{
@@ -1467,78 +1467,78 @@ namespace com.almevan.mobile.data
 			{
 				switch (app.getPlatform())
 				{
-					case StateMachine.MOBILE_CUSTOM_HANHELD: 
-					case StateMachine.MOBILE_WINDOWS_POCKET_PC: 
+					case ApplicationData.ANDROID: 
+					case ApplicationData.WINDOWS_POCKET_PC: 
 					default:
 					{
 						ButtonListener yesButtonListener = delegate(System.Object data)
 						{
 							state.setStateOutput(new com.almevan.compatibility.java.Integer(0));
-							app.transitionState(state, StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000008));
+							app.transitionState(state, StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000008));
 						};
-						ButtonListener noButtonListener = app.getPlatform() == StateMachine.MOBILE_WIN32 ? transitionToMenuState : null;
-						app.showDialog(StateFactory.QUESTION_STATE, null, "Do you want to Log Off?", new ButtonSpec.Yes(yesButtonListener), new ButtonSpec.No(noButtonListener));
+						ButtonListener noButtonListener = app.getPlatform() == ApplicationData.WIN32 ? transitionToMenuState : null;
+						app.showDialog(ApplicationData.DIALOG_CONFIRM_LOGOFF, null, "Do you want to Log Off?", new ButtonSpec.Yes(yesButtonListener), new ButtonSpec.No(noButtonListener));
 						break;
 					}
-					case StateMachine.MOBILE_APPLE:
-					case StateMachine.MOBILE_WINDOWS_MOBILE: 
+					case ApplicationData.IOS:
+					case ApplicationData.WINDOWS_MOBILE: 
 						onBackPressed(state, true);
 						break;
 				}
 			}
 			else if (menuItem == MENUITEM_QUIT)
 			{
-				app.transitionState(StateFactory.QUIT_STATE);
+				app.transitionState(StateMachine.SHUTDOWN_STATE);
 			}
 			else if (oMenuItem == MENUITEM_UPDATE)
 			{
 				if (HttpHandler.connectedToNetwork(app))
 				{
-					app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000006));
+					app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000006));
 				}
 			}
 			else if (menuItem == MENUITEM_CHOOSE_MANIFEST)
 			{
 				if (HttpHandler.connectedToNetwork(app))
 				{
-					if (ParameterSet.getInt(ParameterSet.CONFIG_EnableManifestUsername) == 1)
+					if (ParameterSet.getInt(ParameterSet.GetManifestsMode) == 1)
 					{
-						app.transitionState(StateFactory.REQ_MANIFEST_USERNAME_STATE);
+						app.transitionState(StateMachine.GET_MANIFESTS_FOR_STATE);
 					}
 					else
 					{
-						app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(6));
+						app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(6));
 					}
 				}
 			}
 			else if (oMenuItem == MENUITEM_STOPS)
 			{
-				app.transitionState(StateFactory.VIEW_STOPS_STATE);
+				app.transitionState(StateMachine.LIST_STOPS_STATE);
 			}
 			else if (menuItem == MENUITEM_STOP_DETAIL)
 			{
 				if (appData.isStopSelected())
 				{
-					if (app.getPlatform() == StateMachine.MOBILE_WIN32)
+					if (app.getPlatform() == ApplicationData.WIN32)
 					{
 						StopItem selectedStop = appData.getSelectedStop();
 						if (selectedStop.numJobStops > 1)
 						{
-							app.transitionState(StateFactory.SHOW_STOPS_DETAIL_STATE);
+							app.transitionState(StateMachine.LIST_STOP_DETAIL_STATE);
 						}
 						else
 						{
-							app.transitionState(StateFactory.VIEW_STOP_STATE);
+							app.transitionState(StateMachine.STOP_DETAIL_STATE);
 						}
 					}
 					else
 					{
-						app.transitionState(StateFactory.VIEW_STOP_STATE);
+						app.transitionState(StateMachine.STOP_DETAIL_STATE);
 					}
 				}
 				else
 				{
-					app.transitionState(StateFactory.MENU_STATE);
+					app.transitionState(StateMachine.MENU_STATE);
 				}
 			}
 			else if (oMenuItem == MENUITEM_PICKUP_PIECES)
@@ -1551,16 +1551,16 @@ namespace com.almevan.mobile.data
 					ButtonListener nextListener = delegate(System.Object data)
 					{
 						int scanFlag = MENUITEM_PICKUP_PIECES.intData;
-						int nextState = StateFactory.SCAN_CLOSE_BAGS_MODE_STATE;
+						int nextState = StateMachine.ADD_PIECE_STATE;
 						int[] oScanOp;
 						switch (scanFlag)
 						{
-                            case ApplicationData.SCANFLAGS_PICKUP_SCAN_ON: 
-                            case ApplicationData.SCANFLAGS_PICKUP_SCAN_ON_NAME_MATCH_PLUS_FIRST_CONFIRM: 
-								nextState = StateFactory.SCAN_OPEN_BAGS_MODE_STATE;
+                            case ScanOnOffHandler.PROMPT_MODE_MATCH: 
+                            case ScanOnOffHandler.PROMPT_MODE_MATCH_AUTO_ADD: 
+								nextState = StateMachine.SCAN_MATCH_STATE;
 								break;
 						}
-						oScanOp = new int[]{ApplicationData.SCAN_OPERATION_PICKUP, scanFlag};
+						oScanOp = new int[]{ScanOnOffHandler.MODE_SCAN_ON, scanFlag};
 						app.transitionState(nextState, oScanOp);
 					};
 					appData.checkProximity(2, selectedStop, nextListener, null);
@@ -1573,8 +1573,8 @@ namespace com.almevan.mobile.data
 				{
 					ButtonListener nextListener = delegate(System.Object data)
 					{
-						int[] oScanOp = new int[]{ApplicationData.SCAN_OPERATION_PICKUP, ApplicationData.PAGEFLAGS_PICKUP_SCAN_ON_ADD};
-						app.transitionState(StateFactory.SCAN_CLOSE_BAGS_MODE_STATE, oScanOp);
+						int[] oScanOp = new int[]{ScanOnOffHandler.MODE_SCAN_ON, ScanOnOffHandler.PROMPT_MODE_ADD};
+						app.transitionState(StateMachine.ADD_PIECE_STATE, oScanOp);
 					};
 					appData.checkProximity(2, selectedStop, nextListener, null);
 				}
@@ -1586,8 +1586,8 @@ namespace com.almevan.mobile.data
 				{
 					ButtonListener nextListener = delegate(System.Object data)
 					{
-						int[] oScanOp = new int[]{ApplicationData.SCAN_OPERATION_PICKUP, ApplicationData.PAGEFLAGS_PICKUP_CREATE_IF_NOT_ON};
-						app.transitionState(StateFactory.SCAN_CLOSE_BAGS_MODE_STATE, oScanOp);
+						int[] oScanOp = new int[]{ScanOnOffHandler.MODE_SCAN_ON, ScanOnOffHandler.PROMPT_MODE_CREATE};
+						app.transitionState(StateMachine.ADD_PIECE_STATE, oScanOp);
 					};
 					appData.checkProximity(2, selectedStop, nextListener, null);
 				}
@@ -1597,7 +1597,7 @@ namespace com.almevan.mobile.data
 				StopItem selectedStop = appData.getSelectedStop();
 				if (appData.checkArriveLocation(selectedStop, MENUITEM_DELIVER_PIECES.text[0]))
 				{
-					if (ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryAfterPickupFirst) > 0 && !selectedStop.isPickupCompleted(app))
+					if (ParameterSet.getInt(ParameterSet.RequirePickupComplete) > 0 && !selectedStop.isPickupCompleted(app))
 					{
 						System.String errMsg = "The corresponding pickup stop has not been completed yet.  You cannot do " + MENUITEM_DELIVER_PIECES.text[0] + " until you complete the pickup.";
 						app.showOkDialog(46, "Pickup not done", errMsg);
@@ -1607,16 +1607,16 @@ namespace com.almevan.mobile.data
 						ButtonListener nextListener = delegate(System.Object data)
 						{
 							int scanFlag = MENUITEM_DELIVER_PIECES.intData;
-							int nextState = StateFactory.SCAN_CLOSE_BAGS_MODE_STATE;
+							int nextState = StateMachine.ADD_PIECE_STATE;
 							int[] oScanOp;
 							switch (scanFlag)
 							{
-                                case ApplicationData.SCANFLAGS_DELIVERY_SCAN_OFF: 
-                                case ApplicationData.SCANFLAGS_DELIVERY_SCAN_OFF_NAME_MATCH_PLUS_FIRST_CONFIRM: 
-									nextState = StateFactory.SCAN_OPEN_BAGS_MODE_STATE;
+                                case ScanOnOffHandler.PROMPT_MODE_MATCH: 
+                                case ScanOnOffHandler.PROMPT_MODE_MATCH_AUTO_ADD: 
+									nextState = StateMachine.SCAN_MATCH_STATE;
 									break;
 							}
-							oScanOp = new int[]{ApplicationData.SCAN_OPERATION_DELIVERY, scanFlag};
+							oScanOp = new int[]{ScanOnOffHandler.MODE_SCAN_OFF, scanFlag};
 							app.transitionState(nextState, oScanOp);
 						};
 						appData.checkProximity(3, selectedStop, nextListener, null);
@@ -1628,7 +1628,7 @@ namespace com.almevan.mobile.data
 				StopItem selectedStop = appData.getSelectedStop();
 				if (appData.checkArriveLocation(selectedStop, MENUITEM_SCAN_OFF_ADD))
 				{
-					if (ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryAfterPickupFirst) > 0 && !selectedStop.isPickupCompleted(app))
+					if (ParameterSet.getInt(ParameterSet.RequirePickupComplete) > 0 && !selectedStop.isPickupCompleted(app))
 					{
 						System.String errMsg = "The corresponding pickup stop has not been completed yet.  You cannot do Scan Off Add until you complete the pickup.";
 						app.showOkDialog(46, "Pickup not done", errMsg);
@@ -1637,8 +1637,8 @@ namespace com.almevan.mobile.data
 					{
 						ButtonListener nextListener = delegate(System.Object data)
 						{
-							int[] oScanOp = new int[]{ApplicationData.SCAN_OPERATION_DELIVERY, ApplicationData.PAGEFLAGS_DELIVERY_SCAN_OFF_ADD};
-							app.transitionState(StateFactory.SCAN_CLOSE_BAGS_MODE_STATE, oScanOp);
+							int[] oScanOp = new int[]{ScanOnOffHandler.MODE_SCAN_OFF, ScanOnOffHandler.PROMPT_MODE_ADD};
+							app.transitionState(StateMachine.ADD_PIECE_STATE, oScanOp);
 						};
 						appData.checkProximity(3, selectedStop, nextListener, null);
 					}
@@ -1662,20 +1662,20 @@ namespace com.almevan.mobile.data
 			}
 			else if (oMenuItem == MENUITEM_PIECES)
 			{
-				System.Object scanListType = new com.almevan.compatibility.java.Integer(ApplicationData.SCAN_PIECES_MODE_ALL);
-				app.transitionState(StateFactory.SCAN_PIECES_MODE_STATE, scanListType);
+				System.Object scanListType = new com.almevan.compatibility.java.Integer(PieceListHandler.FILTER_ALL);
+				app.transitionState(StateMachine.LIST_PIECES_STATE, scanListType);
 			}
 			else if (oMenuItem == MENUITEM_PIECES_MISSING)
 			{
-				System.Object scanListType = new com.almevan.compatibility.java.Integer(ApplicationData.SCAN_PIECES_MODE_NOT_PROCESSED);
-				app.transitionState(StateFactory.SCAN_PIECES_MODE_STATE, scanListType);
+				System.Object scanListType = new com.almevan.compatibility.java.Integer(PieceListHandler.FILTER_NOT_COMPLETED);
+				app.transitionState(StateMachine.LIST_PIECES_STATE, scanListType);
 			}
 			else if (menuItem == MENUITEM_AD_HOC_PICKUP)
 			{
 				StopItem selectedStop = appData.getSelectedStop();
 				if (selectedStop == null || appData.checkArriveLocation(selectedStop, MENUITEM_AD_HOC_PICKUP))
 				{
-					app.transitionState(StateFactory.CREATE_ADHOC_PICKUP_EVENTS_STATE);
+					app.transitionState(StateMachine.AD_HOC_PICKUP_STATE);
 				}
 			}
 			else if (menuItem == MENUITEM_AD_HOC_DELIVERY)
@@ -1683,7 +1683,7 @@ namespace com.almevan.mobile.data
 				StopItem selectedStop = appData.getSelectedStop();
 				if (selectedStop == null || appData.checkArriveLocation(selectedStop, MENUITEM_AD_HOC_DELIVERY))
 				{
-					app.transitionState(StateFactory.CREATE_ADHOC_DELIVERY_EVENTS_STATE);
+					app.transitionState(StateMachine.AD_HOC_DELIVERY_STATE);
 				}
 			}
 			else if (menuItem == MENUITEM_AD_HOC_SUBMENU)
@@ -1691,7 +1691,7 @@ namespace com.almevan.mobile.data
 				StopItem selectedStop = appData.getSelectedStop();
 				if (selectedStop == null || appData.checkArriveLocation(selectedStop, MENUITEM_AD_HOC_SUBMENU))
 				{
-					app.transitionState(StateFactory.CREATE_ADHOC_PICKUP_DELIVERY_EVENT_STATE);
+					app.transitionState(StateMachine.AD_HOC_MENU_STATE);
 				}
 			}
 			else if (oMenuItem == MENUITEM_NEXT_STOP)
@@ -1701,16 +1701,16 @@ namespace com.almevan.mobile.data
 			}
 			else if (oMenuItem == MENUITEM_MESSAGES)
 			{
-				app.transitionState(StateFactory.VIEW_MESSAGES_STATE);
+				app.transitionState(StateMachine.LIST_MESSAGES_STATE);
 			}
 			else if (menuItem == MENUITEM_ARRIVE_LOCATION)
 			{
-				app.transitionState(StateFactory.INPUT_BARCODE_STATE);
+				app.transitionState(StateMachine.ARRIVE_LOCATION_STATE);
 			}
 			else if (menuItem == MENUITEM_ARRIVED_AT_STOP)
             {
 				StopItem selectedStop = appData.getSelectedStop();
-                if (ParameterSet.getInt(ParameterSet.CONFIG_SetDeliveryAfterPickupFirst) == 2 && selectedStop != null && !selectedStop.isPickupCompleted(app))
+                if (ParameterSet.getInt(ParameterSet.RequirePickupComplete) == 2 && selectedStop != null && !selectedStop.isPickupCompleted(app))
                 {
                     System.String errMsg = "The corresponding pickup stop has not been completed yet.  You cannot arrive at this stop until you complete the pickup stop.";
 					app.showOkDialog(46, "Pickup not done", errMsg);
@@ -1727,7 +1727,7 @@ namespace com.almevan.mobile.data
 			}
 			else if (menuItem == MENUITEM_SELF_ASSIGN)
 			{
-				app.transitionState(StateFactory.SELF_ASSIGN_PACKAGES_EVENTS_STATE);
+				app.transitionState(StateMachine.SELF_ASSIGN_STATE);
 			}
 			else if (menuItem == MENUITEM_QDISPATCH)
 			{
@@ -1736,12 +1736,12 @@ namespace com.almevan.mobile.data
 			{
 				if (appData.checkArriveLocation(appData.getSelectedStop(), MENUITEM_ADD_STOPS))
 				{
-					app.transitionState(StateFactory.ADHOC_EVENT_TYPE_STATE);
+					app.transitionState(StateMachine.ADD_STOPS_STATE);
 				}
 			}
 			else if (menuItem == MENUITEM_CLOSE_MANIFEST)
 			{
-				app.transitionState(StateFactory.CLOSE_MANIFEST_WARNING_STATE);
+				app.transitionState(StateMachine.CLOSE_MANIFEST_STATE);
 			}
 			else if (menuItem == MENUITEM_READY_TO_LEAVE)
 			{
@@ -1751,14 +1751,14 @@ namespace com.almevan.mobile.data
 					{
 						ButtonListener yesButtonListener = delegate(System.Object data)
 						{
-							app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000003));
+							app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000003));
 						};
-						ButtonListener noButtonListener = app.getPlatform() == StateMachine.MOBILE_WIN32 ? transitionToMenuState : null;
-						app.showDialog(StateFactory.QUESTION_STATE, null, "Alert Dispatch?", new ButtonSpec.Yes(yesButtonListener), new ButtonSpec.No(noButtonListener));
+						ButtonListener noButtonListener = app.getPlatform() == ApplicationData.WIN32 ? transitionToMenuState : null;
+						app.showDialog(ApplicationData.DIALOG_READY_TO_LEAVE, null, "Alert Dispatch?", new ButtonSpec.Yes(yesButtonListener), new ButtonSpec.No(noButtonListener));
 					}
 					else
 					{
-						app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000003));
+						app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000003));
 					}
 				}
 			}
@@ -1772,7 +1772,7 @@ namespace com.almevan.mobile.data
 						{
 							processRejectJob();
 						};
-						ButtonListener noButtonListener = app.getPlatform() == StateMachine.MOBILE_WIN32 ? transitionToMenuState : null;
+						ButtonListener noButtonListener = app.getPlatform() == ApplicationData.WIN32 ? transitionToMenuState : null;
 						app.showDialog(6, null, "Reject Job?", new ButtonSpec.Yes(yesButtonListener), new ButtonSpec.No(noButtonListener));
 					}
 					else
@@ -1785,29 +1785,29 @@ namespace com.almevan.mobile.data
 			{
 				if (!appData.bManifestOptimizationPending)
 				{
-					app.transitionState(StateFactory.ALERT_STATE, new com.almevan.compatibility.java.Integer(1000009));
+					app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000009));
 				}
 			}
 			else if (oMenuItem == MENUITEM_GPS)
 			{
-				app.transitionState(StateFactory.GPS_SETTINGS_STATE);
+				app.transitionState(StateMachine.GPS_INFO_STATE);
 			}
 			else if (menuItem == MENUITEM_SETTINGS)
 			{
-				app.transitionState(StateFactory.SETTINGS_BEFORE_LOGIN_STATE);
+				app.transitionState(StateMachine.SETTINGS_STATE);
 			}
 			else if (menuItem == MENUITEM_ABOUT)
 			{
-				app.transitionState(StateFactory.ABOUT_STATE);
+				app.transitionState(StateMachine.ABOUT_STATE);
 			}
 			else if (menuItem == MENUITEM_HELP)
 			{
 				System.String msg = "For all support and training issues, please contact the courier company you are working for.  If they cannot resolve the problem for you, they will escalate it to the app developers.";
-				app.showOkDialog(StateFactory.HELP_STATE, null, msg);
+				app.showOkDialog(ApplicationData.DIALOG_HELP, null, msg);
 			}
 			else if (menuItem == MENUITEM_ENABLE_BARCODE)
 			{
-				if (app.getPlatform() == StateMachine.MOBILE_WIN32)
+				if (app.getPlatform() == ApplicationData.WIN32)
 				{
 					try
 					{
@@ -1821,7 +1821,7 @@ namespace com.almevan.mobile.data
 			}
 			else if (menuItem == MENUITEM_DISABLE_BARCODE)
 			{
-				if (app.getPlatform() == StateMachine.MOBILE_WIN32)
+				if (app.getPlatform() == ApplicationData.WIN32)
 				{
 					try
 					{

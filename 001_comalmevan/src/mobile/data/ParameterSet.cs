@@ -190,9 +190,65 @@ namespace com.almevan.mobile.data
         public const int CreateEventMatchRegExp = 169;
         public const int NatsEndpoint = 170;
         public const int MenuOptimizeManifest = 171;
+        // Keys no parameter set from the server carries yet, so they read the default "0": Quit
+        // on Win32, the supplemental forms download after login, sending form info on demand,
+        // and taking the server time only while the clock flag is armed.
+        public const int CONFIG_AllowWin32Quit = 172;
+        public const int SUPPLEMENTAL_FORMS_ENABLED = 173;
+        public const int SEND_SUPFORM_INFO_ON_DEMAND = 174;
+        public const int PARAM_UPDATE_CLOCK = 175;
 
         // There's no real x-platform way to get this at runtime from the WM impl
-        private const int numValidKeys = 172;
+        private const int numValidKeys = 176;
+
+        // Values of StopView: the stop list formats StopListHandlerBase builds (FORMAT_0 to
+        // FORMAT_7), named after their columns.
+        public const int SLF_ST_SVC_DATE_TIME_ADDR = 0;
+        public const int SLF_TIME_DESC_ADDR_ROOM_DATE = 1;
+        public const int SLF_SVC_DATE_TIME_ROOM_ADDR = 2;
+        public const int SLF_SEQ_ST_DATE_TIME_SVC_NAME_ADDR = 3;
+        public const int SLF_SEQ_ST_DATE_TIME_SVC_NAME_ADDR_ROOM_CITY = 4;
+        public const int SLF_SEQ_ST_TIME_ADDR_ROOM_CITY_ZONE = 5;
+        public const int SLF_SEQ_ST_TIME_ADDR_ROOM = 6;
+        public const int SLF_SEQ_JOBID_ST_DATE_TIME_SVC_NAME_ADDR_ROOM = 7;
+
+        // Values of MenuScanOn and MenuScanOff: when a stop offers its pickup or delivery scan.
+        public const int PARAMETER_PICKUP_STOP_SCAN_ALWAYS = 0;
+        public const int PARAMETER_PICKUP_STOP_SCAN_NEVER = 1;
+        public const int PARAMETER_PICKUP_STOP_SCAN_ON_PICKUP_PIECES = 2;
+        public const int PARAMETER_PICKUP_STOP_SCAN_ON_PICKUP_STOP = 3;
+        public const int PARAMETER_DELIVERY_STOP_SCAN_ALWAYS = 0;
+        public const int PARAMETER_DELIVERY_STOP_SCAN_NEVER = 1;
+        public const int PARAMETER_DELIVERY_STOP_SCAN_ON_DELIVERY_PIECES = 2;
+        public const int PARAMETER_DELIVERY_STOP_SCAN_ON_DELIVERY_STOP = 3;
+
+        // Values of ScanOnPromptMode and ScanOffPromptMode (whose "-1" means the scan-on value);
+        // 0 offers no scan at all.
+        public const int PARAMETER_SET_PICKUP_SCAN_ON_SCAN_MATCH = 1;
+        public const int PARAMETER_SET_PICKUP_SCAN_ON_CREATE_IF_NOT_ON = 2;
+        public const int PARAMETER_SET_PICKUP_SCAN_ON_CREATE_ALWAYS = 3;
+        public const int PARAMETER_SET_PICKUP_SCAN_ON_SUBSTITUTE_IF_NOT_ON = 4;
+        public const int PARAMETER_SET_PICKUP_SCAN_ON_CREATE_ALWAYS_PLUS_SEPARATE_SCAN = 5;
+        public const int PARAMETER_SET_PICKUP_SCAN_ON_NAME_MATCH_PLUS_CONFIRM_1 = 6;
+        public const int PARAMETER_SET_DELIVERY_SCAN_ON_SCAN_MATCH = 1;
+        public const int PARAMETER_SET_DELIVERY_SCAN_ON_CREATE_IF_NOT_ON = 2;
+        public const int PARAMETER_SET_DELIVERY_SCAN_ON_CREATE_ALWAYS = 3;
+        public const int PARAMETER_SET_DELIVERY_SCAN_ON_SUBSTITUTE_IF_NOT_ON = 4;
+        public const int PARAMETER_SET_DELIVERY_SCAN_ON_CREATE_ALWAYS_PLUS_SEPARATE_SCAN = 5;
+        public const int PARAMETER_SET_DELIVERY_SCAN_ON_NAME_MATCH_PLUS_CONFIRM_1 = 6;
+
+        // Values of NewVersion.
+        public const int PARAMETER_NEW_VERSION_AVAILABLE_ONDEMAND = 1;
+        public const int PARAMETER_NEW_VERSION_AVAILABLE_AUTO_RELOAD = 2;
+
+        // Values of DetectFakeGPS: any value above 0 refuses fake locations, and these two also
+        // require GPS to be on.
+        public const int PARAMETER_FORCE_LOCATIONS_ON_DRIVER_PROMPT = 1;
+        public const int PARAMETER_FORCE_LOCATIONS_ON_ALERT = 2;
+
+        // Values of CreateEventJobsDefault: whether "All Jobs" is preselected.
+        public const int ALL_JOBS_PRELOAD_NO = 0;
+        public const int ALL_JOBS_PRELOAD_YES = 1;
 
 
         public static IApplication app;
@@ -376,7 +432,7 @@ namespace com.almevan.mobile.data
                                 }
                                 break;
                             case OnDemandJobs:
-                                if (app.getPlatform() == Platform.J2ME)
+                                if (app.getPlatform() == ApplicationData.MIDP)
                                 {
                                     values[i] = "0";
                                 }
@@ -461,22 +517,22 @@ namespace com.almevan.mobile.data
                             case StopResequence:
                                 switch (app.getPlatform())
                                 {
-                                    case Platform.WIN32:
-                                    case Platform.CE:
+                                    case ApplicationData.WIN32:
+                                    case ApplicationData.WINDOWS_MOBILE:
                                         if (ps != null) { values[i] = ps.getValue(keys[i]); }
                                         break;
-                                    case Platform.J2ME:
+                                    case ApplicationData.MIDP:
                                     default:
                                         values[i] = "0";
                                         break;
                                 }
                                 break;
                             case UseHTTPS:
-                                if (app.getPlatform() == Platform.CE && (app.getDevice().getOSMajorVersion() >= 9))
+                                if (app.getPlatform() == ApplicationData.WINDOWS_MOBILE && (app.getDevice().getOSMajorVersion() >= 9))
                                 {
                                     values[i] = "1";
                                 }
-                                else if (app.getPlatform() == Platform.WIN32 && (app.getDevice().getOSMajorVersion() >= 28))
+                                else if (app.getPlatform() == ApplicationData.WIN32 && (app.getDevice().getOSMajorVersion() >= 28))
                                 {
                                     values[i] = "1";
                                 }
@@ -491,8 +547,8 @@ namespace com.almevan.mobile.data
                             case PushMessaging:
                                 switch (app.getPlatform())
                                 {
-                                    case Platform.WIN32:
-                                    case Platform.CE:
+                                    case ApplicationData.WIN32:
+                                    case ApplicationData.WINDOWS_MOBILE:
                                         if (ps != null) { values[i] = ps.getValue(keys[i]); }
                                         try
                                         {
@@ -513,7 +569,7 @@ namespace com.almevan.mobile.data
                                             ExceptionExtensions.printStackTrace(ex);
                                         }
                                         break;
-                                    case Platform.J2ME:
+                                    case ApplicationData.MIDP:
                                     default:
                                         values[i] = "0";
                                         break;

@@ -55,7 +55,7 @@ namespace com.almevan.mobile.data
 						else
 						{
 							// bad badge
-							app.getDevice().playSound(null, Types.SOUND_ERROR);
+							app.getDevice().playSound(null, ApplicationData.ALERT_ERROR);
 						}
 					}
 					catch (Exception ex)
@@ -63,13 +63,13 @@ namespace com.almevan.mobile.data
 						ex.printStackTrace();
 
 						// ignore, bad data
-						app.getDevice().playSound(null, Types.SOUND_CONFIRM);
+						app.getDevice().playSound(null, ApplicationData.ALERT_CONFIRMATION);
 					}
 				}
 			};
 			
 			String message = "Contact the courier company you are working for to get an override code, and enter it here";
-			app.showDialog(Types.DIALOG_NUM_INPUT, "Enter Override Code", message, new ButtonSpec.Ok(onDialogOverrideCodeEntered), new ButtonSpec.Cancel(), "");
+			app.showDialog(ApplicationData.DIALOG_EDIT, "Enter Override Code", message, new ButtonSpec.Ok(onDialogOverrideCodeEntered), new ButtonSpec.Cancel(), "");
 		}
 
 		private void badgeOK()
@@ -85,12 +85,12 @@ namespace com.almevan.mobile.data
 
 			if (ParameterSet.getInt(Parameter.STARTUP_SCREEN) == 1)
 			{
-				app.transitionState(Types.STATE_LOAD_OR_REFRESH_DATA, new Integer(Types.SYNC_MODE_NOSEND));
+				app.transitionState(StateMachine.HTTP_STATE, new Integer(StateMachine.LIST_STOPS_STATE));	// gets the stops, sends nothing
 			}
 			else
 			{
 				// back to previous screen
-				app.transitionState(Types.STATE_MENU);
+				app.transitionState(StateMachine.MENU_STATE);
 			}
 		}
 
@@ -102,7 +102,7 @@ namespace com.almevan.mobile.data
 				if (EcUtil.isNullEmpty(savedUserGUID))
 				{
 					// new user
-					app.transitionState(Types.STATE_LOAD_OR_REFRESH_DATA, new Integer(1000008));
+					app.transitionState(StateMachine.HTTP_STATE, new Integer(1000008));
 				}
 				else
 				{
@@ -113,15 +113,15 @@ namespace com.almevan.mobile.data
 			else
 			{
 				String info = "Incorrect badge for user \"" + appData.DriverCode + "\".\n\n" + "Please scan the badge for user \"" + appData.DriverCode + "\" or log in as a different user.";
-				app.getDevice().playSound(null, Types.SOUND_ERROR);
-				app.showOkDialog(Types.DIALOG_OK, null, info);
+				app.getDevice().playSound(null, ApplicationData.ALERT_ERROR);
+				app.showOkDialog(ApplicationData.DIALOG_LOGIN_INVALID, null, info);
 			}
 		}
 
 		virtual public void onBackPressed()
 		{
 			// create account
-			app.transitionState(Types.STATE_LOAD_OR_REFRESH_DATA, new Integer(1000008));
+			app.transitionState(StateMachine.HTTP_STATE, new Integer(1000008));
 		}
 
 	}

@@ -15,9 +15,9 @@ namespace com.almevan.mobile.data
 
         public override bool showContainer()
         {
-            // Containers need both the combo control and the SHOW_CONTAINERS_IN_SELFASSIGN setting
+            // Containers need both the combo control and the SelfAssignSetContainerRef setting
             // above zero.
-            return (cbContainer != null && ParameterSet.getInt(ParameterSet.SHOW_CONTAINERS_IN_SELFASSIGN) > 0);
+            return (cbContainer != null && ParameterSet.getInt(ParameterSet.SelfAssignSetContainerRef) > 0);
         }
 
         public override void loadContainer()
@@ -83,7 +83,7 @@ namespace com.almevan.mobile.data
 
         public override bool setDefaultEvent()
         {
-            return setDefaultEvent(ParameterSet.get(ParameterSet.SELF_ASSIGN_DEFAULT_EVENT));
+            return setDefaultEvent(ParameterSet.get(ParameterSet.SelfAssignEvent));
         }
 
         public override bool onReadBarcode(string barcodeData)
@@ -114,8 +114,8 @@ namespace com.almevan.mobile.data
             {
                 result = addEvent(bFromScanner);
 
-                // Positive SELF_ASSIGN_BEHAVIOR resets location and event type after each event.
-                if (ParameterSet.getInt(ParameterSet.SELF_ASSIGN_BEHAVIOR) > 0)
+                // Positive SelfAssignReset resets location and event type after each event.
+                if (ParameterSet.getInt(ParameterSet.SelfAssignReset) > 0)
                 {
                     if (cbLocation != null && cbLocation.size() > 0)
                     {
@@ -133,7 +133,7 @@ namespace com.almevan.mobile.data
             }
             else  //if not match
             {
-                app.getDevice().playSound((string)appData.hNvConfig.get("MobileNvcfgSoundBarcodeScannerError") , EcDevice.SOUND_RESPONSETONE_INVALID);
+                app.getDevice().playSound((string)appData.hNvConfig.get("MobileNvcfgSoundBarcodeScannerError") , ApplicationData.ALERT_ERROR);
                 tfReference.setText("");
                 tfReference.requestFocus();
             }

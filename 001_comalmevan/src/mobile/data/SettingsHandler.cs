@@ -159,7 +159,7 @@ namespace com.almevan.mobile.data
 				case 3:
 					ret = SettingsHandler.MENU_DETAILS;
 					break;
-				case Types.PLATFORM_PPC:
+				case ApplicationData.WINDOWS_MOBILE:
 				default:
 					ret = SettingsHandler.MENU_TERSE;
 					break;
@@ -218,7 +218,7 @@ namespace com.almevan.mobile.data
 			appData.saveUserPrefs();
 
 			// back to menu
-			app.transitionState(Types.STATE_MENU);
+			app.transitionState(StateMachine.MENU_STATE);
 		}
 
 		public void cancelButtonPressed()
@@ -227,7 +227,7 @@ namespace com.almevan.mobile.data
 			app.getData().UserPrefScannerApp = (EcUtil.isNullEmpty(originalScanApp)?getDefaultScanApp():originalScanApp);
 
 			// back to menu
-			app.transitionState(Types.STATE_MENU);
+			app.transitionState(StateMachine.MENU_STATE);
 		}
 
 	}

@@ -22,6 +22,12 @@ namespace com.almevan.mobile.data
 
         protected Vector vOrderDocs;
 
+        /// <summary>
+        /// A stand-in for signatureData when no signature was drawn; it is never loaded into the
+        /// pad.
+        /// </summary>
+        public const string FAKE_SIGNATURE_GRAPHIC = "FAKE_SIGNATURE_GRAPHIC";
+
         public string signatureData = "";
 
         public SignatureCaptureHandler(IApplication app) : base(app)
@@ -301,7 +307,7 @@ namespace com.almevan.mobile.data
         public virtual string getOrderIDs()
         {
             string orderIds = "";
-            Hashtable orderIdMap = new Hashtable();
+            com.almevan.compatibility.java.Hashtable orderIdMap = new com.almevan.compatibility.java.Hashtable();
             ApplicationData.JobStopEnumerator e = appData.getJobStopsToSetCompleted();
             while (e.hasMoreElements())
             {
@@ -361,7 +367,7 @@ namespace com.almevan.mobile.data
                 var data = app.getData();
                 // The prefixes keep an order number and an order id with the same text from
                 // colliding in one table.
-                var uniqueKeys = new Hashtable();
+                var uniqueKeys = new com.almevan.compatibility.java.Hashtable();
                 ApplicationData.JobStopEnumerator stops = data.getJobStopsToSetCompleted();
                 while (stops.hasMoreElements())
                 {

@@ -64,13 +64,13 @@ namespace com.almevan.mobile.data
         bool b = false;
         // A stroke starts only when no stroke is already being collected and the point lies
         // strictly inside the pad. A touch on the edge or at zero is ignored.
-        if (!this.bCollectPoints && (float)0 < pt.X && pt.X < RectangeFExtensions.width(sigPadSize) && (float)0 < pt.Y && pt.Y < RectangeFExtensions.height(sigPadSize)) {
+        if (!this.bCollectPoints && (float)0 < pt.X && pt.X < sigPadSize.Width && (float)0 < pt.Y && pt.Y < sigPadSize.Height) {
         this.bCollectPoints = true;
         this.bPenDown = true;
         ListExtensions.clear(this.points);
         // The header point stores the pad size, so later scaling can divide by element 0's X.
         // Without it the first pen point would be read as the pad width.
-        ListExtensions.add(this.points, new SignatureData.PointF(RectangeFExtensions.width(sigPadSize), RectangeFExtensions.height(sigPadSize)));
+        ListExtensions.add(this.points, new SignatureData.PointF(sigPadSize.Width, sigPadSize.Height));
         ListExtensions.add(this.points, pt);
         b = true;
         }
@@ -86,7 +86,7 @@ namespace com.almevan.mobile.data
         bool b = false;
         // Points outside the pad are dropped, but the stroke stays open, so the next inside point
         // joins straight to the last kept one.
-        if (this.bCollectPoints && (float)0 < pt.X && pt.X < RectangeFExtensions.width(sigPadSize) && (float)0 < pt.Y && pt.Y < RectangeFExtensions.height(sigPadSize)) {
+        if (this.bCollectPoints && (float)0 < pt.X && pt.X < sigPadSize.Width && (float)0 < pt.Y && pt.Y < sigPadSize.Height) {
         ListExtensions.add(this.points, pt);
         int @int = ListExtensions.size(this.points);
         // A line segment needs two real points after the header, so drawing starts from the third

@@ -1,4 +1,3 @@
-using Symbol.Barcode;
 
 using com.almevan.compatibility.java;
 

@@ -2,7 +2,6 @@
  using System.Text;
  using com.almevan.mobile.ui;
  using com.almevan.compatibility.java;
- using Symbol.Barcode;
 
  namespace com.almevan.mobile.data
  {
@@ -107,7 +106,7 @@
                                 {
                                     switch (element.formElementEditType)
                                     {
-                                        case SupplementalFormElement.TYPE_DATE:
+                                        case SupplementalFormElement.EDIT_TYPE_DATE:
                                             // StartsWith accepts both the singular and plural
                                             // forms that the unit regex allows, for example "year"
                                             // and "years".
@@ -123,7 +122,7 @@
                                                 ret.message = "WARNING: Invalid CheckUnit specification \"" + element.formElementCheckUnit + "\" for element: " + element.parseLabel();
                                             }
                                             break;
-                                        case SupplementalFormElement.TYPE_MEASURE:
+                                        case SupplementalFormElement.EDIT_TYPE_TEXT:
                                             // "decimal" and "number" both mean DECIMAL. Equals is
                                             // used here because these units have no plural form in
                                             // the unit regex.
@@ -140,11 +139,11 @@
                                             }
                                             break;
                                         default:
-                                            // Element types at or above TYPE_TEXT only support the
+                                            // Element types at or above EDIT_TYPE_TEXT only support the
                                             // regex unit. Any other unit leaves checkUnit at 0
                                             // without a warning, and the value checks then do
                                             // nothing.
-                                            if (element.formElementEditType >= SupplementalFormElement.TYPE_TEXT)
+                                            if (element.formElementEditType >= SupplementalFormElement.EDIT_TYPE_TEXT)
                                             {
                                                 if (matchText.StartsWith("regex"))
                                                     ret.checkUnit = REG_EXP;
@@ -342,7 +341,7 @@
                 // from the job stops it affects.
                 switch (triggerType) // some trigger types are special in that there are no focused job stops
                 {
-                    case SupplementalFormElement.TRIGGER_LOGIN:
+                    case SupplementalForm.TRIGGER_LOGIN:
                         vRet = new Vector();
                         if (LoginHandler.vSupForms != null)
                         {
@@ -353,14 +352,14 @@
                             }
                         }
                         break;
-                    case SupplementalFormElement.TRIGGER_TASK_COMPLETION:
-                    case SupplementalFormElement.TRIGGER_WORKFLOW_COMPLETION:
+                    case SupplementalForm.TRIGGER_STOP_COMPLETE:
+                    case SupplementalForm.TRIGGER_SIGNATURE:
                         jobStopEnum = appData.getJobStopsToSetCompleted();
                         break;
-                    case SupplementalFormElement.TRIGGER_PHOTO:
+                    case SupplementalForm.TRIGGER_ARRIVE_LOCATION:
                         jobStopEnum = appData.getJobStopsAtStop();
                         break;
-                    case SupplementalFormElement.TRIGGER_EVENT:
+                    case SupplementalForm.TRIGGER_CREATE_EVENT:
                         if (appData.isStopSelected())
                         {
                             // When a stop is selected, eventTypeID is not used here. It is only
@@ -409,11 +408,8 @@
                             }
                             else
                             {
-                                // Index 0 of each later list is skipped, as it does not hold a
-                                // form ID.
-                                for (int i = 1; i < vIDs.size(); i++)
+                                for (int i = 0; i < vIDs.size(); i++)
                                 {
-                                    // vIDs.elementAt(0) is sup form type and should be skipped
                                     if (!vRet.contains(vIDs.elementAt(i)))
                                         vRet.addElement(vIDs.elementAt(i));
                                 }
@@ -472,7 +468,7 @@
                 // does not count as logged in until the forms pass. nextForm restores the GUID
                 // from savedUserGUID, which is static so that it survives the new handler created
                 // for each later form.
-                if (triggerType == SupplementalFormElement.TRIGGER_LOGIN && !EcUtil.isNullEmpty(appData.UserGUID))
+                if (triggerType == SupplementalForm.TRIGGER_LOGIN && !EcUtil.isNullEmpty(appData.UserGUID))
                 {
                     savedUserGUID = appData.UserGUID;
                     appData.UserGUID = "";
@@ -491,6 +487,12 @@
             }
 
 	  // In/Out
+
+		/// <summary>
+		/// State output for the update (HttpUI) after the login forms: the form answers are sent
+		/// on demand.
+		/// </summary>
+		public const int STATE_OUTPUT_SEND_SUP_FORM_INFO = StateMachine.SUPPLEMENTAL_FORM_STATE;
 
 		public int triggerType = -1;
 		public int formIndex = -1;
@@ -517,9 +519,9 @@
                 {
                     cb.deleteAll();
                     cb.append("    -- Please Select --");
-                    // Choices are only added for element types above TYPE_TEXT. Other types get
+                    // Choices are only added for element types above EDIT_TYPE_TEXT. Other types get
                     // just the placeholder.
-                    if (element != null && element.formElementEditType > SupplementalFormElement.TYPE_TEXT && element.aFormElementValues != null)
+                    if (element != null && element.formElementEditType > SupplementalFormElement.EDIT_TYPE_TEXT && element.aFormElementValues != null)
                     {
                         for (int i = 0, ilen = EcUtil.arrayLength(element.aFormElementValues); i < ilen; i++)
                         {
@@ -882,16 +884,16 @@
                         string inputString = getElementValue(elementWrapper);
                         switch (element.formElementEditType)
                         {
-                            case SupplementalFormElement.TYPE_PHOTO:
+                            case SupplementalFormElement.EDIT_TYPE_PHOTO:
                                 break; // not for input, so skip to next
-                            case SupplementalFormElement.TYPE_MEASURE:
+                            case SupplementalFormElement.EDIT_TYPE_TEXT:
                                 if (EcUtil.isNullEmpty(inputString))
                                     item = new CheckResult(element, CheckResult.FAIL, "Please enter a value for: \n" + element.parseLabel());
                                 else
                                     item = checkText(element, inputString);
                                 break;
 
-                            case SupplementalFormElement.TYPE_DATE:
+                            case SupplementalFormElement.EDIT_TYPE_DATE:
                                 // This is the placeholder text that the date control shows before
                                 // a date is picked.
                                 if ("-- Set Date --".Equals(inputString))
@@ -915,7 +917,7 @@
                                 }
                                 break;
 
-                            case SupplementalFormElement.TYPE_SIGNATURE:
+                            case SupplementalFormElement.EDIT_TYPE_SIGNATURE:
                                 if (EcUtil.isNullEmpty(inputString))
                                     item = new CheckResult(element, CheckResult.FAIL, "Please enter a signature");
                                 else
@@ -925,9 +927,9 @@
                             default:
                                 item = new CheckResult(element, inputString);
 
-                                // Types at or above TYPE_TEXT are choice lists. Lower types only
+                                // Types at or above EDIT_TYPE_TEXT are choice lists. Lower types only
                                 // have to be non-empty.
-                                if (element.formElementEditType >= SupplementalFormElement.TYPE_TEXT)
+                                if (element.formElementEditType >= SupplementalFormElement.EDIT_TYPE_TEXT)
                                 {
                                     item = checkChoicebox(element, inputString);
                                 }
@@ -1037,7 +1039,7 @@
                     {
                         msgStr = msgStr.Substring(0, msgStr.Length - 1);
                     }
-                    int handle = ApplicationData.DIALOG_GENERIC_MESSAGE;
+                    int handle = ApplicationData.DIALOG_INPUT_REQUIRED;
                     app.showDialog(handle, title, msgStr, new ButtonSpec.Ok(result, listener), null, result);
                 }
             }
@@ -1123,14 +1125,14 @@
 
                 switch (triggerType)
                 {
-                    case SupplementalFormElement.TRIGGER_TASK_COMPLETION:
-                    case SupplementalFormElement.TRIGGER_WORKFLOW_COMPLETION:
+                    case SupplementalForm.TRIGGER_STOP_COMPLETE:
+                    case SupplementalForm.TRIGGER_SIGNATURE:
                         jsEnum = appData.getJobStopsToSetCompleted();
                         break;
-                    case SupplementalFormElement.TRIGGER_PHOTO:
+                    case SupplementalForm.TRIGGER_ARRIVE_LOCATION:
                         jsEnum = appData.getJobStopsAtStop();
                         break;
-                    case SupplementalFormElement.TRIGGER_EVENT:
+                    case SupplementalForm.TRIGGER_CREATE_EVENT:
                         if (appData.isStopSelected())
                         {
                             jsEnum = appData.getJobStopsAtStop();
@@ -1165,7 +1167,7 @@
                                     displayStr = displayStr + element.formElementName + ": " + sfeValue;
                                 }
 
-                                int photoCount = (element.formElementEditType == SupplementalFormElement.TYPE_PHOTO) ? getNumPhotos() : 0;
+                                int photoCount = (element.formElementEditType == SupplementalFormElement.EDIT_TYPE_PHOTO) ? getNumPhotos() : 0;
                                 SupplementalFormEventItem sfeItem = new SupplementalFormEventItem(triggerType, formID, element.formElementID, jsItem.JobStopID, displayStr, element.formElementName, photoCount);
 
                                 bEventCreated = true;
@@ -1217,23 +1219,23 @@
                 {
                     switch (triggerType)
                     {
-                        case SupplementalFormElement.TRIGGER_EVENT:
-                        case SupplementalFormElement.TRIGGER_PHOTO:
+                        case SupplementalForm.TRIGGER_CREATE_EVENT:
+                        case SupplementalForm.TRIGGER_ARRIVE_LOCATION:
                             // Only event and photo triggers commit their pending events here.
                             // Completion triggers leave them pending.
                             appData.commitPendingSupplementalForms();
                             break;
 
-                        case SupplementalFormElement.TRIGGER_TASK_COMPLETION:
+                        case SupplementalForm.TRIGGER_STOP_COMPLETE:
                             break;
 
-                        case SupplementalFormElement.TRIGGER_WORKFLOW_COMPLETION:
+                        case SupplementalForm.TRIGGER_SIGNATURE:
                             break;
                     }
 
                     // Photos are committed whenever any event was created, even if photoTempIDs is
                     // empty.
-                    commitPhotosToSend(SyncHandler.EVENT_SUPPLEMENTAL_FORM_PHOTO, photoTempIDs, true);
+                    commitPhotosToSend(PhotoInfo.SUPFORM_PHOTO, photoTempIDs, true);
 
                     if (shouldSendMessage)
                     {
@@ -1269,7 +1271,7 @@
 
                 switch (triggerType)
                 {
-                    case SupplementalFormElement.TRIGGER_LOGIN:
+                    case SupplementalForm.TRIGGER_LOGIN:
                         // If there are no check results, no answers are stored, and after the last
                         // form the login continues through LoginHandler without a sync.
                         if (vCheckResults != null && vCheckResults.size() > 0)
@@ -1304,13 +1306,13 @@
                 {
                     // there are more supplemental forms for this trigger to see
                     aFormIDs[1] = new Integer(formIndex + 1);
-                    app.transitionState(StateData.STATE_SUPPLEMENTAL_FORM, aFormIDs);
+                    app.transitionState(StateMachine.SUPPLEMENTAL_FORM_STATE, aFormIDs);
                 }
                 else
                 {
                     switch (triggerType)
                     {
-                        case SupplementalFormElement.TRIGGER_LOGIN:
+                        case SupplementalForm.TRIGGER_LOGIN:
                         {
                             // restore the user guid
                             if (EcUtil.isNullEmpty(appData.UserGUID) && !EcUtil.isNullEmpty(savedUserGUID))
@@ -1325,11 +1327,11 @@
                                     // The output is set before the sync is started, and the sync
                                     // state reads it.
                                     state.setStateOutput(new Integer(2)); // marking this stat as get business object after login
-                                    app.transitionState(StateData.STATE_SYNC, new Integer(SyncHandler.TYPE_SEND_RECEIVE));
+                                    app.transitionState(StateMachine.HTTP_STATE, new Integer(1000006));
                                 });
 
                                 string message = "You have not provided acceptable answers for this form, and you are not allowed to log in.";
-                                app.showOkDialog(ApplicationData.DIALOG_LOGIN_RESULT, null, message, listener);
+                                app.showOkDialog(ApplicationData.DIALOG_SUPFORM_FAIL, null, message, listener);
                             }
                             else
                             {
@@ -1345,10 +1347,10 @@
                                         // reader or a camera on the device.
                                         if ((device.hasBarcodeReader() || device.hasCamera()))
                                         {
-                                            state.setStateOutput(new Integer(StateData.STATE_OUTPUT_SEND_SUP_FORM_INFO));
+                                            state.setStateOutput(new Integer(STATE_OUTPUT_SEND_SUP_FORM_INFO));
                                         }
                                     }
-                                    app.transitionState(StateData.STATE_SYNC, new Integer(SyncHandler.TYPE_SEND_RECEIVE));
+                                    app.transitionState(StateMachine.HTTP_STATE, new Integer(1000006));
                                 }
                                 else
                                 {
@@ -1358,23 +1360,23 @@
                         }
                         break;
 
-                        case SupplementalFormElement.TRIGGER_TASK_COMPLETION:
+                        case SupplementalForm.TRIGGER_STOP_COMPLETE:
                             // this will cause the jobstops in the selected task to be set completed
-                            appData.processStopComplete(ApplicationData.COMPLETE_JOB_STOP_TASK);
+                            appData.processStopComplete(ApplicationData.STOP_COMPLETE_STEP_SET_COMPLETE);
                             break;
-                        case SupplementalFormElement.TRIGGER_WORKFLOW_COMPLETION:
+                        case SupplementalForm.TRIGGER_SIGNATURE:
                             app.transitionState(22);
                             break;
-                        case SupplementalFormElement.TRIGGER_PHOTO:
+                        case SupplementalForm.TRIGGER_ARRIVE_LOCATION:
                             // go back to the stop detail view
-                            app.transitionState(StateData.STATE_STOP_DETAIL);
+                            app.transitionState(StateMachine.STOP_DETAIL_STATE);
                             break;
-                        case SupplementalFormElement.TRIGGER_EVENT:
-                            // go back to the stop selection screen
-                            app.transitionState(StateData.STATE_PIECE_EVENT);
+                        case SupplementalForm.TRIGGER_CREATE_EVENT:
+                            // go back to the event screen
+                            app.transitionState(StateMachine.CREATE_EVENT_STATE);
                             break;
                         default:
-                            app.transitionState(StateData.STATE_WORKFLOW_MENU);
+                            app.transitionState(StateMachine.MENU_STATE);
                             break;
                     }
                 }

@@ -538,7 +538,7 @@ namespace com.almevan.mobile.dotNet
                         else if (item is Uri && "file".equals(UriExtensions.getScheme((Uri)item)))
                         {
                             Uri file = (Uri)item;
-                            IFile inFile = (IFile)Factory.getInstance(app.getPlatform(), Types.IFile_t, UriExtensions.getPath(file));
+                            IFile inFile = (IFile)Factory.getInstance(app.getPlatform(), Types.IFile_t, new String[] { UriExtensions.getPath(file) });
                             if (inFile.exists())
                             {
                                 Stream inFileStream = null;
@@ -572,7 +572,7 @@ namespace com.almevan.mobile.dotNet
                                         // nothing is read or sent.
                                         long requestedLength = (inFileStream is Base64InputStream) ? Base64Encoder.getMaxOutputSize(fileInfo.Length) : fileInfo.Length;
                                         // The buffer size cannot exceed Int32.MaxValue
-                                        buffer = new byte[Math.Min(requestedLength, 3072L)];
+                                        buffer = new byte[System.Math.Min(requestedLength, 3072L)];
                                     }
                                     if (buffer == null)
                                     {
@@ -705,7 +705,7 @@ namespace com.almevan.mobile.dotNet
                                 if (!bFromBase64 && bToBase64 == true)
                                 {
                                     inFileStream = new Base64InputStream(inFileStream, true);
-                                    byte[] buffer = new byte[Math.Min(com.almevan.mobile.data.Base64Encoder.getMaxOutputSize(fileInfo.Length), 3072L)];
+                                    byte[] buffer = new byte[System.Math.Min(com.almevan.mobile.data.Base64Encoder.getMaxOutputSize(fileInfo.Length), 3072L)];
                                     int bytesRead;
                                     while ((bytesRead = inFileStream.Read(buffer, 0, buffer.Length)) > 0)
                                     {

@@ -169,7 +169,7 @@ namespace com.almevan.mobile.windowsmobile
 						);
 						// A difference of 15 seconds or more between device and satellite time
 						// makes the next fix reset the clock.
-						if(Math.Abs(difference) >= 15) {	// device and GPS times differ by 15 seconds or more?
+						if(System.Math.Abs(difference) >= 15) {	// device and GPS times differ by 15 seconds or more?
 							this.bHaveSetClock = false;	// then set the clock next update
 						}
 					}

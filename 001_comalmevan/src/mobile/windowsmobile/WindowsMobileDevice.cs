@@ -264,7 +264,7 @@ public class WindowsMobileDevice : DotNetDevice
     public int getMinWidth()
     {
         // The shorter screen side, for example 240 on a 240x320 screen in either orientation.
-        return(Math.Min(getScreenWidth(), getScreenHeight()));
+        return(System.Math.Min(getScreenWidth(), getScreenHeight()));
     }
 
     protected virtual void getDeviceInfo()
@@ -423,7 +423,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
 
                             // The copy buffer holds at most 3 KB, and less for smaller files.
                             // Reading stops when Read returns 0.
-                            byte[] buffer = new byte[Math.Min((int)capturedPhotoFile.Length, 3 * 1024)];
+                            byte[] buffer = new byte[System.Math.Min((int)capturedPhotoFile.Length, 3 * 1024)];
                             int bytesRead = 0;
                             while ((bytesRead = inputStream.Read(buffer, 0, buffer.Length)) > 0)
                             {
@@ -477,7 +477,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
         float maxDimension = getMinWidth() / 2; //some reasonable size for our photos
         if (image != null)
         {
-            maxDimension = Math.Min(maxDimension, image.Size.Width);
+            maxDimension = System.Math.Min(maxDimension, image.Size.Width);
         }
         return (getPhotoSize(image, maxDimension));
     }
@@ -495,8 +495,8 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
             Boolean widthIsMax = ratio > 1;
             float width = widthIsMax ? maxDimension : maxDimension * ratio;
             float height = widthIsMax ? maxDimension / ratio : maxDimension;
-            rc.Width = (int)Math.Round(width);
-            rc.Height = (int)Math.Round(height);
+            rc.Width = (int)System.Math.Round(width);
+            rc.Height = (int)System.Math.Round(height);
         }
         return (rc);
     }
@@ -570,9 +570,9 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
     }
     public void setClockFromServerTime(String s, int threshold)
     {
-        // A non-positive PARAM_TIME_SOURCE ignores the server time entirely. An empty string is
+        // A non-positive SetClock ignores the server time entirely. An empty string is
         // also ignored.
-        if (ParameterSet.getInt(ParameterSet.PARAM_TIME_SOURCE) > 0)
+        if (ParameterSet.getInt(ParameterSet.SetClock) > 0)
         {
             if (s.Length > 0)
             {
@@ -612,7 +612,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
                         // alone.
                         long lngOffsetInSeconds = VisualBasic.DateAndTime.DateDiff(VisualBasic.DateInterval.Second, systemDateTime, currentDateTime, VisualBasic.FirstDayOfWeek.Sunday, VisualBasic.FirstWeekOfYear.Jan1);
                         //Only set the time if it is off by more than some defined threshold
-                        if (shouldSetClock && (Math.Abs(lngOffsetInSeconds) > threshold))  //threshold represents how long ago we sent the CMD_CLOCK request to the server, we don't want to change the clock if server's time which was sent to this phone is after this phone sends the request (because could have come from the server after the 'set' command was issued)
+                        if (shouldSetClock && (System.Math.Abs(lngOffsetInSeconds) > threshold))  //threshold represents how long ago we sent the CMD_CLOCK request to the server, we don't want to change the clock if server's time which was sent to this phone is after this phone sends the request (because could have come from the server after the 'set' command was issued)
                         {
                             // The flag is re-armed before setClock is called, because setClock
                             // consumes it with its own exchange. Without this store, setClock

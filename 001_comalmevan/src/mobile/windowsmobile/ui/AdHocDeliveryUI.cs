@@ -1,20 +1,13 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Symbol.Barcode;
 using Microsoft.WindowsMobile.Status;
 using Microsoft.WindowsMobile.Forms;
 using System.Globalization;
 using com.almevan.compatibility;
-using com.almevan.compatibility.android;
-using com.almevan.compatibility.android.view;
 using com.almevan.compatibility.java;
-using com.almevan.compatibility.java.awt;
-using com.almevan.compatibility.java.text;
-using com.almevan.compatibility.java.util;
 using com.almevan.mobile;
 using com.almevan.mobile.data;
-using com.almevan.mobile.iface;
 using com.almevan.mobile.ui;
 using com.almevan.mobile.windowsmobile;
 using com.almevan.mobile.windowsmobile.ui;
@@ -91,10 +84,10 @@ namespace com.almevan.mobile.windowsmobile.ui
          int platform = app.getPlatform();
 
          // 4. Bind incoming and outgoing data fields to data handler
-         dataHandler.tfPodName = (ITextField)com.almevan.mobile.ui.Factory.wrap(platform, typeof(ITextField), tfPodName);
+         dataHandler.tfPodName = (ITextField)com.almevan.mobile.Factory.wrap(platform, typeof(ITextField), tfPodName);
          // The handler reads the piece through this wrapper, so barcode input written through it
          // lands in tfDeliver.
-         dataHandler.tfPiece = (ITextField)com.almevan.mobile.ui.Factory.wrap(platform, typeof(ITextField), tfDeliver);
+         dataHandler.tfPiece = (ITextField)com.almevan.mobile.Factory.wrap(platform, typeof(ITextField), tfDeliver);
 
          // 5. Set listeners for various data fields, including button actions
          treatCarriageReturnAsScan(tfDeliver);

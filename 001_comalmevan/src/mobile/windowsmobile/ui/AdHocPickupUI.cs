@@ -142,11 +142,11 @@ namespace com.almevan.mobile.windowsmobile.ui
             this.setButtonText("Back", "Enter");
 
             int platform = this.app.getPlatform();
-            this.dataHandler.tfPiece = (ITextField) com.almevan.mobile.ui.Factory.wrap(platform, typeof(ITextField), this.tfPickup);
+            this.dataHandler.tfPiece = (ITextField) com.almevan.mobile.Factory.wrap(platform, typeof(ITextField), this.tfPickup);
             // Enter in the pickup field is handled as a scan, so typed numbers follow the same
             // path as scanned ones.
             this.treatCarriageReturnAsScan(this.tfPickup);
-            this.dataHandler.cbScanned = (IChoiceBox)com.almevan.mobile.ui.Factory.wrap(platform, typeof(IChoiceBox), this.LastNScanned);
+            this.dataHandler.cbScanned = (IChoiceBox)com.almevan.mobile.Factory.wrap(platform, typeof(IChoiceBox), this.LastNScanned);
 
             // When parameter 134 equals 2 the photo button is hidden and no click handler is
             // attached.

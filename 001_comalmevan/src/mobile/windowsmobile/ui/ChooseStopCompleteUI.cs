@@ -36,7 +36,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             object result = this.stateOutput;
             // In contract UI mode 2 with a config, the caller gets back the input it passed in
             // instead of the list result.
-            if (ParameterSet.getInt(ParameterSet.CC_CONTRACT_UI) == 2 && this.stateConfig != null)
+            if (ParameterSet.getInt(ParameterSet.ChooseComplete) == 2 && this.stateConfig != null)
             {
                 result = this.stateInput;
             }

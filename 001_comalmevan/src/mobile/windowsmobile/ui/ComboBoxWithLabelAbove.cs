@@ -1,10 +1,6 @@
 using System;
-using ecMobile.windowsmobile;
 using com.almevan.mobile.ui;
 using System.Windows.Forms;
-using com.almevan.mobile.dotNet.application;
-using com.almevan.mobile.dotNet.device;
-using com.almevan.mobile.ui.windowsmobile;
 using System.Drawing;
 using com.almevan.compatibility.java;
 

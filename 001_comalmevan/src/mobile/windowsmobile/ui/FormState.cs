@@ -130,7 +130,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
                 int deltaHeight = this.Bounds.Height - this.ClientSize.Height;
 
                 // Set the boundaries of the form, don't let this form get smaller than a Symbol MC65.
-                this.Bounds = new System.Drawing.Rectangle(xSpot, ySpot, Math.Max(this.Bounds.Width, 240 + deltaWidth), Math.Max(this.Bounds.Height, 305 + deltaHeight));
+                this.Bounds = new System.Drawing.Rectangle(xSpot, ySpot, System.Math.Max(this.Bounds.Width, 240 + deltaWidth), System.Math.Max(this.Bounds.Height, 305 + deltaHeight));
 
                 // Desktop wiring; FormState_Closing removes these again.
                 this.btnLeft.Click += new EventHandler(btnLeft_Click);
@@ -169,7 +169,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
                 Control topControl = null;
                 // Starts from the buttons' own position, so a form with no other controls still
                 // gets a valid value.
-                int bottom = Math.Max(btnLeft.Bounds.Y, btnRight.Bounds.Y);
+                int bottom = System.Math.Max(btnLeft.Bounds.Y, btnRight.Bounds.Y);
 
                 foreach( Object obj in base.Controls ) {
                     if( obj != btnLeft && obj != btnRight ) {
@@ -178,13 +178,13 @@ namespace com.almevan.mobile.windowsmobile.ui {
                             if( topControl == null || control.Top < topControl.Top )
                                 topControl = control;
 
-                            bottom = Math.Max(control.Bottom, bottom);
+                            bottom = System.Math.Max(control.Bottom, bottom);
                         }
                     }
                 }
 
                 // align the bottom controls vertically with the other controls
-                btnLeft.Top = Math.Max(bottom + 10, base.ClientSize.Height - (btnLeft.Size.Height + 5));
+                btnLeft.Top = System.Math.Max(bottom + 10, base.ClientSize.Height - (btnLeft.Size.Height + 5));
                 // The right button always shares the left button's row.
                 btnRight.Top = btnLeft.Top;
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 
 using com.almevan.compatibility.java;
-using com.almevan.mobile.device;
 using com.almevan.mobile.ui;
 
 namespace com.almevan.mobile.windowsmobile.ui
@@ -50,10 +49,10 @@ namespace com.almevan.mobile.windowsmobile.ui
 					lblLatitude.Text = fix.getLatitude().ToString();
 					lblLongitude.Text = fix.getLongitude().ToString();
 					// Feet use 3.28 per metre, rounded: 100 m shows "100 m (328 ft)".
-					lblAltitude.Text = fix.Altitude.ToString() + " m (" + (Math.Round(fix.Altitude * 3.28f)) + " ft)";
+					lblAltitude.Text = fix.Altitude.ToString() + " m (" + (System.Math.Round(fix.Altitude * 3.28f)) + " ft)";
 					lblHeading.Text = fix.TravelDirection.ToString();
 					// Miles use 0.62 per km, rounded: 50 km/hr shows "50 km/hr (31 mph)".
-					lblSpeed.Text = fix.Speed.ToString() + " km/hr (" + (Math.Round(fix.Speed * 0.62f)) + " mph)";
+					lblSpeed.Text = fix.Speed.ToString() + " km/hr (" + (System.Math.Round(fix.Speed * 0.62f)) + " mph)";
 				}
 			}
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 // required for status...
 using Microsoft.WindowsMobile.Status;
 
-using com.almevan.mobile.windowsmobile.ui.components;
 using com.almevan.mobile.data;
 using com.almevan.compatibility.java;
 

@@ -1,6 +1,7 @@
 using System;
 using com.almevan.compatibility.java;
 using System.Windows.Forms;
+using com.almevan.mobile.ui;
 
 namespace com.almevan.mobile.windowsmobile.ui
 {

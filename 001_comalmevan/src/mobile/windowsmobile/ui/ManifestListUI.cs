@@ -57,7 +57,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
         protected override void btnLeftClicked()
         {
-            app.transitionState(EcMobileState.STATE_MENU);
+            app.transitionState(StateMachine.MENU_STATE);
         }
 
         protected override void btnRightClicked()

@@ -40,7 +40,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             base.createUI();
             
             // is a multi-functional scanner
-            if (ParameterSet.getInt(ParameterSet.SCAN_AS_STOP_ID) > 0)
+            if (ParameterSet.getInt(ParameterSet.ScanFromMenu) > 0)
             {
                 ApplicationData appData = app.getData();
 
@@ -152,7 +152,7 @@ namespace com.almevan.mobile.windowsmobile.ui
         public override void onReadBarcode(String barcodeData)
         {
             // is a multi-functional scanner
-            if ((ParameterSet.getInt(ParameterSet.SCAN_AS_STOP_ID) > 0) &&
+            if ((ParameterSet.getInt(ParameterSet.ScanFromMenu) > 0) &&
                  canAcceptBarcode())
             {
                 scanField.Text = barcodeData;

@@ -170,11 +170,11 @@ namespace com.almevan.mobile.windowsmobile.ui
 
                 if (listItem.intData < 0)   // a new message
                 {
-                    app.transitionState(EcMobileState.STATE_NEW_MESSAGE);
+                    app.transitionState(StateMachine.MESSAGE_SEND_STATE);
                 }
                 else // view a message
                 {
-                    app.transitionState(EcMobileState.STATE_MESSAGE_LIST_SELECTED);
+                    app.transitionState(StateMachine.MESSAGE_DETAIL_STATE);
                 }
             }
         }
@@ -188,11 +188,11 @@ namespace com.almevan.mobile.windowsmobile.ui
             if ((appData.messageHandler != null) && 
                 (appData.messageHandler.bMessageStatusChanged))
             {
-                app.transitionState(EcMobileState.STATE_SEND_MESSAGE_LIST);
+                app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
             }
             else
             {
-                app.transitionState(EcMobileState.STATE_MENU);
+                app.transitionState(StateMachine.MENU_STATE);
             }
         }
 

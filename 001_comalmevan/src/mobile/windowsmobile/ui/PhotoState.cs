@@ -225,7 +225,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
                 if (vPhotos != null)
                 {
-                    vPhotos.Remove(pictureBox);
+                    vPhotos.removeElement(pictureBox);
                 }
             }
         }

@@ -8,10 +8,7 @@ using Microsoft.VisualBasic;
 using com.almevan.mobile.data;
 
 
-using com.almevan.mobile.windowsmobile.util;
 using com.almevan.mobile.windowsmobile.ui;
-using com.almevan.mobile.windowsmobile.action;
-using com.almevan.mobile.util;
 
 namespace com.almevan.mobile.windowsmobile.ui
 {

@@ -8,7 +8,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 	using com.almevan.mobile;
 	using com.almevan.compatibility.java;
 	using com.almevan.mobile.data;
-	using Types = com.almevan.compatibility.java.Types;
+	using Types = com.almevan.mobile.Types;
 	
 	/// <summary>
 	/// Proof of delivery entry screen.

@@ -3,15 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Symbol.Barcode;
-using Symbol.Audio;
 
 using com.almevan.compatibility.java;
 using com.almevan.mobile.data;
-using com.almevan.mobile.device;
-using com.almevan.mobile.media;
-using com.almevan.mobile.persistence;
-using com.almevan.mobile.print;
 using com.almevan.mobile.ui;
 
 namespace com.almevan.mobile.windowsmobile.ui

@@ -154,7 +154,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 				
 				// A stored placeholder signature is not loaded back into the pad, so the pad
 				// starts blank rather than showing it. The comparison is by string reference.
-				if(signaturePad != null && dataHandler.signatureData != EcMobile.FAKE_SIGNATURE_GRAPHIC) {
+				if(signaturePad != null && dataHandler.signatureData != SignatureCaptureHandler.FAKE_SIGNATURE_GRAPHIC) {
 					signaturePad.loadSignature(dataHandler.signatureData);
 				}
 				
@@ -224,7 +224,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 						ListViewItem listItem = new ListViewItem(item2.text[0]);
 						// Subitems are capped at the column count, so extra text fields are
 						// dropped and a short text array adds fewer cells instead of failing.
-						for(int column = 1, columns = Math.Min(item2.text.Length, MissingPieces.Columns.Count);
+						for(int column = 1, columns = System.Math.Min(item2.text.Length, MissingPieces.Columns.Count);
 						    column < columns; column++) {
 							listItem.SubItems.Add(item2.text[column]);
 						}

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using com.almevan.mobile.ui;
 
 namespace com.almevan.mobile.windowsmobile.ui {
     public abstract class BarcodeState : FormState,IBarcodeListener {
