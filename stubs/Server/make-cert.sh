@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Makes the server stand-in's self-signed certificate for 127.0.0.1 in <dir> (only the first
+# time: cert.pem, key.pem and cert.pfx, whose password is "x") and has Mono trust it for this
+# user, so the handheld program's HTTPS requests to the stand-in pass the normal checks.
+set -e
+dir="${1:?usage: make-cert.sh <dir>}"
+mkdir -p "$dir"
+if [ ! -f "$dir/cert.pfx" ]; then
+	openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=127.0.0.1" \
+		-addext "subjectAltName=IP:127.0.0.1" -keyout "$dir/key.pem" -out "$dir/cert.pem" 2>/dev/null
+	# Mono's TLS (btls) reads PKCS#12 files only with the legacy algorithms.
+	openssl pkcs12 -export -in "$dir/cert.pem" -inkey "$dir/key.pem" -out "$dir/cert.pfx" -passout pass:x \
+		-keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1
+fi
+cert-sync --user "$dir/cert.pem" >/dev/null
