@@ -192,14 +192,16 @@ namespace com.almevan.mobile.data
         public const int MenuOptimizeManifest = 171;
         // Keys no parameter set from the server carries yet, so they read the default "0": Quit
         // on Win32, the supplemental forms download after login, sending form info on demand,
-        // and taking the server time only while the clock flag is armed.
+        // taking the server time only while the clock flag is armed, and the stop list (1) in
+        // place of the menu after the driver badge.
         public const int CONFIG_AllowWin32Quit = 172;
         public const int SUPPLEMENTAL_FORMS_ENABLED = 173;
         public const int SEND_SUPFORM_INFO_ON_DEMAND = 174;
         public const int PARAM_UPDATE_CLOCK = 175;
+        public const int STARTUP_SCREEN = 176;
 
         // There's no real x-platform way to get this at runtime from the WM impl
-        private const int numValidKeys = 176;
+        private const int numValidKeys = 177;
 
         // Values of StopView: the stop list formats StopListHandlerBase builds (FORMAT_0 to
         // FORMAT_7), named after their columns.

@@ -83,7 +83,7 @@ namespace com.almevan.mobile.data
 			// restart event scheduler
 			appData.checkStartAutoSendEvents();
 
-			if (ParameterSet.getInt(Parameter.STARTUP_SCREEN) == 1)
+			if (ParameterSet.getInt(ParameterSet.STARTUP_SCREEN) == 1)
 			{
 				app.transitionState(StateMachine.HTTP_STATE, new Integer(StateMachine.LIST_STOPS_STATE));	// gets the stops, sends nothing
 			}

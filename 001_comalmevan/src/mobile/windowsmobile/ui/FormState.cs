@@ -43,7 +43,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
             // 
             this.btnLeft.Location = new System.Drawing.Point(17, 241);
             this.btnLeft.Name = "btnLeft";
-            this.btnLeft.Size = new System.Drawing.Size(72, 20);
+            this.btnLeft.Size = new System.Drawing.Size(72, 24);
             this.btnLeft.TabIndex = 0;
             this.btnLeft.Text = "Back";
             // 
@@ -51,7 +51,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
             // 
             this.btnRight.Location = new System.Drawing.Point(153, 241);
             this.btnRight.Name = "btnRight";
-            this.btnRight.Size = new System.Drawing.Size(72, 20);
+            this.btnRight.Size = new System.Drawing.Size(72, 24);
             this.btnRight.TabIndex = 1;
             this.btnRight.Text = "Select";
             // 

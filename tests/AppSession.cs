@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using com.almevan.mobile;
+using com.almevan.mobile.windowsmobile;
+using com.almevan.mobile.windowsmobile.ui;
+using Xunit;
+
+// The program's windows and its statics are one per process: its tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The courier company's server stand-in (stubs/Server) on a free port of 127.0.0.1, with a fresh
+// working copy of its data file. Its certificate is made and trusted by test.sh (SERVER_CERT).
+public class ServerStandIn : IDisposable
+{
+	public readonly int Port;
+	public readonly string Data = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N") + ".txt");
+	readonly Process process;
+
+	public ServerStandIn(Func<string, string> editData = null)
+	{
+		string dir = AppDomain.CurrentDomain.BaseDirectory;
+		string shipped = Path.Combine(dir, "data.txt");
+		if (editData != null)
+		{
+			File.WriteAllText(Data, editData(File.ReadAllText(shipped)));
+			shipped = Data;
+		}
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		Port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		ProcessStartInfo psi = new ProcessStartInfo("mono", string.Join(" ", new[] {
+			"\"" + Path.Combine(dir, "Server.exe") + "\"", Port.ToString(), "\"" + Environment.GetEnvironmentVariable("SERVER_CERT") + "\"", "x",
+			"\"" + shipped + "\"", "\"" + Data + "\"" }));
+		psi.UseShellExecute = false;
+		psi.RedirectStandardOutput = true;
+		process = Process.Start(psi);
+		string line = process.StandardOutput.ReadLine();
+		Assert.StartsWith("Listening", line);
+	}
+
+	// What the server keeps: its working data file, one record a line.
+	public string[] Records(string type)
+	{
+		return Array.FindAll(File.ReadAllLines(Data), l => l.StartsWith(type + "|"));
+	}
+
+	public void Dispose()
+	{
+		if (!process.HasExited) process.Kill();
+		process.WaitForExit();
+		File.Delete(Data);
+	}
+}
+
+// Runs the handheld program as its Main joins it — the application object, its device and state
+// machine, started at InitialState — on a fresh data folder, and drives its screens through
+// their own soft keys and controls. Every modal dialog is recorded and answered: with the next
+// queued answer, else with OK or Yes.
+public class AppSession : IDisposable
+{
+	public static readonly string DataDir = AppDomain.CurrentDomain.BaseDirectory;
+	public EcMobileWindowsMobile App;
+	public ServerStandIn Server;
+	public readonly List<string> Dialogs = new List<string>();
+	readonly Queue<string> answers = new Queue<string>();
+	readonly System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer { Interval = 200 };
+
+	public AppSession(bool fresh = true, ServerStandIn server = null)
+	{
+		if (fresh) Wipe();
+		Server = server;
+		answerer.Tick += delegate { AnswerDialogs(); };
+		answerer.Start();
+		App = new EcMobileWindowsMobile();
+	}
+
+	public static void Wipe()
+	{
+		foreach (string f in Directory.GetFiles(DataDir, "*.txt"))
+			if (Path.GetFileName(f) != "data.txt") File.Delete(f);
+		if (Directory.Exists(Path.Combine(DataDir, "appFiles"))) Directory.Delete(Path.Combine(DataDir, "appFiles"), true);
+		com.almevan.mobile.data.ParameterSet.cleanCache();
+	}
+
+	public string ServerAddress { get { return "127.0.0.1:" + Server.Port; } }
+
+	public IState State { get { return App.getCurrentState(); } }
+
+	public int StateID { get { return State == null ? -1 : State.getStateID(); } }
+
+	public void Start()
+	{
+		App.transitionState(StateMachine.INITIAL_STATE);
+	}
+
+	// Pumps the program's messages until the current state is a T (HTTP work runs on its own
+	// thread and comes back through the message queue).
+	public T WaitFor<T>(int timeout = 30000) where T : class
+	{
+		Stopwatch w = Stopwatch.StartNew();
+		while (!(State is T))
+		{
+			if (w.ElapsedMilliseconds > timeout)
+				throw new TimeoutException("waiting for " + typeof(T).Name + ", at " + State + "; dialogs: " + string.Join(" / ", Dialogs));
+			Application.DoEvents();
+			Thread.Sleep(20);
+		}
+		Pump(100);
+		return (T)(object)State;
+	}
+
+	public void Pump(int ms)
+	{
+		Stopwatch w = Stopwatch.StartNew();
+		while (w.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(10); }
+	}
+
+	public void Right() { ((FormState)State).btnRight_Click(null, null); }
+
+	public void Left() { ((FormState)State).btnLeft_Click(null, null); }
+
+	public T Control<T>(string name) where T : Control
+	{
+		Control[] found = ((Form)State).Controls.Find(name, true);
+		Assert.True(found.Length > 0, name + " is not on " + State);
+		return (T)found[0];
+	}
+
+	public void Type(string name, string text) { Control<Control>(name).Text = text; }
+
+	// The rows of a list screen (ListState's listView), by their text.
+	public string[] Items()
+	{
+		ListView list = Ui.Get<ListView>(State, "listView");
+		string[] rows = new string[list.Items.Count];
+		for (int i = 0; i < rows.Length; i++) rows[i] = list.Items[i].Text;
+		return rows;
+	}
+
+	// Selects the first row whose text starts with text, then presses the right soft key.
+	public void Choose(string text)
+	{
+		ListView list = Ui.Get<ListView>(State, "listView");
+		int i = Array.FindIndex(Items(), r => r.StartsWith(text));
+		Assert.True(i >= 0, text + " is not among: " + string.Join(" / ", Items()));
+		list.Items[i].Selected = true;
+		list.Items[i].Focused = true;
+		Right();
+	}
+
+	// The next dialogs are answered with these buttons, in order ("Yes", "No", "OK", "Cancel").
+	public void Answer(params string[] buttons) { foreach (string b in buttons) answers.Enqueue(b); }
+
+	public string LastDialog { get { return Dialogs.Count == 0 ? null : Dialogs[Dialogs.Count - 1]; } }
+
+	void AnswerDialogs()
+	{
+		foreach (Form f in new List<Form>(OpenForms()))
+		{
+			FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			if (!f.Visible || !f.Modal || text == null) continue;
+			Dialogs.Add((string)text.GetValue(f));
+			string want = answers.Count > 0 ? answers.Dequeue() : null;
+			Button chosen = null;
+			foreach (Control c in f.Controls)
+				if (c is Button && (want != null ? c.Text.Replace("&", "") == want : (c.Text.Replace("&", "") == "OK" || c.Text.Replace("&", "") == "Yes")))
+					chosen = chosen ?? (Button)c;
+			if (chosen != null) chosen.PerformClick(); else f.Close();
+		}
+	}
+
+	static IEnumerable<Form> OpenForms() { foreach (Form f in Application.OpenForms) yield return f; }
+
+	// A first run up to the menu: the licence page, then the login screen with this user.
+	public void FirstRunLogin(string user, string password)
+	{
+		Start();
+		WaitFor<EulaUI>();
+		Right();
+		WaitFor<LoginUI>();
+		Type("tbWebSite", "acme");
+		Type("tbServer", ServerAddress);
+		Type("tbUserName", user);
+		Type("tbPassword", password);
+		Right();
+	}
+
+	public void Dispose()
+	{
+		answerer.Stop();
+		answerer.Dispose();
+		foreach (Form f in new List<Form>(OpenForms())) { f.Hide(); f.Dispose(); }
+		if (Server != null) Server.Dispose();
+	}
+}
