@@ -445,12 +445,13 @@ class Gateway
 
 	/// <summary>
 	/// The dispatcher's messages to the driver newer than lastMessageID, newest first, each
-	/// id|status|timestamp|text|type. New ones are handed out once as "N", then count as unread.
+	/// id|status|timestamp|text|type. New ones are handed out once as "N", then count as unread;
+	/// the notices the handheld does not keep (5 new jobs, 6 optimization) go only while new.
 	/// </summary>
 	string messages(string driverID, string lastMessageID)
 	{
 		long last = num(lastMessageID);
-		List<string[]> list = data.all("message").Where(m => m[2] == driverID && m[7] == "in" && m[3] != "X" && num(m[1]) > last)
+		List<string[]> list = data.all("message").Where(m => m[2] == driverID && m[7] == "in" && m[3] != "X" && num(m[1]) > last && (m[6] == "2" || m[3] == "N"))
 			.OrderByDescending(m => num(m[1])).ToList();
 		string reply = String.Join("~", list.Select(m => m[1] + "|" + m[3] + "|" + m[4] + "|" + m[5].Replace('|', ' ').Replace('~', ' ').Replace('^', ' ') + "|" + m[6]));
 		foreach (string[] m in list.Where(m => m[3] == "N"))

@@ -535,6 +535,8 @@ namespace com.almevan.mobile.data
 
 				r = send(appData, request);
 				bool bOK = r.httpOK();
+				// The menu flags the Update item while the last one failed.
+				appData.sendHttpException = bOK ? "" : r.getHttpFailureReason(false, false);
 
 				for (int i = 0; i < appData.vJobStops.size(); i++)
 				{

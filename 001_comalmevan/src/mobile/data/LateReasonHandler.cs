@@ -145,7 +145,8 @@ namespace com.almevan.mobile.data
 						}
 
 						// After arriving, the arrived-trigger supplemental form is shown if one is
-						// configured. Every other path returns to stop details.
+						// configured, else stop details. A selected stop goes on to the menu, as an
+						// on-time one does (stop details' Select would ask for the reason again).
 						if (trigger == TRIGGER_ARRIVE_LOCATION)
 						{
 							object config = SupplementalFormHandler.getConfig(SupplementalForm.TRIGGER_ARRIVE_LOCATION);
@@ -160,7 +161,7 @@ namespace com.almevan.mobile.data
 						}
 						else
 						{
-							app.transitionState(StateMachine.STOP_DETAIL_STATE);
+							app.transitionState(StateMachine.MENU_STATE);
 						}
 						break;
 				}

@@ -1360,7 +1360,18 @@ namespace com.almevan.mobile.data
 				if (!bMatched && EcUtil.isBitSetAtPosition(ArriveLocationHandler.SELF_ASSIGN_ON_UNMATCHED, scanningMode))
 				{
 					SelfAssignHandler selfAssignHandler = new SelfAssignHandler(app);
-					System.String type = ParameterSet.get(ParameterSet.SelfAssignEvent);
+					// The setting is an event type ID, as the screen's default event; the event
+					// carries the type's name, as the screen's events do.
+					System.String type = null;
+					Vector vEventTypes = ParameterSet.getCurrent().getEventTypes();
+					for (int i = 0; i < vEventTypes.size(); i++)
+					{
+						EventTypeItem eventType = (EventTypeItem) vEventTypes.elementAt(i);
+						if (eventType.eventTypeID.equals(ParameterSet.get(ParameterSet.SelfAssignEvent)))
+						{
+							type = eventType.eventType;
+						}
+					}
 					bMatched = selfAssignHandler.addEvent(scanData, type, "", "", "", null, bFromScanner);
 					if (bMatched)
 					{

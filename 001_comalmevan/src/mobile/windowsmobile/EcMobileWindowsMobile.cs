@@ -45,6 +45,7 @@ namespace com.almevan.mobile.windowsmobile
 		protected Control uiControl;
 
 		protected delegate void ToastDelegate(IState state, String message);
+		protected delegate void DialogDelegate(int dialogID, String title, String message, ButtonSpec buttonOneSpec, ButtonSpec buttonTwoSpec, ButtonSpec buttonThreeSpec, Object data, String soundKey, int fallback, int soundTimeout);
 
 		[STAThread]
 		static void Main()
@@ -163,10 +164,17 @@ namespace com.almevan.mobile.windowsmobile
 		}
 
 		/// <summary>
-		/// Returns when the dialog has closed and the pressed button's listener has run.
+		/// Returns when the dialog has closed and the pressed button's listener has run. Asked for
+		/// from another thread (the message poll, a timer), it is shown on the UI thread, where its
+		/// listener then runs, and this returns at once.
 		/// </summary>
 		public void showDialog(int dialogID, String title, String message, ButtonSpec buttonOneSpec, ButtonSpec buttonTwoSpec, ButtonSpec buttonThreeSpec, Object data, String soundKey, int fallback, int soundTimeout)
 		{
+			if (uiControl.InvokeRequired)
+			{
+				uiControl.BeginInvoke(new DialogDelegate(showDialog), new Object[] { dialogID, title, message, buttonOneSpec, buttonTwoSpec, buttonThreeSpec, data, soundKey, fallback, soundTimeout });
+				return;
+			}
 			EcAlertDialog dialog = new EcAlertDialog(this, dialogID, title, message, buttonOneSpec, buttonTwoSpec, buttonThreeSpec, data, soundKey, fallback, soundTimeout);
 			dialog.show();
 		}

@@ -81,7 +81,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 			_dateTimePicker.GotFocus += new System.EventHandler(delegate(Object sender, EventArgs e) {
 				this.button.Text = _dateTimePicker.Text;
 			});
-			_dateTimePicker.TextChanged += new System.EventHandler(delegate(Object sender, EventArgs e) {
+			// The picked value, which not every runtime reports as a text change.
+			_dateTimePicker.ValueChanged += new System.EventHandler(delegate(Object sender, EventArgs e) {
 				this.button.Text = _dateTimePicker.Text;
 			});
 		}

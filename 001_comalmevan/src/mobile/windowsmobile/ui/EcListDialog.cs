@@ -18,9 +18,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 			InitializeComponent();
 
 			listener = _listener;
-			if(EcMobileWindowsMobile.isMobileDevice()) 
+			// The soft-key menu is built off a device too: its Select is the only way to choose.
 			{
-				// The soft-key menu is only built when running on a device.
 				Load += delegate(Object sender, EventArgs e) {
 					// Disable Left Control Button
 					menuLeft.Text = "";
@@ -39,7 +38,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 				};
 			}
 			
-			listView.View = View.Details;
+			listView.View = View.List;
 			listView.FullRowSelect = true;
 
 			// configure

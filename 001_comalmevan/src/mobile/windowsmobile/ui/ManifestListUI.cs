@@ -24,9 +24,9 @@ namespace com.almevan.mobile.windowsmobile.ui
 
         public override void enterState(object stateInput)
         {
-            base.enterState(stateInput);
-            // Runs after base entry so the handler sees the state input of the current entry.
+            // Runs before base entry builds the list, so "--New--" carries this entry's target.
             dataHandler.loadStateInput(stateInput);
+            base.enterState(stateInput);
         }
 
         protected override void showUI(bool bSetVisible)
