@@ -44,6 +44,8 @@ public class ServerStandIn : IDisposable
 		process = Process.Start(psi);
 		string line = process.StandardOutput.ReadLine();
 		Assert.StartsWith("Listening", line);
+		// Its log of requests is read away, so that a full pipe never stops it.
+		new Thread(delegate() { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
 	}
 
 	// What the server keeps: its working data file, one record a line.
@@ -113,8 +115,9 @@ public class AppSession : IDisposable
 			Application.DoEvents();
 			Thread.Sleep(20);
 		}
+		T reached = (T)(object)State;
 		Pump(100);
-		return (T)(object)State;
+		return reached;
 	}
 
 	public void Pump(int ms)
@@ -151,6 +154,7 @@ public class AppSession : IDisposable
 		ListView list = Ui.Get<ListView>(State, "listView");
 		int i = Array.FindIndex(Items(), r => r.StartsWith(text));
 		Assert.True(i >= 0, text + " is not among: " + string.Join(" / ", Items()));
+		list.SelectedIndices.Clear();
 		list.Items[i].Selected = true;
 		list.Items[i].Focused = true;
 		Right();
@@ -195,6 +199,11 @@ public class AppSession : IDisposable
 
 	public void Dispose()
 	{
+		// The process goes on after a session: its background senders stop with it.
+		com.almevan.mobile.data.ApplicationData data = App.getData();
+		if (data.messageHandler != null) data.messageHandler.stop();
+		if (data.autoSendEventTimer != null) data.autoSendEventTimer.Dispose();
+		if (data.gps != null) data.gps.stop();
 		answerer.Stop();
 		answerer.Dispose();
 		foreach (Form f in new List<Form>(OpenForms())) { f.Hide(); f.Dispose(); }

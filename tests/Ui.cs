@@ -52,6 +52,27 @@ static class Ui
 		return shown;
 	}
 
+	// Answers the next edit dialog (the program's EcEditDialog) by typing text and pressing OK.
+	public static void AnswerEdit(string text)
+	{
+		Timer timer = new Timer { Interval = 100 };
+		timer.Tick += delegate
+		{
+			foreach (Form f in new List<Form>(EnumerateForms()))
+			{
+				if (f.Visible && f.GetType().Name == "EcEditDialog")
+				{
+					timer.Stop();
+					timer.Dispose();
+					f.Controls.Find("editBox", true)[0].Text = text;
+					((Button)f.Controls.Find("btnOK", true)[0]).PerformClick();
+					return;
+				}
+			}
+		};
+		timer.Start();
+	}
+
 	static IEnumerable<Form> EnumerateForms()
 	{
 		foreach (Form f in Application.OpenForms) yield return f;

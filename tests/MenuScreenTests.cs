@@ -1,0 +1,429 @@
+using System;
+using System.Linq;
+using com.almevan.compatibility.java;
+using com.almevan.mobile;
+using com.almevan.mobile.data;
+using com.almevan.mobile.windowsmobile.ui;
+using Xunit;
+
+// The menu's screens: create and close a manifest, arrive by location code, the late reason,
+// self-assign, the ad hoc menu, add stops, accept and reject new jobs, About. Each from the
+// program's start against the server stand-in, on its data with the drivers' parameter set
+// (100) turning the menu items on.
+public class MenuScreenTests
+{
+	// The settings of set 100 in the shipped data.
+	const string SHIPPED_SETTINGS = "paramset|paramSet|100|0|1~6!1|7!3|34!30|108!1~";
+
+	// The data with set 100's settings: create manifests (6), no messages (7), Arrive Location
+	// (19), Close Manifest (20), Self Assign (53) with Delivered (10) as its event (54), Add Stops
+	// (71), ad hoc pickup and delivery (88, 89), HTTPS (108); more are "key!value" pairs to merge
+	// in; then edit.
+	static Func<string, string> Data(string more = "", Func<string, string> edit = null)
+	{
+		return text =>
+		{
+			var settings = "6!1|7!0|19!1|20!1|53!1|54!10|71!1|88!1|89!1|108!1".Split('|').ToDictionary(p => int.Parse(p.Split('!')[0]), p => p);
+			foreach (string p in more.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+				settings[int.Parse(p.Split('!')[0])] = p;
+			Assert.Contains(SHIPPED_SETTINGS, text);
+			text = text.Replace(SHIPPED_SETTINGS, "paramset|paramSet|100|0|1~" + string.Join("|", settings.OrderBy(k => k.Key).Select(k => k.Value)) + "~");
+			return edit == null ? text : edit(text);
+		};
+	}
+
+	// bob logged in, at the menu.
+	static AppSession LogIn(ServerStandIn server)
+	{
+		AppSession s = new AppSession(server: server);
+		s.FirstRunLogin("bob", "bob123");
+		s.WaitFor<MenuUI>();
+		return s;
+	}
+
+	// bob's manifest opened through the manifest list, back at the menu.
+	static AppSession Open(ServerStandIn server, string manifest)
+	{
+		AppSession s = LogIn(server);
+		s.Choose("Choose Manifest");
+		s.WaitFor<ManifestListUI>();
+		s.Choose(manifest);
+		s.WaitFor<StopListUI>();
+		s.Left();
+		s.WaitFor<MenuUI>();
+		return s;
+	}
+
+	// The job stops the program holds for the open manifest.
+	static string[] JobStopIDs(AppSession s)
+	{
+		Vector v = s.App.getData().vJobStops;
+		return Enumerable.Range(0, v.size()).Select(i => ((JobStopItem)v.elementAt(i)).JobStopID).ToArray();
+	}
+
+	// Choose Manifest asks whose manifests (85): a driver code (0) or a route (1) and its name.
+	static void GetManifestsFor(AppSession s, int driverOrRoute, string code)
+	{
+		s.Choose("Choose Manifest");
+		s.WaitFor<GetManifestsForUI>();
+		s.Control<System.Windows.Forms.ComboBox>("cbDriverRoute").SelectedIndex = driverOrRoute;
+		s.Type("tfDriverRoute", code);
+		s.Right();
+		s.WaitFor<ManifestListUI>();
+	}
+
+	// Job stop 5003 (Globex HQ, LOC2, on 1001) was due on 01/01/2020.
+	static string Late5003(string text)
+	{
+		return text.Replace("jobstop|5003|701|1|P|2|1001|2|12/31/2030|10:00|", "jobstop|5003|701|1|P|2|1001|2|01/01/2020|10:00|");
+	}
+
+	// Picks the late reason and a note on the late reason screen and presses OK.
+	static void GiveLateReason(AppSession s, string note)
+	{
+		LateReasonUI late = s.WaitFor<LateReasonUI>();
+		Ui.Get<ComboBoxWithLabel>(late, "vwlLateReason").setSelectedIndex(1);
+		Ui.Get<TextBoxWithLabel>(late, "vwtfNote").setText(note);
+		s.Right();
+	}
+
+	// Job 700's stops (5001, 5002) on 1001 are new (N); dispatch's new-jobs notice (type 5)
+	// reaches bob with the first message poll, 5 s after the menu starts polling (7), the next
+	// one not within the test (34); new jobs are accepted or rejected (65).
+	static Func<string, string> NewJobs(string accept)
+	{
+		return Data("7!3|34!600|65!" + accept, t => t + "message|4|101|N|12/31/2030 08:10:00|New job J700|5|in|\n");
+	}
+
+	[Fact]
+	public void CreatingAManifestListsIt()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data()))
+		using (AppSession s = LogIn(server))
+		{
+			s.Choose("Choose Manifest");
+			s.WaitFor<ManifestListUI>();
+			Assert.Equal(new[] { "--New--", "1001", "1002" }, s.Items().Select(i => i.Split(' ')[0]));
+			s.Choose("--New--");
+			s.WaitFor<CreateManifestUI>();
+			s.Right();
+			s.WaitFor<StopListUI>();
+			Assert.Empty(s.Items());
+
+			// Back to the menu, out of the new manifest, and the list again.
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Left();
+			s.Pump(200);
+			Assert.Contains("Choose Manifest", s.Items());
+			s.Choose("Choose Manifest");
+			s.WaitFor<ManifestListUI>();
+			Assert.Equal(new[] { "--New--", "1001", "1002", "1004" }, s.Items().Select(i => i.Split(' ')[0]));
+			Assert.Equal("manifest|1004|101||" + DateTime.Now.ToString("MM/dd/yyyy") + "|A||", server.Records("manifest").Last());
+		}
+	}
+
+	[Fact]
+	public void ANewManifestIsForTheListsDriverOrRoute()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data("85!1")))
+		using (AppSession s = LogIn(server))
+		{
+			GetManifestsFor(s, 1, "R20");
+			Assert.Equal(new[] { "--New--", "1003" }, s.Items().Select(i => i.Split(' ')[0]));
+			s.Choose("--New--");
+			s.WaitFor<CreateManifestUI>();
+			Assert.Equal("Route R20", s.Control<System.Windows.Forms.Label>("lblFor").Text);
+			// Back lists the same route again.
+			s.Left();
+			s.WaitFor<ManifestListUI>();
+			s.Choose("--New--");
+			s.WaitFor<CreateManifestUI>();
+			Assert.Equal("Route R20", s.Control<System.Windows.Forms.Label>("lblFor").Text);
+			s.Right();
+			s.WaitFor<StopListUI>();
+			Assert.Equal(new[] { "1004", "101", "R20" }, server.Records("manifest").Last().Split('|').Skip(1).Take(3));
+
+			// A driver the server does not know gets its message and the menu.
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Left();
+			s.Pump(200);
+			GetManifestsFor(s, 0, "zed");
+			s.Choose("--New--");
+			s.WaitFor<CreateManifestUI>();
+			Assert.Equal("Driver zed", s.Control<System.Windows.Forms.Label>("lblFor").Text);
+			s.Right();
+			s.WaitFor<MenuUI>();
+			Assert.Contains("Driver zed not found", s.LastDialog);
+			Assert.Equal(4, server.Records("manifest").Length);
+		}
+	}
+
+	[Fact]
+	public void ClosingAManifestRecordsItClosedWithTheMileage()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data()))
+		using (AppSession s = Open(server, "1001"))
+		{
+			s.Choose("Close Manifest");
+			s.WaitFor<CloseManifestUI>();
+			s.Type("tfMileage", "12345");
+			s.Right();
+			s.WaitFor<MenuUI>();
+			Assert.Contains("Choose Manifest", s.Items());
+			string[] m = server.Records("manifest")[0].Split('|');
+			Assert.Equal(new[] { "1001", "C", "12345" }, new[] { m[1], m[5], m[7] });
+			Assert.Equal(s.App.getData().ManifestOutServiceDateTime, m[6]);
+			Assert.NotEmpty(m[6]);
+		}
+	}
+
+	[Fact]
+	public void ArrivingByLocationCodeSendsTheArriveTime()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data()))
+		using (AppSession s = Open(server, "1001"))
+		{
+			s.Choose("Arrive Location");
+			s.WaitFor<ArriveLocationUI>();
+			s.Type("LocationCode", "NOPE");
+			s.Right();
+			s.Pump(500);
+			Assert.Equal("Location Code 'NOPE' not found", s.LastDialog);
+			Assert.IsType<ArriveLocationUI>(s.State);
+			Assert.Equal("", s.Control<System.Windows.Forms.TextBox>("LocationCode").Text);
+
+			s.Type("LocationCode", "loc2");
+			s.Right();
+			s.WaitFor<StopDetailUI>();
+			string arrived = s.App.getData().getSelectedStop().ArriveDateTime;
+			s.Left();
+			s.WaitFor<StopListUI>();
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Choose("Update");
+			s.WaitFor<MenuUI>();
+			string[] js = server.Records("jobstop|5003")[0].Split('|');
+			Assert.Equal(new[] { arrived, "Man1" }, new[] { js[26], js[27] });
+		}
+	}
+
+	[Fact]
+	public void ALateArrivalAsksForAReasonThatTheUpdateSends()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data(edit: Late5003)))
+		using (AppSession s = Open(server, "1001"))
+		{
+			s.Choose("Arrive Location");
+			s.WaitFor<ArriveLocationUI>();
+			s.Type("LocationCode", "LOC2");
+			s.Right();
+			LateReasonUI late = s.WaitFor<LateReasonUI>();
+			ComboBoxWithLabel reason = Ui.Get<ComboBoxWithLabel>(late, "vwlLateReason");
+			Assert.Equal(new[] { "--Please Select--", "Late - Traffic" }, Enumerable.Range(0, reason.size()).Select(reason.getString));
+			s.Right();
+			s.Pump(500);
+			Assert.Equal("Please select a late reason", s.LastDialog);
+			Assert.Same(late, s.State);
+
+			reason.setSelectedIndex(1);
+			Ui.Get<TextBoxWithLabel>(late, "vwtfNote").setText("Jam on I-75");
+			s.Right();
+			s.WaitFor<StopDetailUI>();
+			s.Left();
+			s.WaitFor<StopListUI>();
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Choose("Update");
+			s.WaitFor<MenuUI>();
+			string late5003 = server.Records("event|event").Single();
+			Assert.Contains("|5003!Late - Traffic!", late5003);
+			Assert.Contains("Jam on I-75 - StopID:5003!", late5003);
+		}
+	}
+
+	[Fact]
+	public void CompletingALateStopAsksForAReasonSentWithTheStop()
+	{
+		// Stop Detail on the menu (51): Back from the stop's detail leaves it selected.
+		using (ServerStandIn server = new ServerStandIn(Data("51!1", Late5003)))
+		using (AppSession s = Open(server, "1001"))
+		{
+			s.Choose("Arrive Location");
+			s.WaitFor<ArriveLocationUI>();
+			s.Type("LocationCode", "LOC2");
+			s.Right();
+			GiveLateReason(s, "Jam");
+			s.WaitFor<StopDetailUI>();
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Choose("Stop Complete");
+			GiveLateReason(s, "Still jammed");
+			s.WaitFor<PodUI>();
+			s.Right();
+			s.WaitFor<MenuUI>();
+			s.Choose("Update");
+			s.WaitFor<MenuUI>();
+			string[] js = server.Records("jobstop|5003")[0].Split('|');
+			Assert.Equal(new[] { "C", "Late - Traffic" }, new[] { js[10], js[34] });
+			Assert.EndsWith("Still jammed - StopID:5003", EcUtil.MobileDecode(js[35]));
+			// The arrival's reason is the one event.
+			Assert.Contains("Jam - StopID:5003!", server.Records("event|event").Single());
+		}
+	}
+
+	[Fact]
+	public void SelfAssigningAPieceBringsItsJobOntoTheManifest()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data()))
+		using (AppSession s = Open(server, "1001"))
+		{
+			s.Choose("Self Assign");
+			SelfAssignUI screen = s.WaitFor<SelfAssignUI>();
+			SelfAssignHandler handler = Ui.Get<SelfAssignHandler>(screen, "dataHandler");
+			Assert.Equal("Delivered", handler.cbEventType.getSelectedString());
+			handler.tfReference.setText("1Z703A");
+			handler.tfNote.setText("found at dock");
+			s.Right();
+			Assert.Equal("Delivered - 1Z703A - found at dock", handler.cbCreatedEvents.getSelectedString());
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Choose("Update");
+			s.WaitFor<MenuUI>();
+
+			string[] item = server.Records("event|selfassign").Single().Split('|')[4].Split('!');
+			Assert.Equal(new[] { "1001", "Delivered", "1Z703A - found at dock", "1Z703A", "Man" }, new[] { item[0], item[1], item[2], item[3], item[5] });
+			Assert.Equal("1001", server.Records("jobstop|5007")[0].Split('|')[6]);
+			Assert.Contains("5008", JobStopIDs(s));
+		}
+	}
+
+	[Fact]
+	public void AScanOnTheMenuArrivesAtItsLocationElseSelfAssignsItWithTheEventsName()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data("87!3")))
+		using (AppSession s = Open(server, "1001"))
+		{
+			((MenuUI)s.State).onReadBarcode("LOC2");
+			s.WaitFor<StopDetailUI>();
+			Assert.Equal("Scan1", s.App.getData().getSelectedStop().ArriveDateTimeSource);
+			s.Left();
+			s.WaitFor<StopListUI>();
+			s.Left();
+			s.WaitFor<MenuUI>();
+
+			((MenuUI)s.State).onReadBarcode("1Z703A");
+			s.Pump(500);
+			Assert.Equal("Assigned '1Z703A' to you", s.LastDialog);
+			// A tap on the list takes the focus from the scan box, so the right key selects.
+			Ui.Get<System.Windows.Forms.ListView>(s.State, "listView").Focus();
+			s.Choose("Update");
+			s.WaitFor<MenuUI>();
+			string[] item = server.Records("event|selfassign").Single().Split('|')[4].Split('!');
+			Assert.Equal(new[] { "1001", "Delivered", "1Z703A", "Scan" }, new[] { item[0], item[1], item[3], item[5] });
+		}
+	}
+
+	[Fact]
+	public void TheAdHocMenuLeadsToPickupAndDelivery()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data()))
+		using (AppSession s = Open(server, "1001"))
+		{
+			s.Choose("Ad Hoc Pickup/Delivery");
+			s.WaitFor<AdHocMenuUI>();
+			Assert.Equal(new[] { "Ad Hoc Pickup", "Ad Hoc Delivery" }, s.Items());
+			s.Choose("Ad Hoc Pickup");
+			s.WaitFor<AdHocPickupUI>();
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Choose("Ad Hoc Pickup/Delivery");
+			s.WaitFor<AdHocMenuUI>();
+			s.Choose("Ad Hoc Delivery");
+			s.WaitFor<AdHocDeliveryUI>();
+		}
+	}
+
+	[Fact]
+	public void AddingAStopSendsItsOrderAndBringsItsJobOntoTheManifest()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data()))
+		using (AppSession s = Open(server, "1001"))
+		{
+			// A stop selected: stop list, its detail, Select.
+			s.Choose("Stops");
+			s.WaitFor<StopListUI>();
+			s.Choose("");
+			s.WaitFor<StopDetailUI>();
+			s.Right();
+			s.WaitFor<MenuUI>();
+			s.Choose("Add Stops");
+			s.WaitFor<AddStopsUI>();
+			s.Right();
+			s.Pump(300);
+			Assert.Equal("Please enter the order number", s.LastDialog);
+			s.Type("tfOrderNumber", "ORD503");
+			s.Right();
+			Assert.Equal(new object[] { "ORD503" }, s.Control<System.Windows.Forms.ListBox>("lbAddStops").Items.Cast<object>());
+			s.Left();
+			s.WaitFor<MenuUI>();
+			Assert.Equal(new[] { "1001", "1001" }, new[] { "5007", "5008" }.Select(id => server.Records("jobstop|" + id)[0].Split('|')[6]));
+			Assert.Contains("5007", JobStopIDs(s));
+		}
+	}
+
+	[Fact]
+	public void AcceptingNewJobsAcknowledgesThemOnTheServer()
+	{
+		using (ServerStandIn server = new ServerStandIn(NewJobs("1")))
+		using (AppSession s = Open(server, "1001"))
+		{
+			s.WaitFor<AcceptRejectJobsUI>(15000);
+			Assert.Contains("1 New Job", s.Dialogs.Last(d => d.Contains("New Job")));
+			Assert.Equal(2, s.Items().Length);
+			s.Right();
+			s.WaitFor<MenuUI>();
+			Assert.Equal(new[] { "A", "A" }, new[] { "5001", "5002" }.Select(id => server.Records("jobstop|" + id)[0].Split('|')[10]));
+			Assert.Equal(new[] { "5001!AcceptJob!Driver: bob JobNumber: J700 Sequence: 1", "5002!AcceptJob!Driver: bob JobNumber: J700 Sequence: 2" },
+				server.Records("event|event").Select(e => e.Split('|')[4].Split(new[] { " - " }, StringSplitOptions.None)[0]));
+		}
+	}
+
+	[Fact]
+	public void RejectingNewJobsAfterConfirmingSendsThemBackToDispatch()
+	{
+		using (ServerStandIn server = new ServerStandIn(NewJobs("2")))
+		using (AppSession s = Open(server, "1001"))
+		{
+			s.WaitFor<AcceptRejectJobsUI>(15000);
+			s.Answer("No");
+			s.Left();
+			s.Pump(500);
+			Assert.Equal("Are you sure you want to reject these jobs?", s.LastDialog);
+			Assert.IsType<AcceptRejectJobsUI>(s.State);
+			Assert.Empty(server.Records("removed"));
+
+			s.Answer("Yes");
+			s.Left();
+			s.WaitFor<MenuUI>();
+			Assert.Equal(new[] { "removed|1001|5001|700", "removed|1001|5002|700" }, server.Records("removed"));
+			Assert.Equal(new[] { "", "" }, new[] { "5001", "5002" }.Select(id => server.Records("jobstop|" + id)[0].Split('|')[6]));
+			Assert.Equal(new[] { "5003", "5004" }, JobStopIDs(s).OrderBy(id => id));
+		}
+	}
+
+	[Fact]
+	public void AboutShowsTheVersion()
+	{
+		using (ServerStandIn server = new ServerStandIn(Data()))
+		using (AppSession s = LogIn(server))
+		{
+			s.Choose("About");
+			s.WaitFor<AboutUI>();
+			Assert.Equal(ApplicationData.getVersion(), s.Control<System.Windows.Forms.Label>("lblVersion").Text);
+			s.Left();
+			s.WaitFor<MenuUI>();
+		}
+	}
+}

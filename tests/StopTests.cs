@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using com.almevan.mobile;
+using com.almevan.mobile.data;
+using com.almevan.mobile.windowsmobile.ui;
+using Xunit;
+
+// Getting manifests (own, another driver's, a route's), the stop list, the stop detail and its
+// tabs, acknowledging and selecting a stop, departing a location by its code, and the stops reply
+// these rest on, from the program's start against the server stand-in.
+public class StopTests
+{
+	[Fact]
+	public void GetsManifestsForItsDriverAnotherDriverOrARouteAndOpensTheChosenOne()
+	{
+		using (ServerStandIn server = new ServerStandIn(Stops.Params("85!1")))
+		using (AppSession s = new AppSession(server: server))
+		{
+			s.FirstRunLogin("bob", "bob123");
+			s.WaitFor<MenuUI>();
+			s.Choose("Choose Manifest");
+			s.WaitFor<GetManifestsForUI>();
+			Assert.Equal("bob", s.Control<TextBox>("tfDriverRoute").Text);
+			s.Right();
+			s.WaitFor<ManifestListUI>();
+			Assert.Equal(new[] { "--New--", "1001", "1002" }, s.Items().Select(i => i.Split(' ')[0]));
+
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Choose("Choose Manifest");
+			s.WaitFor<GetManifestsForUI>();
+			s.Type("tfDriverRoute", "alice");
+			s.Right();
+			s.WaitFor<ManifestListUI>();
+			Assert.Equal(new[] { "--New--", "1003" }, s.Items().Select(i => i.Split(' ')[0]));
+
+			s.Left();
+			s.WaitFor<MenuUI>();
+			s.Choose("Choose Manifest");
+			s.WaitFor<GetManifestsForUI>();
+			Stops.Pick(s, "Route");
+			Assert.Equal("", s.Control<TextBox>("tfDriverRoute").Text);
+			s.Type("tfDriverRoute", "R11");
+			s.Right();
+			s.WaitFor<ManifestListUI>();
+			Assert.Equal(new[] { "--New--", "1002" }, s.Items().Select(i => i.Split(' ')[0]));
+			s.Choose("1002");
+			StopListUI list = s.WaitFor<StopListUI>();
+			Assert.Equal("1002 (1 Stop)", list.Text);
+			Assert.Contains("100 Main St", Stops.Rows(s)[0]);
+		}
+	}
+
+	[Fact]
+	public void StopListLeadsToTheStopDetailWithItsTabsAndSelectingTheStopOpensItsMenu()
+	{
+		using (ServerStandIn server = new ServerStandIn(Stops.Params("12!1|131!1")))
+		using (AppSession s = Stops.Open(server, "1001"))
+		{
+			Assert.Equal("1001 (4 Stops)", ((Form)s.State).Text);
+			string[] rows = Stops.Rows(s);
+			Assert.Equal(4, rows.Length);
+			Assert.StartsWith("PN | 12/31 | 09:30 | 100 Main St | Dock 4 | Zone 1 | (J700)", rows[0]);
+			Assert.StartsWith("PA | 12/31 | 10:00 | 200 Oak Ave", rows[1]);
+			Assert.StartsWith("DN | 12/31 | 11:00 | 5 Elm Rd | Pharmacy", rows[2]);
+			Assert.StartsWith("DA | 12/31 | 13:00 | 77 River Rd", rows[3]);
+
+			Stops.SelectRow(s, "100 Main St");
+			StopDetailUI detail = s.WaitFor<StopDetailUI>();
+			Assert.Equal("100 Main St", detail.Text);
+			Assert.Equal("Acme Corp Warehouse", s.Control<TextBox>("stopName").Text);
+			Assert.Equal("Springfield, GA", s.Control<TextBox>("stopCity").Text);
+			Assert.Equal("30301", s.Control<TextBox>("stopZip").Text);
+			Assert.Equal("Dock 4", s.Control<TextBox>("stopRoom").Text);
+			Assert.Equal("12/31/2030 09:30", s.Control<TextBox>("stopScheduledDateTime").Text);
+			detail.selectTab(1);
+			Assert.Equal(new[] { "J700 | P | N | Medical supplies" }, Stops.Rows(s, "listViewJobs"));
+			detail.selectTab(2);
+			Assert.Equal("Pat", s.Control<TextBox>("moreSee").Text);
+			Assert.Equal("2", s.Control<TextBox>("morePieces").Text);
+			Assert.Equal("Rush", s.Control<TextBox>("moreService").Text);
+			Assert.Equal("Rush - deliver first", s.Control<TextBox>("morePriority").Text);
+			detail.selectTab(3);
+			Assert.Equal("Acme Corp", s.Control<TextBox>("notesCustomer").Text);
+			Assert.Equal("Ring bell at dock", s.Control<TextBox>("notesNote").Text);
+			Assert.Equal("PO #:", s.Control<Label>("lblNotesAuth").Text);
+			Assert.Equal("PO 4411", s.Control<TextBox>("notesAuth").Text);
+			Assert.Equal("Ref:", s.Control<Label>("lblNotesOrderAlias").Text);
+
+			s.Right();
+			MenuUI menu = s.WaitFor<MenuUI>();
+			Assert.Equal("100 Main St", menu.Text);
+			Assert.Contains("Stop Complete/Enter POD", s.Items());
+			Assert.Equal(0, s.App.getData().iStopIndex);
+		}
+	}
+
+	[Fact]
+	public void AcknowledgingAStopSendsItAndTheMenuNoLongerOffersIt()
+	{
+		using (ServerStandIn server = new ServerStandIn(Stops.Params("")))
+		using (AppSession s = Stops.Open(server, "1001"))
+		{
+			Stops.SelectRow(s, "5 Elm Rd");
+			s.WaitFor<StopDetailUI>();
+			s.Right();
+			s.WaitFor<MenuUI>();
+			s.Choose("Ack Stop");
+			s.WaitFor<HttpUI>();
+			s.WaitFor<MenuUI>();
+			Assert.DoesNotContain("Ack Stop", s.Items());
+			Assert.Equal("A", Stops.JobStop(server, "5002")[10]);
+			Assert.Equal("N", Stops.JobStop(server, "5001")[10]);
+		}
+	}
+
+	[Fact]
+	public void SelectingALateStopAsksForTheReasonOnceAndSendsIt()
+	{
+		using (ServerStandIn server = new ServerStandIn(Stops.Params("").Then(t => t.Replace("|12/31/2030|12:00|30+1++", "|12/31/2020|12:00|30+1++"))))
+		using (AppSession s = Stops.Open(server, "1001"))
+		{
+			Stops.SelectRow(s, "5 Elm Rd");
+			s.WaitFor<StopDetailUI>();
+			s.Right();
+			s.WaitFor<LateReasonUI>();
+			s.Right();
+			s.Pump(300);
+			Assert.Equal("Please select a late reason", s.LastDialog);
+			Stops.Pick(s, "Late - Traffic");
+			s.Type("_textBox", "road works");
+			s.Right();
+			MenuUI menu = s.WaitFor<MenuUI>();
+			Assert.Equal("5 Elm Rd", menu.Text);
+			s.Choose("Update");
+			s.WaitFor<HttpUI>();
+			s.WaitFor<MenuUI>();
+			Assert.Contains(server.Records("event"), e => e.Contains("|5002!Late - Traffic!5 Elm Rd - road works - StopID:5002!"));
+		}
+	}
+
+	[Fact]
+	public void DepartingByTheStopsLocationCodeCompletesItAndAWrongCodeIsRefused()
+	{
+		using (ServerStandIn server = new ServerStandIn(Stops.Params("31!1|50!1")))
+		using (AppSession s = Stops.Open(server, "1001"))
+		{
+			Stops.SelectRow(s, "200 Oak Ave");
+			s.WaitFor<StopDetailUI>();
+			s.Right();
+			s.WaitFor<MenuUI>();
+			s.Choose("Depart Location");
+			s.WaitFor<DepartLocationUI>();
+			s.Type("LocationCode", "LOC9");
+			s.Right();
+			s.Pump(500);
+			Assert.Equal("Location Code 'LOC9' not found", s.LastDialog);
+			Assert.Equal("", s.Control<TextBox>("LocationCode").Text);
+			Assert.IsType<DepartLocationUI>(s.State);
+
+			Stops.Scan(s, "LocationCode", "loc2");
+			s.WaitFor<PodUI>();
+			Assert.Contains("Not all pieces are completed, Do you want to clear this stop anyway?", s.Dialogs);
+			s.Right();
+			s.WaitFor<HttpUI>();
+			s.WaitFor<MenuUI>();
+			string[] js = Stops.JobStop(server, "5003");
+			Assert.Equal("C", js[10]);
+			Assert.Equal("Scan2", js[29]);
+		}
+	}
+
+	[Fact]
+	public void StopsReplyBecomesJobStopsStopsAtOneAddressAndDictionaryLookups()
+	{
+		Func<string, string> data = Stops.Params("").Then(t => t
+			.Replace("jobstop|5003|701|1|P|2|1001|2|12/31/2030|10:00|A|Lobby|", "jobstop|5003|701|1|P|3|1001|2|12/31/2030|10:00|A|Lobby|")
+			.Replace("jobstop|5004|701|2|D|4|1001|4|12/31/2030|13:00|A|Suite 12|", "jobstop|5004|701|2|D|3|1001|4|12/31/2030|11:00|A|Pharmacy|"));
+		using (ServerStandIn server = new ServerStandIn(data))
+		using (AppSession s = Stops.Open(server, "1001"))
+		{
+			ApplicationData appData = s.App.getData();
+			// 5002 and 5004 share the place, room and time: one stop; 5003 is there at another time.
+			Assert.Equal(3, appData.vStops.size());
+			string[] rows = Stops.Rows(s);
+			Assert.StartsWith("PA | 12/31 | 10:00 | 5 Elm Rd | Lobby", rows[1]);
+			Assert.StartsWith("D* | 12/31 | 11:00 | 5 Elm Rd | Pharmacy | Zone 1 | [2 jobs]", rows[2]);
+			StopItem stop = (StopItem)appData.vStops.elementAt(2);
+			Assert.Equal(2, stop.numJobStops);
+			Assert.Equal("City Hospital", stop.getName());
+			Assert.Equal("5 Elm Rd", stop.getAddress());
+			Assert.Equal("Springfield", stop.getCity());
+
+			JobStopItem delivery = Stops.Find(appData, "5002");
+			JobStopItem other = Stops.Find(appData, "5004");
+			Assert.Equal(2, delivery.vStopIndex);
+			Assert.Equal(2, other.vStopIndex);
+			Assert.Equal(1, Stops.Find(appData, "5003").vStopIndex);
+			Assert.Equal("ORD500", delivery.OrderNumber);
+			Assert.Equal("Acme Corp", delivery.CustomerName);
+			Assert.Equal("Globex", other.CustomerName);
+			Assert.Equal(25f, delivery.CodAmount);
+			Assert.Equal("true", delivery.PodRequired);
+			Assert.Equal("12:00", delivery.LateTime);
+			Assert.Equal(new[] { "1Z700A", "1Z700B" }, Enumerable.Range(0, delivery.vPieces.size()).Select(i => ((PieceItem)delivery.vPieces.elementAt(i)).Reference));
+			Assert.Equal("CAGE1", ((PieceItem)delivery.vPieces.elementAt(1)).ContainerReference);
+			Assert.Equal("D", ((PieceItem)delivery.vPieces.elementAt(0)).PieceAction);
+		}
+	}
+}
+
+// What the stop, piece and stop-complete tests share: the server data with the drivers'
+// parameter set changed, a session opened on a manifest, and the screens' lists and entries.
+static class Stops
+{
+	const string Set100 = "paramset|paramSet|100|0|1~6!1|7!3|34!30|108!1~";
+
+	// The drivers' parameter set with these "key!value|..." settings (keys ascending, merged with
+	// its own); message polling is off so no message alert comes up in the middle of a test.
+	public static Func<string, string> Params(string settings)
+	{
+		SortedDictionary<int, string> keys = new SortedDictionary<int, string> { { 6, "1" }, { 7, "0" }, { 34, "30" }, { 108, "1" } };
+		foreach (string kv in settings.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+			keys[int.Parse(kv.Split('!')[0])] = kv.Split('!')[1];
+		string set = "paramset|paramSet|100|0|1~" + string.Join("|", keys.Select(k => k.Key + "!" + k.Value)) + "~";
+		return text => { Assert.Contains(Set100, text); return text.Replace(Set100, set); };
+	}
+
+	public static Func<string, string> Then(this Func<string, string> first, Func<string, string> next)
+	{
+		return text => next(first(text));
+	}
+
+	// A first run as bob up to the chosen manifest's stop list.
+	public static AppSession Open(ServerStandIn server, string manifest)
+	{
+		AppSession s = new AppSession(server: server);
+		s.FirstRunLogin("bob", "bob123");
+		s.WaitFor<MenuUI>();
+		s.Choose("Choose Manifest");
+		s.WaitFor<ManifestListUI>();
+		s.Choose(manifest);
+		s.WaitFor<StopListUI>();
+		return s;
+	}
+
+	// The rows of a list view with columns, their cells joined by " | ".
+	public static string[] Rows(AppSession s, string name = "listView")
+	{
+		ListView list = Ui.Get<ListView>(s.State, name);
+		return list.Items.Cast<ListViewItem>().Select(i => string.Join(" | ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text))).ToArray();
+	}
+
+	// Selects the first row of the stop list that shows text, then presses Select.
+	public static void SelectRow(AppSession s, string text)
+	{
+		ListView list = Ui.Get<ListView>(s.State, "listView");
+		int i = Array.FindIndex(Rows(s), r => r.Contains(text));
+		Assert.True(i >= 0, text + " is not among: " + string.Join(" / ", Rows(s)));
+		list.SelectedIndices.Clear();
+		list.Items[i].Selected = true;
+		s.Right();
+	}
+
+	// A typed or scanned reference through the keyboard wedge: the text, then Enter in the box.
+	public static void Scan(AppSession s, string field, string text)
+	{
+		TextBox box = s.Control<TextBox>(field);
+		box.Text = text;
+		Ui.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
+	}
+
+	// Picks text in the visible combo box that offers it.
+	public static void Pick(AppSession s, string text)
+	{
+		ComboBox box = All((Control)s.State).OfType<ComboBox>().First(c => c.Visible && c.Items.Cast<object>().Any(i => i.ToString() == text));
+		box.SelectedIndex = box.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == text);
+	}
+
+	public static IEnumerable<Control> All(Control c)
+	{
+		foreach (Control x in c.Controls)
+		{
+			yield return x;
+			foreach (Control y in All(x))
+				yield return y;
+		}
+	}
+
+	// The server's record of a job stop (fields as at the top of stubs/Server/Server.cs).
+	public static string[] JobStop(ServerStandIn server, string id)
+	{
+		return server.Records("jobstop").Select(r => r.Split('|')).Single(r => r[1] == id);
+	}
+
+	public static JobStopItem Find(ApplicationData appData, string id)
+	{
+		for (int i = 0; i < appData.vJobStops.size(); i++)
+			if (((JobStopItem)appData.vJobStops.elementAt(i)).JobStopID == id)
+				return (JobStopItem)appData.vJobStops.elementAt(i);
+		return null;
+	}
+}
