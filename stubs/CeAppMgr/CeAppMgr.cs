@@ -1,7 +1,7 @@
 // Stand-in for ActiveSync's application manager (CEAPPMGR.EXE), which the installer starts with
 // the path of an INI file. It reads the INI's [CEAppManager] Component and that component's
 // CabFiles, and copies each CAB (found beside the INI) into the folder that stands for the
-// device: $CEAPPMGR_DEVICE_DIR, or a "Device" folder beside this program.
+// device, $CEAPPMGR_DEVICE_DIR.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,8 +23,6 @@ class CeAppMgr
 		}
 
 		string device = Environment.GetEnvironmentVariable("CEAPPMGR_DEVICE_DIR");
-		if (String.IsNullOrEmpty(device))
-			device = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Device");
 		Directory.CreateDirectory(device);
 
 		string component = sections["CEAppManager"]["Component"];

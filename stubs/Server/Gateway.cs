@@ -53,7 +53,6 @@ class Gateway
 		string[] session = (f.Length > 1) ? data.find("session", 1, f[1]) : null;
 		if (session == null)
 			return new Reply(440, "Session Expired; Please log in again", "");
-		session[4] = now();
 		string[] driver = data.find("driver", 1, session[2]);
 
 		switch (cmd)
@@ -70,7 +69,7 @@ class Gateway
 			case "getloginforms":
 				return ok(forms(driver[6].Split(new char[] { '!' }, StringSplitOptions.RemoveEmptyEntries)));
 			case "getmanifests":
-				return getManifests(driver, f);
+				return getManifests(f);
 			case "createmanifest":
 				return createManifest(session, driver, f);
 			case "closemanifest":
@@ -101,7 +100,7 @@ class Gateway
 			case "geteventrefs":
 				return ok(eventRefs(dec(f[3])));
 			case "putfile":
-				return putFile(session, f);
+				return putFile(f);
 			case "getfile":
 				return getFile(f[2], f[3]);
 			case "activatelicense":
@@ -123,7 +122,7 @@ class Gateway
 			return new Reply(403, "The courier company you are using this app for requires a newer version to be used.  Please upgrade ecMobile to continue using it", "");
 
 		string user = dec(f[1]);
-		string[] driver = data.all("driver").FirstOrDefault(d => d[2].Equals(user, StringComparison.OrdinalIgnoreCase));
+		string[] driver = driverByCode(user);
 		if (driver == null || driver[3] != dec(f[2]))
 			return error("Invalid UserName or Password");
 		int maxLogins;
@@ -131,7 +130,7 @@ class Gateway
 			return new Reply(409, "Exceeded the number of concurrent logins allowed for this user", "");
 
 		string guid = Guid.NewGuid().ToString("B").ToUpperInvariant();
-		data.add("session", guid, driver[1], "", now());
+		data.add("session", guid, driver[1], "");
 
 		StringBuilder sb = new StringBuilder(guid + "|" + driver[1] + "|" + enc(driver[2]) + "|" + driver[4] + "|" + SERVER_VERSION + "|" + enc(site[2]));
 		// the driver's set and its parents, up to set 0
@@ -153,21 +152,26 @@ class Gateway
 		return (p == null) ? null : p[1];
 	}
 
+	string[] driverByCode(string code)
+	{
+		return data.all("driver").FirstOrDefault(d => d[2].Equals(code, StringComparison.OrdinalIgnoreCase));
+	}
+
 	/// <summary>
 	/// For 0 DriverID, 1 driver code, 2 route.
 	/// </summary>
-	IEnumerable<string[]> manifestsFor(string[] driver, string forType, string value)
+	IEnumerable<string[]> manifestsFor(string forType, string value)
 	{
 		if (forType == "2")
 			return data.all("manifest").Where(m => m[3].Equals(value, StringComparison.OrdinalIgnoreCase));
-		string[] d = (forType == "1") ? data.all("driver").FirstOrDefault(r => r[2].Equals(value, StringComparison.OrdinalIgnoreCase)) : data.find("driver", 1, value);
+		string[] d = (forType == "1") ? driverByCode(value) : data.find("driver", 1, value);
 		string driverID = (d == null) ? "" : d[1];
 		return data.all("manifest").Where(m => m[2] == driverID);
 	}
 
-	Reply getManifests(string[] driver, string[] f)
+	Reply getManifests(string[] f)
 	{
-		IEnumerable<string[]> list = manifestsFor(driver, f[2], dec(f[3])).Where(m => m[5] != "D");
+		IEnumerable<string[]> list = manifestsFor(f[2], dec(f[3])).Where(m => m[5] != "D");
 		return ok(String.Join("~", list.Select(manifestEntry)));
 	}
 
@@ -185,7 +189,7 @@ class Gateway
 			route = value;
 		else if (f[2] == "1")
 		{
-			string[] d = data.all("driver").FirstOrDefault(r => r[2].Equals(value, StringComparison.OrdinalIgnoreCase));
+			string[] d = driverByCode(value);
 			if (d == null)
 				return error("Driver " + value + " not found");
 			driverID = d[1];
@@ -513,10 +517,9 @@ class Gateway
 	/// putfile|UserGUID|Type|IDs|Sequence|base64|data[|extra]; an order document (type 4,
 	/// extra enc(filename)) replaces the order's document of that name or is added to the order.
 	/// </summary>
-	Reply putFile(string[] session, string[] f)
+	Reply putFile(string[] f)
 	{
-		string type = f[2], extra = (f.Length > 7) ? f[7] : "";
-		string content = (f[5] == "base64") ? f[6] : Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(f[6]));
+		string type = f[2], extra = (f.Length > 7) ? f[7] : "", content = f[6];
 		if (type == "4")
 		{
 			string filename = dec(extra);
@@ -533,7 +536,8 @@ class Gateway
 	}
 
 	/// <summary>
-	/// getfile|UserGUID|FileID|Type: the file's bytes; the order documents are type 4.
+	/// getfile|UserGUID|FileID|Type: the file's bytes; the order documents are type 4, the
+	/// others what putfile stored.
 	/// </summary>
 	Reply getFile(string fileID, string type)
 	{

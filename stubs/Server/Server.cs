@@ -16,7 +16,7 @@
 // shorter line gets the missing trailing fields as "". Types and fields:
 //   site      WebSite|SiteName|MinVersion (clients older than MinVersion get the 403 reply)
 //   driver    DriverID|DriverCode|Password|ParamSetID|MaxLogins (0 any)|LoginFormIDs (!-list)
-//   session   UserGUID|DriverID|ManifestID (the manifest last opened)|LastUsed
+//   session   UserGUID|DriverID|ManifestID (the manifest last opened)
 //   paramset  paramSet|id|parentId|version~... as ParameterSet.save takes it
 //   customer  CustomerID|Code|Name|ParamSetID (-1 none)|LabelAuth|LabelAlias
 //   location  LocationID|Name|Address|City|State|Zip|Zone|Latitude|Longitude|ShipToCode
@@ -183,7 +183,7 @@ class Data
 {
 	static readonly string[] RAW = { "paramset", "form", "element" };
 	static readonly Dictionary<string, int> WIDTH = new Dictionary<string, int> {
-		{ "site", 4 }, { "driver", 7 }, { "session", 5 }, { "customer", 7 }, { "location", 11 },
+		{ "site", 4 }, { "driver", 7 }, { "session", 4 }, { "customer", 7 }, { "location", 11 },
 		{ "manifest", 8 }, { "job", 13 }, { "jobstop", 36 }, { "piece", 3 }, { "doc", 6 },
 		{ "message", 9 }, { "event", 5 }, { "file", 8 }, { "removed", 4 } };
 

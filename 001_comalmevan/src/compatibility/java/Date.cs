@@ -42,8 +42,5 @@ namespace com.almevan.compatibility.java {
 		public override string ToString() {
 			return dateTime.ToString();
 		}
-		public string toString() {
-			return ToString();
-		}
 	}
 }

@@ -5,8 +5,6 @@ namespace com.almevan.compatibility.java {
 	/// Java-style name for a bad argument; it is still an ArgumentException for catch blocks.
 	/// </summary>
 	public class IllegalArgumentException : ArgumentException {
-		public IllegalArgumentException() : base() {
-		}
 		public IllegalArgumentException(String message) : base(message) {
 		}
 	}

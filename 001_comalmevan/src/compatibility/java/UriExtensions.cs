@@ -64,9 +64,5 @@ namespace com.almevan.compatibility.java
         {
             return _uri.Scheme;
         }
-        public static String toString(this Uri _uri)
-        {
-            return _uri.ToString();
-        }
     }
 }

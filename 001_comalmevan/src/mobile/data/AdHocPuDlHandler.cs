@@ -119,15 +119,16 @@ namespace com.almevan.mobile.data
 				appData.savePhotos();
 			}
 
-			string line = type
-				+ AdHocItem.FIELD_DELIMITER + EcUtil.MobileEncode(reference, true)
-				+ AdHocItem.FIELD_DELIMITER + EcUtil.getDateTimeStr(occurred != null ? occurred : new Date(), true)
-				+ AdHocItem.FIELD_DELIMITER + (bFromScanner ? "Scan" : "Man")
-				+ AdHocItem.FIELD_DELIMITER + EcUtil.MobileEncode(podName, true)
-				+ AdHocItem.FIELD_DELIMITER + signature
-				+ AdHocItem.FIELD_DELIMITER + tempID
-				+ AdHocItem.FIELD_DELIMITER + appData.ManifestID;
-			appData.vAdHoc.addElement(new AdHocItem(line));
+			AdHocItem item = new AdHocItem("");
+			item.adHocType = type;
+			item.reference = reference;
+			item.occurredDateTime = EcUtil.getDateTimeStr(occurred, true);
+			item.source = bFromScanner ? "Scan" : "Man";
+			item.podName = podName;
+			item.signature = signature;
+			item.tempID = tempID;
+			item.manifestID = appData.ManifestID;
+			appData.vAdHoc.addElement(item);
 			appData.saveAdHoc();
 		}
 	}

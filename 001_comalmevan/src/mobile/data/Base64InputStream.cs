@@ -6,8 +6,8 @@ namespace com.almevan.mobile.data
 	/// <summary>
 	/// A read-only stream over another stream that either decodes the base64 text it reads
 	/// (the default) or, with bEncode, gives the base64 text of the bytes it reads, as one
-	/// unbroken line with "=" padding. Decoding accepts both alphabets and skips line breaks,
-	/// padding and any other character outside the alphabet. Closing it closes the inner stream.
+	/// unbroken line with "=" padding. Decoding skips line breaks, padding and any other
+	/// character outside the alphabet. Closing it closes the inner stream.
 	/// </summary>
 	public class Base64InputStream : Stream
 	{
@@ -29,7 +29,7 @@ namespace com.almevan.mobile.data
 			this.inner = inner;
 			if (bEncode)
 			{
-				coder = new Base64Encoder(Base64Coder.NO_WRAP);
+				coder = new Base64Encoder();
 			}
 			else
 			{
@@ -139,14 +139,6 @@ namespace com.almevan.mobile.data
 				for (int i = offset; i < offset + len; i++)
 				{
 					char c = (char) input[i];
-					if (c == '-')
-					{
-						c = '+';
-					}
-					else if (c == '_')
-					{
-						c = '/';
-					}
 					if ((c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9') || c == '+' || c == '/')
 					{
 						quad[quadLen++] = c;

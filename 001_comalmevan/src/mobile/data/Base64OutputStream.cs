@@ -11,7 +11,7 @@ namespace com.almevan.mobile.data
 	public class Base64OutputStream : Stream
 	{
 		private Stream inner;
-		private Base64Encoder encoder = new Base64Encoder(Base64Coder.NO_WRAP);
+		private Base64Encoder encoder = new Base64Encoder();
 
 		public Base64OutputStream(Stream inner)
 		{

@@ -478,6 +478,7 @@ namespace com.almevan.mobile.data
 			// Set by a type 5 (new jobs) message; the stops of this reply clear it.
 			bool bNewJobs = appData.bNewJobsPending;
 			HttpResult r;
+			bool bOK;
 			lock (sendLock)
 			{
 				String transferID = appData.DriverID + "-" + EcUtil.valueOf(EcUtil.currentTimeMillis());
@@ -534,7 +535,7 @@ namespace com.almevan.mobile.data
 				}
 
 				r = send(appData, request);
-				bool bOK = r.httpOK();
+				bOK = r.httpOK();
 				// The menu flags the Update item while the last one failed.
 				appData.sendHttpException = bOK ? "" : r.getHttpFailureReason(false, false);
 
@@ -614,7 +615,7 @@ namespace com.almevan.mobile.data
 					nextState = StateMachine.LOGIN_STATE;
 					break;
 				case -5:
-					if (r.httpOK())
+					if (bOK)
 					{
 						appData.abandonManifest();
 						appData.saveAppState();
@@ -623,14 +624,14 @@ namespace com.almevan.mobile.data
 				default:
 					// The new jobs this update brought are accepted or rejected first when
 					// parameter 65 asks for it.
-					if (bNewJobs && r.httpOK() && ParameterSet.getInt(ParameterSet.AcceptRejectNewJobs) > 0 && appData.haveNewJobs())
+					if (bNewJobs && bOK && ParameterSet.getInt(ParameterSet.AcceptRejectNewJobs) > 0 && appData.haveNewJobs())
 					{
 						nextState = StateMachine.ACCEPT_REJECT_JOBS_STATE;
 					}
 					break;
 			}
 
-			if (!r.httpOK())
+			if (!bOK)
 			{
 				showError(r, null, false, nextState, nextConfig);
 				return;

@@ -183,12 +183,7 @@ namespace com.almevan.mobile.data
 		{
 			this.appData = appData;
 			int n = EcUtil.arrayLength((System.Object[]) info);
-			JobStopID = field(info, n, 0);
-			JobID = field(info, n, 1);
-			StopType = field(info, n, 2);
-			ScheduledDate = field(info, n, 3);
-			ScheduledTime = field(info, n, 4);
-			JobStopStatus = field(info, n, 5);
+			// 0-5 are read by JobStopInfo
 			namePointer = intField(info, n, 6, -1);
 			addressPointer = intField(info, n, 7, -1);
 			cityPointer = intField(info, n, 8, -1);
@@ -424,39 +419,31 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		public virtual bool isPickupCompleted()
 		{
-			return isPickupCompleted(appData);
-		}
-
-		internal bool isPickupCompleted(ApplicationData data)
-		{
 			if ("P".Equals(StopType))
 			{
 				return "C".Equals(JobStopStatus);
 			}
 			bool bCompleted = true;
-			if (data != null)
+			JobInfo job = appData.getJob(JobID);
+			if (job != null)
 			{
-				JobInfo job = data.getJob(JobID);
-				if (job != null)
+				for (int i = 0, n = EcUtil.arrayLength((System.Object[]) job.aJobStops); bCompleted && i < n; i++)
 				{
-					for (int i = 0, n = EcUtil.arrayLength((System.Object[]) job.aJobStops); bCompleted && i < n; i++)
+					JobStopInfo js = job.getJobStop(appData, i);
+					if ((js != null) && (js != this) && "P".Equals(js.StopType) && !"C".Equals(js.JobStopStatus))
 					{
-						JobStopInfo js = job.getJobStop(data, i);
-						if ((js != null) && (js != this) && "P".Equals(js.StopType) && !"C".Equals(js.JobStopStatus))
-						{
-							bCompleted = false;
-						}
+						bCompleted = false;
 					}
 				}
-				else
+			}
+			else
+			{
+				for (int i = 0; bCompleted && i < appData.vJobStops.size(); i++)
 				{
-					for (int i = 0; bCompleted && i < data.vJobStops.size(); i++)
+					JobStopItem js = (JobStopItem) appData.vJobStops.elementAt(i);
+					if ((js != this) && js.JobID.Equals(JobID) && "P".Equals(js.StopType) && !"C".Equals(js.JobStopStatus))
 					{
-						JobStopItem js = (JobStopItem) data.vJobStops.elementAt(i);
-						if ((js != this) && js.JobID.Equals(JobID) && "P".Equals(js.StopType) && !"C".Equals(js.JobStopStatus))
-						{
-							bCompleted = false;
-						}
+						bCompleted = false;
 					}
 				}
 			}

@@ -171,15 +171,6 @@ namespace com.almevan.mobile.data
 				tfPodName.requestFocus();
 				return;
 			}
-			// Parameter 167 at 0 takes a typed name only from the scanner, unless the names are
-			// picked from the parameter 130 list.
-			if (podName.length() > 0 && !bFromScanner && ParameterSet.getInt(ParameterSet.EditPodName) == 0
-				&& EcUtil.isNullEmpty(EcUtil.MobileDecode(ParameterSet.get(ParameterSet.PodNames))))
-			{
-				app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, null, "Please scan the POD name");
-				tfPodName.requestFocus();
-				return;
-			}
 			if (tfPodPieces != null)
 			{
 				if ((requiredAction & REQUIRE_PIECES) != 0 && (pieces.length() == 0 || pieces.equals("0")))

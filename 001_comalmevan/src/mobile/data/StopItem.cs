@@ -208,10 +208,9 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		public virtual bool isPickupCompleted(IApplication app)
 		{
-			ApplicationData data = app.getData();
 			for (int i = 0; i < vJobStops.size(); i++)
 			{
-				if (!((JobStopItem) vJobStops.elementAt(i)).isPickupCompleted(data))
+				if (!((JobStopItem) vJobStops.elementAt(i)).isPickupCompleted())
 				{
 					return false;
 				}

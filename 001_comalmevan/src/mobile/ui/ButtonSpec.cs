@@ -10,7 +10,6 @@ namespace com.almevan.mobile.ui
 	{
 		protected String text;
 		protected ButtonListener listener;
-		protected Object data;
 
 		public ButtonSpec(String text, ButtonListener listener)
 		{
@@ -18,9 +17,11 @@ namespace com.almevan.mobile.ui
 			this.listener = listener;
 		}
 
+		/// <summary>
+		/// data is not kept: the listener gets the dialog's own data (EcAlertDialog).
+		/// </summary>
 		public ButtonSpec(String text, Object data, ButtonListener listener) : this(text, listener)
 		{
-			this.data = data;
 		}
 
 		public String getText()

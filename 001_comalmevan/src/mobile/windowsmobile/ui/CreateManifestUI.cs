@@ -24,9 +24,6 @@ namespace com.almevan.mobile.windowsmobile.ui
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label lblFor;
 
-		private int manifestsFor;
-		private String driverOrRoute;
-
 		public CreateManifestUI() : base()
 		{
 			InitializeComponent();
@@ -86,8 +83,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 			ApplicationData data = app.getData();
 
 			// Read as ManifestListHandler.loadStateInput reads the same array.
-			manifestsFor = ApplicationData.MANIFESTS_FOR_DRIVER_ID;
-			driverOrRoute = data.DriverID;
+			int manifestsFor = ApplicationData.MANIFESTS_FOR_DRIVER_ID;
+			String driverOrRoute = data.DriverID;
 			if (EcUtil.isInstanceOf(Types.ObjectArray_t, stateInput))
 			{
 				Object[] input = (Object[])stateInput;

@@ -43,8 +43,6 @@ namespace com.almevan.mobile.windowsmobile.ui
 			int x = 10, y = 10;
 			int yPad = 10;
 
-			this.Text = "Self Assign";
-
 			setButtonText("Done", "Enter");
 
 			ComboBoxWithLabel vwlLocations = new ComboBoxWithLabel("Location");
