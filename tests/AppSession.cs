@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -21,7 +22,8 @@ public class ServerStandIn : IDisposable
 {
 	public readonly int Port;
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N") + ".txt");
-	readonly Process process;
+	Process process;
+	const string Set100 = "paramset|paramSet|100|0|1~6!1|7!3|34!30|108!1~";
 
 	public ServerStandIn(Func<string, string> editData = null)
 	{
@@ -36,22 +38,65 @@ public class ServerStandIn : IDisposable
 		l.Start();
 		Port = ((IPEndPoint)l.LocalEndpoint).Port;
 		l.Stop();
+		Launch(shipped);
+	}
+
+	// A server whose drivers' parameter set (100) has these "key!value|..." settings merged into
+	// its own (keys ascending), message polling (7) off unless given so that no message alert comes
+	// up in the middle of a test; edit, if given, changes the data further.
+	public ServerStandIn(string settings, Func<string, string> edit = null) : this(Settings(settings, edit)) { }
+
+	static Func<string, string> Settings(string settings, Func<string, string> edit)
+	{
+		SortedDictionary<int, string> keys = new SortedDictionary<int, string> { { 6, "1" }, { 7, "0" }, { 34, "30" }, { 108, "1" } };
+		foreach (string kv in settings.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+			keys[int.Parse(kv.Split('!')[0])] = kv.Split('!')[1];
+		string set = "paramset|paramSet|100|0|1~" + string.Join("|", keys.Select(k => k.Key + "!" + k.Value)) + "~";
+		return text =>
+		{
+			Assert.Contains(Set100, text);
+			text = text.Replace(Set100, set);
+			return edit == null ? text : edit(text);
+		};
+	}
+
+	// Starts the server on Port with the data in file; it keeps what it changes in Data.
+	void Launch(string file)
+	{
+		string dir = AppDomain.CurrentDomain.BaseDirectory;
 		ProcessStartInfo psi = new ProcessStartInfo("mono", string.Join(" ", new[] {
 			"\"" + Path.Combine(dir, "Server.exe") + "\"", Port.ToString(), "\"" + Environment.GetEnvironmentVariable("SERVER_CERT") + "\"", "x",
-			"\"" + shipped + "\"", "\"" + Data + "\"" }));
+			"\"" + file + "\"", "\"" + Data + "\"" }));
 		psi.UseShellExecute = false;
 		psi.RedirectStandardOutput = true;
 		process = Process.Start(psi);
 		string line = process.StandardOutput.ReadLine();
 		Assert.StartsWith("Listening", line);
 		// Its log of requests is read away, so that a full pipe never stops it.
-		new Thread(delegate() { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+		Process p = process;
+		new Thread(delegate() { while (p.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
 	}
+
+	// The server down, as when the network fails; Restart brings it back on its port with the
+	// data it kept.
+	public void Stop()
+	{
+		process.Kill();
+		process.WaitForExit();
+	}
+
+	public void Restart() { Launch(Data); }
 
 	// What the server keeps: its working data file, one record a line.
 	public string[] Records(string type)
 	{
 		return Array.FindAll(File.ReadAllLines(Data), l => l.StartsWith(type + "|"));
+	}
+
+	// The record of a job stop (fields as at the top of stubs/Server/Server.cs).
+	public string[] JobStop(string id)
+	{
+		return Records("jobstop").Select(r => r.Split('|')).Single(r => r[1] == id);
 	}
 
 	public void Dispose()
@@ -195,6 +240,52 @@ public class AppSession : IDisposable
 		Type("tbUserName", user);
 		Type("tbPassword", password);
 		Right();
+	}
+
+	// bob's first run, at the menu.
+	public static AppSession LogIn(ServerStandIn server)
+	{
+		AppSession s = new AppSession(server: server);
+		s.FirstRunLogin("bob", "bob123");
+		s.WaitFor<MenuUI>();
+		return s;
+	}
+
+	// bob's first run up to this manifest's stop list, chosen from the manifest list; with
+	// backToMenu, back at the menu.
+	public static AppSession Open(ServerStandIn server, string manifest, bool backToMenu = false)
+	{
+		AppSession s = LogIn(server);
+		s.Choose("Choose Manifest");
+		s.WaitFor<ManifestListUI>();
+		s.Choose(manifest);
+		s.WaitFor<StopListUI>();
+		if (backToMenu)
+		{
+			s.Left();
+			s.WaitFor<MenuUI>();
+		}
+		return s;
+	}
+
+	// The rows of a list view with columns, their cells joined by " | ".
+	public string[] Rows(string name = "listView")
+	{
+		ListView list = Ui.Get<ListView>(State, name);
+		return list.Items.Cast<ListViewItem>().Select(i => string.Join(" | ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text))).ToArray();
+	}
+
+	// Pumps the program's messages until done (work that comes from its own threads: the message
+	// poll, the GPS).
+	public void Until(Func<bool> done, string what, int timeout = 10000)
+	{
+		Stopwatch w = Stopwatch.StartNew();
+		while (!done())
+		{
+			if (w.ElapsedMilliseconds > timeout)
+				throw new TimeoutException("waiting for " + what + "; dialogs: " + string.Join(" / ", Dialogs));
+			Pump(50);
+		}
 	}
 
 	public void Dispose()

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
@@ -13,42 +14,9 @@ using Xunit;
 // The jobs that lean on the handheld: order documents, the driver badge, GPS and the web page,
 // each from the program's start against the server stand-in. On this OS the device has no GPS,
 // scanner or camera (WindowsMobileDevice's WinCE branches), so the program leaves the GPS screen
-// and the badge screen out; position reporting runs on the GPS stand-in.
+// and the badge screen out; the GPS runs on its stand-in.
 public class DeviceJobTests
 {
-	const string SHIPPED_SETTINGS = "paramset|paramSet|100|0|1~6!1|7!3|34!30|108!1~";
-
-	// The drivers' parameter set (100) with these "key!value" settings (keys ascending).
-	static Func<string, string> Data(string settings)
-	{
-		return text =>
-		{
-			Assert.Contains(SHIPPED_SETTINGS, text);
-			return text.Replace(SHIPPED_SETTINGS, "paramset|paramSet|100|0|1~" + settings + "~");
-		};
-	}
-
-	static AppSession LogIn(ServerStandIn server)
-	{
-		AppSession s = new AppSession(server: server);
-		s.FirstRunLogin("bob", "bob123");
-		s.WaitFor<MenuUI>();
-		return s;
-	}
-
-	// bob's manifest 1001 opened through the manifest list, back at the menu.
-	static AppSession Open(ServerStandIn server)
-	{
-		AppSession s = LogIn(server);
-		s.Choose("Choose Manifest");
-		s.WaitFor<ManifestListUI>();
-		s.Choose("1001");
-		s.WaitFor<StopListUI>();
-		s.Left();
-		s.WaitFor<MenuUI>();
-		return s;
-	}
-
 	// The "!"-fields of the GPS records the server kept.
 	static string[][] MapRecords(ServerStandIn server)
 	{
@@ -74,15 +42,22 @@ public class DeviceJobTests
 		File.Delete(Path.Combine(AppSession.DataDir, "gps-positions.txt"));
 	}
 
-	// The stop list's first stop (100 Main St) selected, back at the menu.
-	static void SelectFirstStop(AppSession s)
+	// Runs act while the program reads the platform as Windows CE, where a WindowsMobileDevice
+	// has a GPS (Mono keeps Environment.OSVersion in a field); the message loop is not pumped
+	// meanwhile, as Mono's Windows Forms read the platform too.
+	static void OnWindowsCE(Action act)
 	{
-		s.Choose("Stops");
-		s.WaitFor<StopListUI>();
-		s.Choose(s.Items()[0]);
-		s.WaitFor<StopDetailUI>();
-		s.Right();
-		s.WaitFor<MenuUI>();
+		FieldInfo os = typeof(Environment).GetField("os", BindingFlags.NonPublic | BindingFlags.Static);
+		OperatingSystem unix = Environment.OSVersion;
+		os.SetValue(null, new OperatingSystem(PlatformID.WinCE, new Version(5, 2)));
+		try
+		{
+			act();
+		}
+		finally
+		{
+			os.SetValue(null, unix);
+		}
 	}
 
 	// The stops reply lists the order's document; it is fetched into appFiles/Documents, and
@@ -90,10 +65,9 @@ public class DeviceJobTests
 	[Fact]
 	public void OrderDocumentsComeWithTheStops()
 	{
-		using (ServerStandIn server = new ServerStandIn())
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn(""))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
-			s.App.getData().messageHandler.stop();
 			string doc = File.ReadAllLines(Path.Combine(AppSession.DataDir, "data.txt")).Single(l => l.StartsWith("doc|900|"));
 			byte[] served = Convert.FromBase64String(doc.Split('|')[5]);
 			string local = Path.Combine(AppSession.DataDir, "appFiles", "Documents", "ORD500-instructions.pdf");
@@ -119,8 +93,8 @@ public class DeviceJobTests
 	[Fact]
 	public void TheDriversBadgeOrOverrideCodeLetsHimBackIn()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("6!1|7!0|108!1|148!1")))
-		using (AppSession s = LogIn(server))
+		using (ServerStandIn server = new ServerStandIn("148!1"))
+		using (AppSession s = AppSession.LogIn(server))
 		{
 			ApplicationData data = s.App.getData();
 			string guid = data.UserGUID;
@@ -153,24 +127,19 @@ public class DeviceJobTests
 		}
 	}
 
-	// GPS is off on this OS: the menu offers no GPS screen even when parameter 14 asks for it.
-	// On a device the GPS source queues a fix at most every 30 s (parameter 2's floor) as a map
-	// record and sends the queue (parameter 4 = 1, here after every fix); the server keeps it.
+	// The GPS source queues a fix at most every 30 s (parameter 2's floor) as a map record and
+	// sends the queue (parameter 4 = 1, here after every fix); the server keeps it.
 	[Fact]
 	public void PositionsAreReportedToTheServer()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("4!1|6!1|7!0|14!1|108!1")))
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn("4!1"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
-			Assert.DoesNotContain(s.Items(), i => i.StartsWith("GPS"));
-
 			GpsWindowsMobile gps = StartGps(s, "33.7490,-84.3880,10,90");
 			try
 			{
-				System.Diagnostics.Stopwatch w = System.Diagnostics.Stopwatch.StartNew();
 				// The server keeps the record before it replies; the queue is emptied on the reply.
-				while ((MapRecords(server).Length == 0 || s.App.getData().vGPS.size() > 0) && w.ElapsedMilliseconds < 5000)
-					s.Pump(50);
+				s.Until(() => MapRecords(server).Length > 0 && s.App.getData().vGPS.size() == 0, "the fix sent", 5000);
 			}
 			finally
 			{
@@ -189,15 +158,13 @@ public class DeviceJobTests
 	[Fact]
 	public void PositionsCanWaitForTheUpdate()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("4!2|6!1|7!0|108!1")))
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn("4!2"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			GpsWindowsMobile gps = StartGps(s, "33.7500,-84.3890");
 			try
 			{
-				System.Diagnostics.Stopwatch w = System.Diagnostics.Stopwatch.StartNew();
-				while (s.App.getData().vGPS.size() == 0 && w.ElapsedMilliseconds < 5000)
-					s.Pump(50);
+				s.Until(() => s.App.getData().vGPS.size() > 0, "a fix queued", 5000);
 			}
 			finally
 			{
@@ -214,16 +181,52 @@ public class DeviceJobTests
 		}
 	}
 
+	// The menu's GPS item (parameter 14) opens GpsInfoUI (state 27) on a device with a GPS; this
+	// one has none, and the item is left out. Given a GpsWindowsMobile on the GPS stand-in, the
+	// device has a GPS while the platform reads as Windows CE: its menu offers the item, and the
+	// screen shows the last fix.
+	[Fact]
+	public void GpsInfoShowsTheDevicesPosition()
+	{
+		using (ServerStandIn server = new ServerStandIn("14!1"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
+		{
+			Assert.DoesNotContain(s.Items(), i => i.StartsWith("GPS"));
+			GpsWindowsMobile gps = StartGps(s, "33.7490,-84.3880,10,90");
+			try
+			{
+				typeof(WindowsMobileDevice).GetField("gps", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(s.App.getDevice(), gps);
+				s.Until(() => gps.getLastFix() != null, "a fix", 5000);
+				OnWindowsCE(delegate
+				{
+					s.App.transitionState(StateMachine.MENU_STATE);
+					s.Choose("GPS");
+				});
+				s.WaitFor<GpsInfoUI>();
+				Assert.Equal("33.749", s.Control<Label>("lblLatitude").Text);
+				Assert.Equal("-84.388", s.Control<Label>("lblLongitude").Text);
+				Assert.Equal("18.52 km/hr (11 mph)", s.Control<Label>("lblSpeed").Text);
+				Assert.Equal("90", s.Control<Label>("lblHeading").Text);
+				s.Left();
+				s.WaitFor<MenuUI>();
+			}
+			finally
+			{
+				StopGps(gps);
+			}
+		}
+	}
+
 	// The selected stop's Maps item opens the map page in the web screen (state 32); under Mono
 	// the browser shows nothing, but the screen opens with the address as its title and Back
 	// returns to the menu.
 	[Fact]
 	public void MapsOpensTheStopsAddressInTheWebPage()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("6!1|7!0|108!1")))
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn(""))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			SelectFirstStop(s);
+			Stops.Select(s, "100 Main St");
 			s.Choose("Maps");
 			WebUI web = s.WaitFor<WebUI>();
 			Assert.Equal("https://maps.google.com/maps?q=100%20Main%20St%2C%20Springfield%2C%20GA%2C%2030301&hl=en&t=m", Ui.Get<string>(web, "sURL"));

@@ -11,42 +11,6 @@ using Xunit;
 // automatic send; the message list, reading, replying and deleting, and the background poll.
 public class EventMessageTests
 {
-	const string SHIPPED_SETTINGS = "paramset|paramSet|100|0|1~6!1|7!3|34!30|108!1~";
-
-	// The drivers' parameter set (100) with these "key!value" settings (keys ascending) in place
-	// of the shipped ones.
-	static Func<string, string> Data(string settings, Func<string, string> edit = null)
-	{
-		return text =>
-		{
-			Assert.Contains(SHIPPED_SETTINGS, text);
-			text = text.Replace(SHIPPED_SETTINGS, "paramset|paramSet|100|0|1~" + settings + "~");
-			return edit == null ? text : edit(text);
-		};
-	}
-
-	// bob logged in, at the menu.
-	static AppSession LogIn(ServerStandIn server)
-	{
-		AppSession s = new AppSession(server: server);
-		s.FirstRunLogin("bob", "bob123");
-		s.WaitFor<MenuUI>();
-		return s;
-	}
-
-	// bob's manifest 1001 opened through the manifest list, back at the menu.
-	static AppSession Open(ServerStandIn server)
-	{
-		AppSession s = LogIn(server);
-		s.Choose("Choose Manifest");
-		s.WaitFor<ManifestListUI>();
-		s.Choose("1001");
-		s.WaitFor<StopListUI>();
-		s.Left();
-		s.WaitFor<MenuUI>();
-		return s;
-	}
-
 	static CreateEventHandler EventHandler(AppSession s)
 	{
 		return Ui.Get<CreateEventHandler>(s.State, "dataHandler");
@@ -77,23 +41,11 @@ public class EventMessageTests
 			.Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(x => x.Text))).ToArray();
 	}
 
-	// Pumps until a dialog with this text has been shown (the poll's alert comes from its own
-	// thread).
-	static void WaitForDialog(AppSession s, string text, int timeout = 10000)
-	{
-		System.Diagnostics.Stopwatch w = System.Diagnostics.Stopwatch.StartNew();
-		while (!s.Dialogs.Contains(text))
-		{
-			Assert.True(w.ElapsedMilliseconds < timeout, "no dialog \"" + text + "\"; dialogs: " + string.Join(" / ", s.Dialogs));
-			s.Pump(50);
-		}
-	}
-
 	[Fact]
 	public void CreatedEventGoesToTheServerWithTheNextUpdate()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("6!1|7!0|45!1|108!1")))
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn("45!1"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.Choose("Create Event");
 			s.WaitFor<CreateEventUI>();
@@ -125,8 +77,8 @@ public class EventMessageTests
 	[Fact]
 	public void EventReferencesAreFetchedAndCheckedBeforeAnEventIsMade()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("6!1|7!0|45!1|83!2|108!1")))
-		using (AppSession s = LogIn(server))
+		using (ServerStandIn server = new ServerStandIn("45!1|83!2"))
+		using (AppSession s = AppSession.LogIn(server))
 		{
 			Ui.AnswerEdit("1Z700");
 			s.Choose("Create Event");
@@ -153,15 +105,10 @@ public class EventMessageTests
 	[Fact]
 	public void AnEventAtAStopNamesItsPieceAndJobStop()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("6!1|7!0|45!1|108!1")))
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn("45!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			s.Choose("Stops");
-			s.WaitFor<StopListUI>();
-			s.Choose(s.Items()[0]);
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "100 Main St");
 			Assert.Equal("100 Main St", ((Form)s.State).Text);
 
 			s.Choose("Create Event");
@@ -189,8 +136,8 @@ public class EventMessageTests
 	[Fact]
 	public void EventsGoWithTheAutomaticSend()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("6!1|7!0|45!1|82!60|108!1")))
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn("45!1|82!60"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.Choose("Create Event");
 			s.WaitFor<CreateEventUI>();
@@ -200,41 +147,10 @@ public class EventMessageTests
 			s.WaitFor<MenuUI>();
 			Assert.False(s.App.getData().updateNeeded());
 
-			try
-			{
-				HttpHandler.sendEvents(s.App);
-				HttpHandler.sendEvents(s.App);
-				Assert.Equal("Delivered", Events(server, "event").Single()[4].Split('!')[1]);
-				Assert.Equal(0, s.App.getData().vEvents.size());
-			}
-			finally
-			{
-				s.App.getData().autoSendEventTimer.Dispose();
-			}
-		}
-	}
-
-	// Parameter 7 = 3: the poll timer the menu starts brings the dispatcher's messages, the new
-	// ones are announced, and the menu counts them.
-	[Fact]
-	public void TheBackgroundPollBringsTheDispatchersMessages()
-	{
-		using (ServerStandIn server = new ServerStandIn())
-		using (AppSession s = Open(server))
-		{
-			try
-			{
-				Assert.Contains("Messages", s.Items());
-				WaitForDialog(s, "2 New Texts\n");
-				s.App.transitionState(StateMachine.MENU_STATE);
-				s.WaitFor<MenuUI>();
-				Assert.Contains("Messages (2N/0U/0R)", s.Items());
-				Assert.All(server.Records("message").Where(m => m.Split('|')[2] == "101"), m => Assert.Equal("U", m.Split('|')[3]));
-			}
-			finally
-			{
-				s.App.getData().messageHandler.stop();
-			}
+			HttpHandler.sendEvents(s.App);
+			HttpHandler.sendEvents(s.App);
+			Assert.Equal("Delivered", Events(server, "event").Single()[4].Split('!')[1]);
+			Assert.Equal(0, s.App.getData().vEvents.size());
 		}
 	}
 
@@ -245,10 +161,10 @@ public class EventMessageTests
 	[Fact]
 	public void MessagesAreListedReadRepliedToAndDeleted()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("6!1|7!4|108!1")))
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn("7!4"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
-			WaitForDialog(s, "2 New Texts\n");
+			s.Until(() => s.Dialogs.Contains("2 New Texts\n"), "the poll's alert");
 			s.Choose("Messages");
 			s.WaitFor<MessageListUI>();
 			Assert.Equal(new[] { "| -- New Message -- ", "N|12/31/2030 08:05:00|Call dispatch whe...", "N|12/31/2030 07:55:00|Good morning. Rou..." }, MessageRows(s));
@@ -287,9 +203,11 @@ public class EventMessageTests
 		}
 	}
 
-	// The poll's reply: texts (type 2) are kept and counted by status, a job assignment (5) is
-	// only counted, an optimization note (6) is shown; with a manifest open either one makes the
-	// program fetch the new jobs after the alert (here to the accept/reject screen, parameter 65).
+	// Parameter 7 = 3: the poll timer the menu starts brings the dispatcher's messages, which the
+	// server then counts as unread. Texts (type 2) are kept and counted by status, a job assignment
+	// (5) is only counted, an optimization note (6) is shown; with a manifest open either one makes
+	// the program fetch the new jobs after the alert (here to the accept/reject screen, parameter
+	// 65).
 	[Fact]
 	public void ThePollsReplyCountsTextsAndAnnouncesJobsAndNotes()
 	{
@@ -299,12 +217,13 @@ public class EventMessageTests
 			+ "message|6|101|N|12/31/2030 08:12:00|Job J702 assigned|5|in|\n"
 			+ "message|7|101|N|12/31/2030 08:13:00|Stops were reordered.|6|in|\n"
 			+ "message|3|102|");
-		using (ServerStandIn server = new ServerStandIn(Data("6!1|7!3|34!30|65!1|108!1", messages)))
-		using (AppSession s = Open(server))
+		using (ServerStandIn server = new ServerStandIn("7!3|65!1", messages))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.WaitFor<AcceptRejectJobsUI>(10000);
 			s.App.getData().messageHandler.stop();
 			Assert.Contains("1 New Job\n2 New Texts\nStops were reordered.", s.Dialogs);
+			Assert.Equal(new[] { "U", "U", "U", "R", "U", "U" }, server.Records("message").Where(m => m.Split('|')[2] == "101").Select(m => m.Split('|')[3]));
 			s.App.transitionState(StateMachine.MENU_STATE);
 			s.WaitFor<MenuUI>();
 			Assert.Contains("Messages (2N/1U/1R)", s.Items());

@@ -1,7 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Net;
 using System.Windows.Forms;
 using com.almevan.mobile;
@@ -13,105 +10,39 @@ using Xunit;
 // FirstRunTests), then the replies that refuse or end a session.
 public class ExchangeTests
 {
-	// The drivers' parameter set as shipped: create manifests, message polling every 30 s, HTTPS.
-	const string SETTINGS = "~6!1|7!3|34!30|108!1~";
-
-	// A server whose drivers' set has these settings instead (no message polling unless given,
-	// so no message alert comes between the screens).
-	public static ServerStandIn ServerWith(string settings)
-	{
-		return new ServerStandIn(t => t.Replace(SETTINGS, "~" + settings + "~"));
-	}
-
-	// Every column of the rows of a list screen.
-	public static string[] Rows(AppSession s)
-	{
-		ListView list = Ui.Get<ListView>(s.State, "listView");
-		return list.Items.Cast<ListViewItem>().Select(i => string.Join(" ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text))).ToArray();
-	}
-
-	// From the menu: the manifest's stop list, then the first stop chosen, back at the menu (the
-	// settings must have Stop Detail on the menu, 51).
-	public static void SelectFirstStop(AppSession s, string manifestID)
-	{
-		s.Choose("Choose Manifest");
-		s.WaitFor<ManifestListUI>();
-		s.Choose(manifestID);
-		s.WaitFor<StopListUI>();
-		s.Choose(s.Items()[0]);
-		s.WaitFor<MenuUI>();
-	}
-
-	// The server's record of a job stop: its status (field 10).
-	public static string JobStopStatus(ServerStandIn server, string jobStopID)
-	{
-		return server.Records("jobstop").Select(r => r.Split('|')).First(f => f[1] == jobStopID)[10];
-	}
-
-	[Fact]
-	public void TheDriversManifestsAreListedAndOneOpensWithItsStops()
-	{
-		using (ServerStandIn server = new ServerStandIn())
-		using (AppSession s = new AppSession(server: server))
-		{
-			s.FirstRunLogin("bob", "bob123");
-			s.WaitFor<MenuUI>();
-			s.Choose("Choose Manifest");
-			s.WaitFor<HttpUI>();
-			s.WaitFor<ManifestListUI>();
-			string[] manifests = s.Items();
-			Assert.Contains(manifests, m => m.StartsWith("1001"));
-			Assert.Contains(manifests, m => m.StartsWith("1002"));
-			Assert.DoesNotContain(manifests, m => m.StartsWith("1003"));
-
-			s.Choose("1001");
-			s.WaitFor<HttpUI>();
-			s.WaitFor<StopListUI>();
-			string[] stops = Rows(s);
-			Assert.Equal(4, stops.Length);
-			foreach (string address in new[] { "100 Main St", "200 Oak Ave", "5 Elm Rd", "77 River Rd" })
-				Assert.Contains(stops, r => r.Contains(address));
-		}
-	}
-
 	// The acknowledgement the driver chose not to send yet goes with the menu's Update; an update
 	// that fails (the server down) keeps it for the next, and the menu flags the failure until
 	// then.
 	[Fact]
 	public void UpdateSendsWhatIsPendingAndKeepsItWhenItFails()
 	{
-		using (ServerStandIn server = ServerWith("51!1|108!1"))
-		using (AppSession s = new AppSession(server: server))
+		// Stop Detail on the menu (51): a stop chosen on the stop list is selected.
+		using (ServerStandIn server = new ServerStandIn("51!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			s.FirstRunLogin("bob", "bob123");
+			s.Choose(s.Items()[0]);
 			s.WaitFor<MenuUI>();
-			SelectFirstStop(s, "1001");
 			s.Answer("No");
 			s.Choose("Ack Stop");
 			s.Pump(500);
 			Assert.IsType<MenuUI>(s.State);
 			Assert.StartsWith("You have entered data that has not been sent", s.LastDialog);
-			Assert.Equal("N", JobStopStatus(server, "5001"));
+			Assert.Equal("N", server.JobStop("5001")[10]);
 
-			Process down = Ui.Get<Process>(server, "process");
-			down.Kill();
-			down.WaitForExit();
+			server.Stop();
 			s.Choose("Update");
 			s.WaitFor<HttpUI>();
 			s.WaitFor<MenuUI>();
 			Assert.StartsWith("Failed to connect to server", s.LastDialog);
-			Assert.StartsWith("Update !", Rows(s)[0]);
+			Assert.StartsWith("Update !", s.Rows()[0]);
 
-			using (Process up = Restart(server))
-			{
-				s.Choose("Update");
-				s.WaitFor<HttpUI>();
-				s.WaitFor<MenuUI>();
-				Assert.Equal("A", JobStopStatus(server, "5001"));
-				Assert.DoesNotContain("Ack Stop", s.Items());
-				Assert.DoesNotContain("!", Rows(s)[0]);
-				up.Kill();
-			}
+			server.Restart();
+			s.Choose("Update");
+			s.WaitFor<HttpUI>();
+			s.WaitFor<MenuUI>();
+			Assert.Equal("A", server.JobStop("5001")[10]);
+			Assert.DoesNotContain("Ack Stop", s.Items());
+			Assert.DoesNotContain("!", s.Rows()[0]);
 		}
 	}
 
@@ -123,11 +54,9 @@ public class ExchangeTests
 		using (ServerStandIn server = new ServerStandIn())
 		{
 			string address;
-			using (AppSession s = new AppSession(server: server))
+			using (AppSession s = AppSession.LogIn(server))
 			{
 				address = s.ServerAddress;
-				s.FirstRunLogin("bob", "bob123");
-				s.WaitFor<MenuUI>();
 				Assert.Single(server.Records("session"));
 				s.Answer("Yes");
 				s.Choose("Log Off");
@@ -157,10 +86,8 @@ public class ExchangeTests
 	{
 		using (ServerStandIn server = new ServerStandIn())
 		{
-			using (AppSession s = new AppSession(server: server))
+			using (AppSession s = AppSession.LogIn(server))
 			{
-				s.FirstRunLogin("bob", "bob123");
-				s.WaitFor<MenuUI>();
 				using (WebClient web = new WebClient())
 					web.UploadString(s.App.getData().getURL(), "logout|" + s.App.getData().UserGUID);
 
@@ -201,20 +128,5 @@ public class ExchangeTests
 				Assert.Equal("", s.App.getData().UserGUID);
 			}
 		}
-	}
-
-	// The server stand-in again on its port, with the data it kept (its working copy); the caller
-	// ends it. ServerStandIn still deletes the working copy at the end.
-	static Process Restart(ServerStandIn server)
-	{
-		string dir = AppDomain.CurrentDomain.BaseDirectory;
-		ProcessStartInfo psi = new ProcessStartInfo("mono", string.Join(" ", new[] {
-			"\"" + Path.Combine(dir, "Server.exe") + "\"", server.Port.ToString(), "\"" + Environment.GetEnvironmentVariable("SERVER_CERT") + "\"", "x",
-			"\"" + server.Data + "\"", "\"" + server.Data + "\"" }));
-		psi.UseShellExecute = false;
-		psi.RedirectStandardOutput = true;
-		Process p = Process.Start(psi);
-		Assert.StartsWith("Listening", p.StandardOutput.ReadLine());
-		return p;
 	}
 }

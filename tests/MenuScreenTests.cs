@@ -12,47 +12,10 @@ using Xunit;
 // (100) turning the menu items on.
 public class MenuScreenTests
 {
-	// The settings of set 100 in the shipped data.
-	const string SHIPPED_SETTINGS = "paramset|paramSet|100|0|1~6!1|7!3|34!30|108!1~";
-
-	// The data with set 100's settings: create manifests (6), no messages (7), Arrive Location
-	// (19), Close Manifest (20), Self Assign (53) with Delivered (10) as its event (54), Add Stops
-	// (71), ad hoc pickup and delivery (88, 89), HTTPS (108); more are "key!value" pairs to merge
-	// in; then edit.
-	static Func<string, string> Data(string more = "", Func<string, string> edit = null)
-	{
-		return text =>
-		{
-			var settings = "6!1|7!0|19!1|20!1|53!1|54!10|71!1|88!1|89!1|108!1".Split('|').ToDictionary(p => int.Parse(p.Split('!')[0]), p => p);
-			foreach (string p in more.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
-				settings[int.Parse(p.Split('!')[0])] = p;
-			Assert.Contains(SHIPPED_SETTINGS, text);
-			text = text.Replace(SHIPPED_SETTINGS, "paramset|paramSet|100|0|1~" + string.Join("|", settings.OrderBy(k => k.Key).Select(k => k.Value)) + "~");
-			return edit == null ? text : edit(text);
-		};
-	}
-
-	// bob logged in, at the menu.
-	static AppSession LogIn(ServerStandIn server)
-	{
-		AppSession s = new AppSession(server: server);
-		s.FirstRunLogin("bob", "bob123");
-		s.WaitFor<MenuUI>();
-		return s;
-	}
-
-	// bob's manifest opened through the manifest list, back at the menu.
-	static AppSession Open(ServerStandIn server, string manifest)
-	{
-		AppSession s = LogIn(server);
-		s.Choose("Choose Manifest");
-		s.WaitFor<ManifestListUI>();
-		s.Choose(manifest);
-		s.WaitFor<StopListUI>();
-		s.Left();
-		s.WaitFor<MenuUI>();
-		return s;
-	}
+	// Set 100's menu items: Arrive Location (19), Close Manifest (20), Self Assign (53) with
+	// Delivered (10) as its event (54), Add Stops (71), ad hoc pickup and delivery (88, 89); more
+	// settings follow.
+	const string Menu = "19!1|20!1|53!1|54!10|71!1|88!1|89!1|";
 
 	// The job stops the program holds for the open manifest.
 	static string[] JobStopIDs(AppSession s)
@@ -90,16 +53,16 @@ public class MenuScreenTests
 	// Job 700's stops (5001, 5002) on 1001 are new (N); dispatch's new-jobs notice (type 5)
 	// reaches bob with the first message poll, 5 s after the menu starts polling (7), the next
 	// one not within the test (34); new jobs are accepted or rejected (65).
-	static Func<string, string> NewJobs(string accept)
+	static ServerStandIn NewJobs(string accept)
 	{
-		return Data("7!3|34!600|65!" + accept, t => t + "message|4|101|N|12/31/2030 08:10:00|New job J700|5|in|\n");
+		return new ServerStandIn(Menu + "7!3|34!600|65!" + accept, t => t + "message|4|101|N|12/31/2030 08:10:00|New job J700|5|in|\n");
 	}
 
 	[Fact]
 	public void CreatingAManifestListsIt()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data()))
-		using (AppSession s = LogIn(server))
+		using (ServerStandIn server = new ServerStandIn(Menu))
+		using (AppSession s = AppSession.LogIn(server))
 		{
 			s.Choose("Choose Manifest");
 			s.WaitFor<ManifestListUI>();
@@ -126,8 +89,8 @@ public class MenuScreenTests
 	[Fact]
 	public void ANewManifestIsForTheListsDriverOrRoute()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("85!1")))
-		using (AppSession s = LogIn(server))
+		using (ServerStandIn server = new ServerStandIn(Menu + "85!1"))
+		using (AppSession s = AppSession.LogIn(server))
 		{
 			GetManifestsFor(s, 1, "R20");
 			Assert.Equal(new[] { "--New--", "1003" }, s.Items().Select(i => i.Split(' ')[0]));
@@ -163,8 +126,8 @@ public class MenuScreenTests
 	[Fact]
 	public void ClosingAManifestRecordsItClosedWithTheMileage()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data()))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(Menu))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.Choose("Close Manifest");
 			s.WaitFor<CloseManifestUI>();
@@ -182,8 +145,8 @@ public class MenuScreenTests
 	[Fact]
 	public void ArrivingByLocationCodeSendsTheArriveTime()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data()))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(Menu))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.Choose("Arrive Location");
 			s.WaitFor<ArriveLocationUI>();
@@ -204,51 +167,19 @@ public class MenuScreenTests
 			s.WaitFor<MenuUI>();
 			s.Choose("Update");
 			s.WaitFor<MenuUI>();
-			string[] js = server.Records("jobstop|5003")[0].Split('|');
+			string[] js = server.JobStop("5003");
 			Assert.Equal(new[] { arrived, "Man1" }, new[] { js[26], js[27] });
 		}
 	}
 
+	// A late arrival asks for a reason that the update sends as an event; completing the stop asks
+	// again, and that reason goes with the stop.
 	[Fact]
-	public void ALateArrivalAsksForAReasonThatTheUpdateSends()
-	{
-		using (ServerStandIn server = new ServerStandIn(Data(edit: Late5003)))
-		using (AppSession s = Open(server, "1001"))
-		{
-			s.Choose("Arrive Location");
-			s.WaitFor<ArriveLocationUI>();
-			s.Type("LocationCode", "LOC2");
-			s.Right();
-			LateReasonUI late = s.WaitFor<LateReasonUI>();
-			ComboBoxWithLabel reason = Ui.Get<ComboBoxWithLabel>(late, "vwlLateReason");
-			Assert.Equal(new[] { "--Please Select--", "Late - Traffic" }, Enumerable.Range(0, reason.size()).Select(reason.getString));
-			s.Right();
-			s.Pump(500);
-			Assert.Equal("Please select a late reason", s.LastDialog);
-			Assert.Same(late, s.State);
-
-			reason.setSelectedIndex(1);
-			Ui.Get<TextBoxWithLabel>(late, "vwtfNote").setText("Jam on I-75");
-			s.Right();
-			s.WaitFor<StopDetailUI>();
-			s.Left();
-			s.WaitFor<StopListUI>();
-			s.Left();
-			s.WaitFor<MenuUI>();
-			s.Choose("Update");
-			s.WaitFor<MenuUI>();
-			string late5003 = server.Records("event|event").Single();
-			Assert.Contains("|5003!Late - Traffic!", late5003);
-			Assert.Contains("Jam on I-75 - StopID:5003!", late5003);
-		}
-	}
-
-	[Fact]
-	public void CompletingALateStopAsksForAReasonSentWithTheStop()
+	public void ALateArrivalAndItsCompletionEachAskForAReason()
 	{
 		// Stop Detail on the menu (51): Back from the stop's detail leaves it selected.
-		using (ServerStandIn server = new ServerStandIn(Data("51!1", Late5003)))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(Menu + "51!1", Late5003))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.Choose("Arrive Location");
 			s.WaitFor<ArriveLocationUI>();
@@ -265,19 +196,21 @@ public class MenuScreenTests
 			s.WaitFor<MenuUI>();
 			s.Choose("Update");
 			s.WaitFor<MenuUI>();
-			string[] js = server.Records("jobstop|5003")[0].Split('|');
+			string[] js = server.JobStop("5003");
 			Assert.Equal(new[] { "C", "Late - Traffic" }, new[] { js[10], js[34] });
 			Assert.EndsWith("Still jammed - StopID:5003", EcUtil.MobileDecode(js[35]));
 			// The arrival's reason is the one event.
-			Assert.Contains("Jam - StopID:5003!", server.Records("event|event").Single());
+			string arrival = server.Records("event|event").Single();
+			Assert.Contains("|5003!Late - Traffic!", arrival);
+			Assert.Contains("Jam - StopID:5003!", arrival);
 		}
 	}
 
 	[Fact]
 	public void SelfAssigningAPieceBringsItsJobOntoTheManifest()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data()))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(Menu))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.Choose("Self Assign");
 			SelfAssignUI screen = s.WaitFor<SelfAssignUI>();
@@ -294,7 +227,7 @@ public class MenuScreenTests
 
 			string[] item = server.Records("event|selfassign").Single().Split('|')[4].Split('!');
 			Assert.Equal(new[] { "1001", "Delivered", "1Z703A - found at dock", "1Z703A", "Man" }, new[] { item[0], item[1], item[2], item[3], item[5] });
-			Assert.Equal("1001", server.Records("jobstop|5007")[0].Split('|')[6]);
+			Assert.Equal("1001", server.JobStop("5007")[6]);
 			Assert.Contains("5008", JobStopIDs(s));
 		}
 	}
@@ -302,8 +235,8 @@ public class MenuScreenTests
 	[Fact]
 	public void AScanOnTheMenuArrivesAtItsLocationElseSelfAssignsItWithTheEventsName()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data("87!3")))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(Menu + "87!3"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			((MenuUI)s.State).onReadBarcode("LOC2");
 			s.WaitFor<StopDetailUI>();
@@ -328,8 +261,8 @@ public class MenuScreenTests
 	[Fact]
 	public void TheAdHocMenuLeadsToPickupAndDelivery()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data()))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(Menu))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.Choose("Ad Hoc Pickup/Delivery");
 			s.WaitFor<AdHocMenuUI>();
@@ -348,8 +281,8 @@ public class MenuScreenTests
 	[Fact]
 	public void AddingAStopSendsItsOrderAndBringsItsJobOntoTheManifest()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data()))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(Menu))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			// A stop selected: stop list, its detail, Select.
 			s.Choose("Stops");
@@ -368,7 +301,7 @@ public class MenuScreenTests
 			Assert.Equal(new object[] { "ORD503" }, s.Control<System.Windows.Forms.ListBox>("lbAddStops").Items.Cast<object>());
 			s.Left();
 			s.WaitFor<MenuUI>();
-			Assert.Equal(new[] { "1001", "1001" }, new[] { "5007", "5008" }.Select(id => server.Records("jobstop|" + id)[0].Split('|')[6]));
+			Assert.Equal(new[] { "1001", "1001" }, new[] { "5007", "5008" }.Select(id => server.JobStop(id)[6]));
 			Assert.Contains("5007", JobStopIDs(s));
 		}
 	}
@@ -376,15 +309,15 @@ public class MenuScreenTests
 	[Fact]
 	public void AcceptingNewJobsAcknowledgesThemOnTheServer()
 	{
-		using (ServerStandIn server = new ServerStandIn(NewJobs("1")))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = NewJobs("1"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.WaitFor<AcceptRejectJobsUI>(15000);
 			Assert.Contains("1 New Job", s.Dialogs.Last(d => d.Contains("New Job")));
 			Assert.Equal(2, s.Items().Length);
 			s.Right();
 			s.WaitFor<MenuUI>();
-			Assert.Equal(new[] { "A", "A" }, new[] { "5001", "5002" }.Select(id => server.Records("jobstop|" + id)[0].Split('|')[10]));
+			Assert.Equal(new[] { "A", "A" }, new[] { "5001", "5002" }.Select(id => server.JobStop(id)[10]));
 			Assert.Equal(new[] { "5001!AcceptJob!Driver: bob JobNumber: J700 Sequence: 1", "5002!AcceptJob!Driver: bob JobNumber: J700 Sequence: 2" },
 				server.Records("event|event").Select(e => e.Split('|')[4].Split(new[] { " - " }, StringSplitOptions.None)[0]));
 		}
@@ -393,8 +326,8 @@ public class MenuScreenTests
 	[Fact]
 	public void RejectingNewJobsAfterConfirmingSendsThemBackToDispatch()
 	{
-		using (ServerStandIn server = new ServerStandIn(NewJobs("2")))
-		using (AppSession s = Open(server, "1001"))
+		using (ServerStandIn server = NewJobs("2"))
+		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.WaitFor<AcceptRejectJobsUI>(15000);
 			s.Answer("No");
@@ -408,7 +341,7 @@ public class MenuScreenTests
 			s.Left();
 			s.WaitFor<MenuUI>();
 			Assert.Equal(new[] { "removed|1001|5001|700", "removed|1001|5002|700" }, server.Records("removed"));
-			Assert.Equal(new[] { "", "" }, new[] { "5001", "5002" }.Select(id => server.Records("jobstop|" + id)[0].Split('|')[6]));
+			Assert.Equal(new[] { "", "" }, new[] { "5001", "5002" }.Select(id => server.JobStop(id)[6]));
 			Assert.Equal(new[] { "5003", "5004" }, JobStopIDs(s).OrderBy(id => id));
 		}
 	}
@@ -416,8 +349,8 @@ public class MenuScreenTests
 	[Fact]
 	public void AboutShowsTheVersion()
 	{
-		using (ServerStandIn server = new ServerStandIn(Data()))
-		using (AppSession s = LogIn(server))
+		using (ServerStandIn server = new ServerStandIn(Menu))
+		using (AppSession s = AppSession.LogIn(server))
 		{
 			s.Choose("About");
 			s.WaitFor<AboutUI>();

@@ -16,13 +16,10 @@ public class PieceTests
 	[Fact]
 	public void ScanningOnMatchesAPieceRefusesItTwiceAndAddsOneNotOnTheStop()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params(ScanMatch)))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(ScanMatch))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "100 Main St");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "100 Main St");
 			s.Choose("Scan On Match");
 			s.WaitFor<ScanOnOffUI>();
 			Assert.Equal(new[] { "1Z700A", "1Z700B" }, Texts(s.Control<ComboBox>("MissingPieces")));
@@ -60,13 +57,10 @@ public class PieceTests
 	[Fact]
 	public void ScanningOffMatchesByContainerAndByReferenceInAnyCaseAndLeavesOtherStopsPieces()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params(ScanMatch)))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(ScanMatch))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "5 Elm Rd");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "5 Elm Rd");
 			s.Choose("Scan Off Match");
 			s.WaitFor<ScanOnOffUI>();
 
@@ -102,15 +96,12 @@ public class PieceTests
 	{
 		// 5005 (job 702, delivered by 5006) joins 5001 (job 700, delivered by 5002) at Acme; a
 		// piece not on the stop is asked about (15 = 4) and its delivery chosen (106).
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("15!4|31!1|106!1").Then(t => t
+		using (ServerStandIn server = new ServerStandIn("15!4|31!1|106!1", t => t
 			.Replace("jobstop|5005|702|1|P|1|1002|1|12/31/2030|14:00|N|Dock 2|", "jobstop|5005|702|1|P|1|1001|5|12/31/2030|09:30|N|Dock 4|")
-			.Replace("jobstop|5006|702|2|D|2|||", "jobstop|5006|702|2|D|2|1001|6|"))))
-		using (AppSession s = Stops.Open(server, "1001"))
+			.Replace("jobstop|5006|702|2|D|2|||", "jobstop|5006|702|2|D|2|1001|6|")))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "100 Main St");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "100 Main St");
 			s.Choose("Pickup Pieces");
 			s.WaitFor<AddPieceUI>();
 
@@ -157,13 +148,10 @@ public class PieceTests
 	[Fact]
 	public void PieceListShowsAllOrMissingPiecesAndTheDetailOfOneCanScanIt()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("16!1|140!1")))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn("16!1|140!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "100 Main St");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "100 Main St");
 			s.Choose("Pieces");
 			PieceListUI list = s.WaitFor<PieceListUI>();
 			Assert.Equal("Pieces (2)", list.Text);

@@ -10,17 +10,13 @@ public class StartStateTests
 {
 	// A start with a saved user goes to the menu; one whose settings were saved by another
 	// version sends what is waiting, then asks for a fresh login (a first run, with nothing saved,
-	// shows the licence page: StartTests).
+	// shows the licence page: FirstRunTests).
 	[Fact]
 	public void InitialStateGoesToTheMenuUnlessTheSettingsAreFromAnotherVersion()
 	{
 		using (ServerStandIn server = new ServerStandIn())
 		{
-			using (AppSession s = new AppSession(server: server))
-			{
-				s.FirstRunLogin("bob", "bob123");
-				s.WaitFor<MenuUI>();
-			}
+			AppSession.LogIn(server).Dispose();
 			using (AppSession s = new AppSession(fresh: false))
 			{
 				s.Start();
@@ -42,17 +38,17 @@ public class StartStateTests
 	}
 
 	// Entered with nothing waiting it goes back to the menu. With data waiting and a config of
-	// true it asks first: Yes sends it (No is in ExchangeTests); when the settings already asked
-	// for a send (parameter 5 bit 2 on an acknowledgement) it sends without asking.
+	// true (an acknowledgement with Stop Detail on the menu, 51) it asks first: Yes sends it (No
+	// is in ExchangeTests); when the settings already asked for a send (parameter 5 bit 2 on an
+	// acknowledgement) it sends without asking.
 	[Fact]
 	public void CheckSendDataStateAsksBeforeSendingUnlessASendWasAskedFor()
 	{
-		using (ServerStandIn server = ExchangeTests.ServerWith("51!1|108!1"))
-		using (AppSession s = new AppSession(server: server))
+		using (ServerStandIn server = new ServerStandIn("51!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			s.FirstRunLogin("bob", "bob123");
+			s.Choose(s.Items()[0]);
 			s.WaitFor<MenuUI>();
-			ExchangeTests.SelectFirstStop(s, "1001");
 			int dialogs = s.Dialogs.Count;
 			s.App.transitionState(StateMachine.CHECK_SEND_DATA_STATE, true);
 			s.WaitFor<MenuUI>();
@@ -63,20 +59,19 @@ public class StartStateTests
 			s.WaitFor<HttpUI>();
 			s.WaitFor<MenuUI>();
 			Assert.StartsWith("You have entered data that has not been sent", s.LastDialog);
-			Assert.Equal("A", ExchangeTests.JobStopStatus(server, "5001"));
+			Assert.Equal("A", server.JobStop("5001")[10]);
 		}
-		using (ServerStandIn server = ExchangeTests.ServerWith("5!2|51!1|108!1"))
-		using (AppSession s = new AppSession(server: server))
+		using (ServerStandIn server = new ServerStandIn("5!2|51!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			s.FirstRunLogin("bob", "bob123");
+			s.Choose(s.Items()[0]);
 			s.WaitFor<MenuUI>();
-			ExchangeTests.SelectFirstStop(s, "1001");
 			int dialogs = s.Dialogs.Count;
 			s.Choose("Ack Stop");
 			s.WaitFor<HttpUI>();
 			s.WaitFor<MenuUI>();
 			Assert.Equal(dialogs, s.Dialogs.Count);
-			Assert.Equal("A", ExchangeTests.JobStopStatus(server, "5001"));
+			Assert.Equal("A", server.JobStop("5001")[10]);
 		}
 	}
 }

@@ -13,18 +13,15 @@ using Xunit;
 // rules the completion rests on.
 public class StopCompleteTests
 {
-	// 5004 joins 5002 at City Hospital (one stop of two job stops), 5002 is late, the driver
-	// chooses the completed jobs (44), the COD is asked on job stop sequence 2 (135) and the POD
-	// name may be typed (167).
-	static readonly Func<string, string> LateStopOfTwoJobs = Stops.Params("44!1|135!2|167!1").Then(t => t
-		.Replace("jobstop|5004|701|2|D|4|1001|4|12/31/2030|13:00|A|Suite 12|", "jobstop|5004|701|2|D|3|1001|4|12/31/2030|11:00|A|Pharmacy|")
-		.Replace("|12/31/2030|12:00|30+1++", "|12/31/2020|12:00|30+1++"));
-
 	[Fact]
 	public void CompletingAStopSendsItsLateReasonCodFormPodAndSignatureAndTheNextReplyShowsItDone()
 	{
-		using (ServerStandIn server = new ServerStandIn(LateStopOfTwoJobs))
-		using (AppSession s = Stops.Open(server, "1001"))
+		// 5004 joins 5002 at City Hospital (one stop of two job stops), 5002 is late, the driver
+		// chooses the completed jobs (44) and the COD is asked on job stop sequence 2 (135).
+		using (ServerStandIn server = new ServerStandIn("44!1|135!2", t => t
+			.Replace("jobstop|5004|701|2|D|4|1001|4|12/31/2030|13:00|A|Suite 12|", "jobstop|5004|701|2|D|3|1001|4|12/31/2030|11:00|A|Pharmacy|")
+			.Replace("|12/31/2030|12:00|30+1++", "|12/31/2020|12:00|30+1++")))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
 			Stops.SelectRow(s, "5 Elm Rd");
 			s.WaitFor<StopDetailUI>();
@@ -36,7 +33,7 @@ public class StopCompleteTests
 
 			s.Choose("Stop Complete/Enter POD");
 			s.WaitFor<ChooseStopCompleteUI>();
-			Assert.Equal(2, Stops.Rows(s).Length);
+			Assert.Equal(2, s.Rows().Length);
 			s.Right();
 			s.Pump(300);
 			Assert.Equal("Please select at least one job", s.LastDialog);
@@ -77,14 +74,14 @@ public class StopCompleteTests
 
 			foreach (string id in new[] { "5002", "5004" })
 			{
-				string[] js = Stops.JobStop(server, id);
+				string[] js = server.JobStop(id);
 				Assert.Equal("C", js[10]);
 				Assert.Equal("R. Smith", js[30]);
 				Assert.Equal("0A8A3C287814", js[31]);
 			}
-			Assert.Equal("Late - Traffic", Stops.JobStop(server, "5002")[34]);
-			Assert.Equal("5 Elm Rd - detour - StopID:5002", Stops.JobStop(server, "5002")[35]);
-			Assert.Equal("", Stops.JobStop(server, "5004")[34]);
+			Assert.Equal("Late - Traffic", server.JobStop("5002")[34]);
+			Assert.Equal("5 Elm Rd - detour - StopID:5002", server.JobStop("5002")[35]);
+			Assert.Equal("", server.JobStop("5004")[34]);
 			string[] events = server.Records("event");
 			Assert.Contains(events, e => e.Contains("|5002!CODAmount!5 Elm Rd - 25.00!"));
 			Assert.Contains(events, e => e.Contains("|5002!CODPayType!5 Elm Rd - Cash!"));
@@ -103,26 +100,20 @@ public class StopCompleteTests
 	public void TheCompletionStepsStopTooEarlyOrOnMissingPiecesBeforeAskingAnythingElse()
 	{
 		// Departure before the scheduled time (98 = 0) is refused before the pieces are looked at.
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("98!0")))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn("98!0"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "100 Main St");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "100 Main St");
 			s.Choose("Stop Complete/Enter POD");
 			s.Pump(500);
 			Assert.Equal("You are departing too early.  Please wait until the scheduled departure time: 12/31/2030 09:30", s.LastDialog);
 			s.WaitFor<MenuUI>();
 		}
 		// Pickup pieces not all scanned (75 = 1) block the stop; once scanned, the driver confirms.
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("15!1|31!1|75!1")))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn("15!1|31!1|75!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "100 Main St");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "100 Main St");
 			s.Choose("Stop Complete/Enter POD");
 			s.Pump(500);
 			Assert.Equal("Not all pieces are completed", s.LastDialog);
@@ -140,15 +131,15 @@ public class StopCompleteTests
 			s.Pump(500);
 			Assert.Equal("Clear Stop / Enter POD?", s.LastDialog);
 			Assert.IsType<MenuUI>(s.State);
-			Assert.Equal("N", Stops.JobStop(server, "5001")[10]);
+			Assert.Equal("N", server.JobStop("5001")[10]);
 		}
 	}
 
 	[Fact]
 	public void LateMeansPastTheLateTimeOrElseTheScheduledOneAtArrivalDepartureOrNow()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("")))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(""))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
 			JobStopItem js = Stops.Find(s.App.getData(), "5002");
 			// Late at 12/31/2030 12:00, scheduled 11:00.
@@ -179,13 +170,10 @@ public class StopCompleteTests
 	[Fact]
 	public void PodPhotosGoToTheServerInBase64AndComeBackByteForByte()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("")))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(""))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "100 Main St");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "100 Main St");
 			s.Choose("Stop Complete/Enter POD");
 			s.WaitFor<PodUI>();
 

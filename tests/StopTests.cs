@@ -15,11 +15,9 @@ public class StopTests
 	[Fact]
 	public void GetsManifestsForItsDriverAnotherDriverOrARouteAndOpensTheChosenOne()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("85!1")))
-		using (AppSession s = new AppSession(server: server))
+		using (ServerStandIn server = new ServerStandIn("85!1"))
+		using (AppSession s = AppSession.LogIn(server))
 		{
-			s.FirstRunLogin("bob", "bob123");
-			s.WaitFor<MenuUI>();
 			s.Choose("Choose Manifest");
 			s.WaitFor<GetManifestsForUI>();
 			Assert.Equal("bob", s.Control<TextBox>("tfDriverRoute").Text);
@@ -49,18 +47,18 @@ public class StopTests
 			s.Choose("1002");
 			StopListUI list = s.WaitFor<StopListUI>();
 			Assert.Equal("1002 (1 Stop)", list.Text);
-			Assert.Contains("100 Main St", Stops.Rows(s)[0]);
+			Assert.Contains("100 Main St", s.Rows()[0]);
 		}
 	}
 
 	[Fact]
 	public void StopListLeadsToTheStopDetailWithItsTabsAndSelectingTheStopOpensItsMenu()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("12!1|131!1")))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn("12!1|131!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
 			Assert.Equal("1001 (4 Stops)", ((Form)s.State).Text);
-			string[] rows = Stops.Rows(s);
+			string[] rows = s.Rows();
 			Assert.Equal(4, rows.Length);
 			Assert.StartsWith("PN | 12/31 | 09:30 | 100 Main St | Dock 4 | Zone 1 | (J700)", rows[0]);
 			Assert.StartsWith("PA | 12/31 | 10:00 | 200 Oak Ave", rows[1]);
@@ -76,7 +74,7 @@ public class StopTests
 			Assert.Equal("Dock 4", s.Control<TextBox>("stopRoom").Text);
 			Assert.Equal("12/31/2030 09:30", s.Control<TextBox>("stopScheduledDateTime").Text);
 			detail.selectTab(1);
-			Assert.Equal(new[] { "J700 | P | N | Medical supplies" }, Stops.Rows(s, "listViewJobs"));
+			Assert.Equal(new[] { "J700 | P | N | Medical supplies" }, s.Rows("listViewJobs"));
 			detail.selectTab(2);
 			Assert.Equal("Pat", s.Control<TextBox>("moreSee").Text);
 			Assert.Equal("2", s.Control<TextBox>("morePieces").Text);
@@ -100,27 +98,24 @@ public class StopTests
 	[Fact]
 	public void AcknowledgingAStopSendsItAndTheMenuNoLongerOffersIt()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("")))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn(""))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "5 Elm Rd");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "5 Elm Rd");
 			s.Choose("Ack Stop");
 			s.WaitFor<HttpUI>();
 			s.WaitFor<MenuUI>();
 			Assert.DoesNotContain("Ack Stop", s.Items());
-			Assert.Equal("A", Stops.JobStop(server, "5002")[10]);
-			Assert.Equal("N", Stops.JobStop(server, "5001")[10]);
+			Assert.Equal("A", server.JobStop("5002")[10]);
+			Assert.Equal("N", server.JobStop("5001")[10]);
 		}
 	}
 
 	[Fact]
 	public void SelectingALateStopAsksForTheReasonOnceAndSendsIt()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("").Then(t => t.Replace("|12/31/2030|12:00|30+1++", "|12/31/2020|12:00|30+1++"))))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn("", t => t.Replace("|12/31/2030|12:00|30+1++", "|12/31/2020|12:00|30+1++")))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
 			Stops.SelectRow(s, "5 Elm Rd");
 			s.WaitFor<StopDetailUI>();
@@ -144,13 +139,10 @@ public class StopTests
 	[Fact]
 	public void DepartingByTheStopsLocationCodeCompletesItAndAWrongCodeIsRefused()
 	{
-		using (ServerStandIn server = new ServerStandIn(Stops.Params("31!1|50!1")))
-		using (AppSession s = Stops.Open(server, "1001"))
+		using (ServerStandIn server = new ServerStandIn("31!1|50!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
-			Stops.SelectRow(s, "200 Oak Ave");
-			s.WaitFor<StopDetailUI>();
-			s.Right();
-			s.WaitFor<MenuUI>();
+			Stops.Select(s, "200 Oak Ave");
 			s.Choose("Depart Location");
 			s.WaitFor<DepartLocationUI>();
 			s.Type("LocationCode", "LOC9");
@@ -166,7 +158,7 @@ public class StopTests
 			s.Right();
 			s.WaitFor<HttpUI>();
 			s.WaitFor<MenuUI>();
-			string[] js = Stops.JobStop(server, "5003");
+			string[] js = server.JobStop("5003");
 			Assert.Equal("C", js[10]);
 			Assert.Equal("Scan2", js[29]);
 		}
@@ -175,16 +167,15 @@ public class StopTests
 	[Fact]
 	public void StopsReplyBecomesJobStopsStopsAtOneAddressAndDictionaryLookups()
 	{
-		Func<string, string> data = Stops.Params("").Then(t => t
+		using (ServerStandIn server = new ServerStandIn("", t => t
 			.Replace("jobstop|5003|701|1|P|2|1001|2|12/31/2030|10:00|A|Lobby|", "jobstop|5003|701|1|P|3|1001|2|12/31/2030|10:00|A|Lobby|")
-			.Replace("jobstop|5004|701|2|D|4|1001|4|12/31/2030|13:00|A|Suite 12|", "jobstop|5004|701|2|D|3|1001|4|12/31/2030|11:00|A|Pharmacy|"));
-		using (ServerStandIn server = new ServerStandIn(data))
-		using (AppSession s = Stops.Open(server, "1001"))
+			.Replace("jobstop|5004|701|2|D|4|1001|4|12/31/2030|13:00|A|Suite 12|", "jobstop|5004|701|2|D|3|1001|4|12/31/2030|11:00|A|Pharmacy|")))
+		using (AppSession s = AppSession.Open(server, "1001"))
 		{
 			ApplicationData appData = s.App.getData();
 			// 5002 and 5004 share the place, room and time: one stop; 5003 is there at another time.
 			Assert.Equal(3, appData.vStops.size());
-			string[] rows = Stops.Rows(s);
+			string[] rows = s.Rows();
 			Assert.StartsWith("PA | 12/31 | 10:00 | 5 Elm Rd | Lobby", rows[1]);
 			Assert.StartsWith("D* | 12/31 | 11:00 | 5 Elm Rd | Pharmacy | Zone 1 | [2 jobs]", rows[2]);
 			StopItem stop = (StopItem)appData.vStops.elementAt(2);
@@ -211,57 +202,27 @@ public class StopTests
 	}
 }
 
-// What the stop, piece and stop-complete tests share: the server data with the drivers'
-// parameter set changed, a session opened on a manifest, and the screens' lists and entries.
+// What the tests at a stop share: choosing a stop, and the screens' entries.
 static class Stops
 {
-	const string Set100 = "paramset|paramSet|100|0|1~6!1|7!3|34!30|108!1~";
-
-	// The drivers' parameter set with these "key!value|..." settings (keys ascending, merged with
-	// its own); message polling is off so no message alert comes up in the middle of a test.
-	public static Func<string, string> Params(string settings)
-	{
-		SortedDictionary<int, string> keys = new SortedDictionary<int, string> { { 6, "1" }, { 7, "0" }, { 34, "30" }, { 108, "1" } };
-		foreach (string kv in settings.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
-			keys[int.Parse(kv.Split('!')[0])] = kv.Split('!')[1];
-		string set = "paramset|paramSet|100|0|1~" + string.Join("|", keys.Select(k => k.Key + "!" + k.Value)) + "~";
-		return text => { Assert.Contains(Set100, text); return text.Replace(Set100, set); };
-	}
-
-	public static Func<string, string> Then(this Func<string, string> first, Func<string, string> next)
-	{
-		return text => next(first(text));
-	}
-
-	// A first run as bob up to the chosen manifest's stop list.
-	public static AppSession Open(ServerStandIn server, string manifest)
-	{
-		AppSession s = new AppSession(server: server);
-		s.FirstRunLogin("bob", "bob123");
-		s.WaitFor<MenuUI>();
-		s.Choose("Choose Manifest");
-		s.WaitFor<ManifestListUI>();
-		s.Choose(manifest);
-		s.WaitFor<StopListUI>();
-		return s;
-	}
-
-	// The rows of a list view with columns, their cells joined by " | ".
-	public static string[] Rows(AppSession s, string name = "listView")
-	{
-		ListView list = Ui.Get<ListView>(s.State, name);
-		return list.Items.Cast<ListViewItem>().Select(i => string.Join(" | ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text))).ToArray();
-	}
-
 	// Selects the first row of the stop list that shows text, then presses Select.
 	public static void SelectRow(AppSession s, string text)
 	{
 		ListView list = Ui.Get<ListView>(s.State, "listView");
-		int i = Array.FindIndex(Rows(s), r => r.Contains(text));
-		Assert.True(i >= 0, text + " is not among: " + string.Join(" / ", Rows(s)));
+		int i = Array.FindIndex(s.Rows(), r => r.Contains(text));
+		Assert.True(i >= 0, text + " is not among: " + string.Join(" / ", s.Rows()));
 		list.SelectedIndices.Clear();
 		list.Items[i].Selected = true;
 		s.Right();
+	}
+
+	// The stop chosen on the stop list, then Select on its detail: its menu.
+	public static void Select(AppSession s, string text)
+	{
+		SelectRow(s, text);
+		s.WaitFor<StopDetailUI>();
+		s.Right();
+		s.WaitFor<MenuUI>();
 	}
 
 	// A typed or scanned reference through the keyboard wedge: the text, then Enter in the box.
@@ -287,12 +248,6 @@ static class Stops
 			foreach (Control y in All(x))
 				yield return y;
 		}
-	}
-
-	// The server's record of a job stop (fields as at the top of stubs/Server/Server.cs).
-	public static string[] JobStop(ServerStandIn server, string id)
-	{
-		return server.Records("jobstop").Select(r => r.Split('|')).Single(r => r[1] == id);
 	}
 
 	public static JobStopItem Find(ApplicationData appData, string id)
