@@ -79,27 +79,40 @@ public class ExchangeTests
 	}
 
 	// A session the server no longer knows gets its 440: the client goes back to the login
-	// screen with the server's words (no status details), and forgets the session for the next
-	// start.
+	// screen with the server's words (no status details) and forgets the session for the next
+	// start; the same driver logging in again finds his manifest and sends what waited.
 	[Fact]
-	public void AnExpiredSessionGoesBackToTheLogin()
+	public void AnExpiredSessionGoesBackToTheLoginAndKeepsWhatWaits()
 	{
-		using (ServerStandIn server = new ServerStandIn())
+		using (ServerStandIn server = new ServerStandIn("51!1"))
 		{
-			using (AppSession s = AppSession.LogIn(server))
+			using (AppSession s = AppSession.Open(server, "1001"))
 			{
+				s.Choose(s.Items()[0]);
+				s.WaitFor<MenuUI>();
+				s.Answer("No");
+				s.Choose("Ack Stop");
+				s.Pump(500);
 				using (WebClient web = new WebClient())
 					web.UploadString(s.App.getData().getURL(), "logout|" + s.App.getData().UserGUID);
 
-				s.Choose("Choose Manifest");
+				s.Choose("Update");
 				s.WaitFor<HttpUI>();
 				s.WaitFor<LoginUI>();
 				Assert.EndsWith("\n\n" + HttpResult.STR_SESSION_EXPIRED, s.LastDialog);
+				s.Server = null; // the next start uses it
 			}
-			using (AppSession s = new AppSession(fresh: false))
+			using (AppSession s = new AppSession(fresh: false, server: server))
 			{
 				s.Start();
 				s.WaitFor<LoginUI>();
+				s.Type("tbPassword", "bob123");
+				s.Right();
+				s.WaitFor<MenuUI>();
+				s.Choose("Update");
+				s.WaitFor<HttpUI>();
+				s.WaitFor<MenuUI>();
+				Assert.Equal("A", server.JobStop("5001")[10]);
 			}
 		}
 	}

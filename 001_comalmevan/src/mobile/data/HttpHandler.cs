@@ -195,6 +195,15 @@ namespace com.almevan.mobile.data
 
 			String[] aS = EcUtil.sSplit(r.response, "^");
 			String[] f = EcUtil.sSplit(aS[0], "|");
+			// A login starts with no manifest chosen, but for the driver whose session ended: his
+			// manifest, and what waits to be sent on it, stay.
+			if (!f[1].Equals(appData.DriverID))
+			{
+				appData.ManifestID = "";
+				appData.ManifestDate = "";
+				appData.GetStopsByManifestFlag = 0;
+				appData.setSelectedStop(ApplicationData.NO_STOP_SELECTED, false);
+			}
 			appData.UserGUID = f[0];
 			appData.DriverID = f[1];
 			appData.DriverCode = EcUtil.MobileDecode(f[2]);
@@ -208,12 +217,6 @@ namespace com.almevan.mobile.data
 			}
 			ParameterSet.removeConstraintsFromCache();
 			ParameterSet.setCurrent(ParameterSet.driverParamSetID);
-
-			// A login starts with no manifest chosen.
-			appData.ManifestID = "";
-			appData.ManifestDate = "";
-			appData.GetStopsByManifestFlag = 0;
-			appData.setSelectedStop(ApplicationData.NO_STOP_SELECTED, false);
 
 			// The site, server and driver just used go first in the saved login list.
 			LoginHandler.LoginValues current = new LoginHandler.LoginValues(appData.WebSite, appData.Server, appData.DriverCode);
