@@ -258,10 +258,12 @@ public class MenuScreenTests
 		}
 	}
 
+	// A piece picked up and one handed over off the manifest, through the ad hoc menu; the
+	// delivery needs the POD name and, with parameter 60 at 1, a signature. Back sends both.
 	[Fact]
 	public void TheAdHocMenuLeadsToPickupAndDelivery()
 	{
-		using (ServerStandIn server = new ServerStandIn(Menu))
+		using (ServerStandIn server = new ServerStandIn(Menu + "60!1"))
 		using (AppSession s = AppSession.Open(server, "1001", backToMenu: true))
 		{
 			s.Choose("Ad Hoc Pickup/Delivery");
@@ -269,12 +271,34 @@ public class MenuScreenTests
 			Assert.Equal(new[] { "Ad Hoc Pickup", "Ad Hoc Delivery" }, s.Items());
 			s.Choose("Ad Hoc Pickup");
 			s.WaitFor<AdHocPickupUI>();
+			((AdHocPickupUI)s.State).onReadBarcode("PU-77");
+			Assert.Equal(new object[] { "PU-77" }, s.Control<System.Windows.Forms.ComboBox>("LastNScanned").Items.Cast<object>());
 			s.Left();
 			s.WaitFor<MenuUI>();
 			s.Choose("Ad Hoc Pickup/Delivery");
 			s.WaitFor<AdHocMenuUI>();
 			s.Choose("Ad Hoc Delivery");
 			s.WaitFor<AdHocDeliveryUI>();
+			s.Type("tfDeliver", "DL-88");
+			s.Right();
+			s.Pump(300);
+			Assert.Equal("Please enter the POD name", s.LastDialog);
+			s.Type("tfPodName", "J Smith");
+			s.Right();
+			s.Pump(300);
+			Assert.Equal("Please sign for the delivery", s.LastDialog);
+			// A stroke on the pad, as StopCompleteTests draws it.
+			Ui.Sign(Ui.Get<SignaturePad>(s.State, "signaturePad"));
+			s.Right();
+			Assert.Equal("", s.Control<System.Windows.Forms.TextBox>("tfDeliver").Text);
+			s.Left();
+			s.WaitFor<MenuUI>();
+
+			string[][] items = server.Records("event|adhoc").Select(r => r.Split('|')[4].Split('!')).ToArray();
+			Assert.Equal(2, items.Length);
+			Assert.Equal(new[] { "P", "PU-77", "Scan", "", "", "1001" }, new[] { items[0][0], EcUtil.MobileDecode(items[0][1]), items[0][3], items[0][4], items[0][5], items[0][7] });
+			Assert.Equal(new[] { "D", "DL-88", "Man", "J Smith", "0A8A3C287814", "1001" },
+				new[] { items[1][0], EcUtil.MobileDecode(items[1][1]), items[1][3], EcUtil.MobileDecode(items[1][4]), EcUtil.MobileDecode(items[1][5]), items[1][7] });
 		}
 	}
 

@@ -64,7 +64,7 @@ public class StopCompleteTests
 			s.Type("tfPodName", "R. Smith");
 			s.Control<Button>("btnSign").PerformClick();
 			s.WaitFor<SignatureCaptureUI>();
-			Sign(Stops.All((Control)s.State).OfType<SignaturePad>().First());
+			Ui.Sign(Stops.All((Control)s.State).OfType<SignaturePad>().First());
 			s.Right();
 			s.WaitFor<PodUI>();
 			Assert.Equal("R. Smith", s.Control<TextBox>("tfPodName").Text);
@@ -214,11 +214,4 @@ public class StopCompleteTests
 	}
 
 	// A stroke across the pad, as the pen draws it.
-	static void Sign(SignaturePad pad)
-	{
-		Ui.Call(pad, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
-		Ui.Call(pad, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 60, 40, 0));
-		Ui.Call(pad, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 120, 20, 0));
-		Ui.Call(pad, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 120, 20, 0));
-	}
 }

@@ -73,6 +73,15 @@ static class Ui
 		timer.Start();
 	}
 
+	// One stroke on a signature pad, drawn with the mouse.
+	public static void Sign(Control pad)
+	{
+		Call(pad, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+		Call(pad, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 60, 40, 0));
+		Call(pad, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 120, 20, 0));
+		Call(pad, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 120, 20, 0));
+	}
+
 	static IEnumerable<Form> EnumerateForms()
 	{
 		foreach (Form f in Application.OpenForms) yield return f;
