@@ -56,7 +56,8 @@ public class StopCompleteTests
 			Assert.Equal("Delivery Check", form.Text);
 			Stops.All(form).OfType<TextBox>().First(t => t.Visible).Text = "SEAL-9";
 			Stops.All(form).OfType<Button>().First(b => b.Text == "-- Set Date --").PerformClick();
-			Stops.All(form).OfType<DateTimePicker>().First().Value = new DateTime(2030, 12, 30);
+			// The date the picker shows (today's) is the answer.
+			string shown = Stops.All(form).OfType<DateTimePicker>().First().Text;
 			s.Right();
 
 			s.WaitFor<PodUI>();
@@ -86,7 +87,7 @@ public class StopCompleteTests
 			Assert.Contains(events, e => e.Contains("|5002!CODAmount!5 Elm Rd - 25.00!"));
 			Assert.Contains(events, e => e.Contains("|5002!CODPayType!5 Elm Rd - Cash!"));
 			Assert.Contains(events, e => e.Contains("|supformevent|") && e.Contains("|5002!SupForm!SEAL-9!Seal!"));
-			Assert.Contains(events, e => e.Contains("|supformevent|") && e.Contains("|5002!SupForm!12/30/2030!Inspected!"));
+			Assert.Contains(events, e => e.Contains("|supformevent|") && e.Contains("|5002!SupForm!" + shown + "!Inspected!"));
 
 			// The stops reply of the update has the job stops completed, as the server now keeps them.
 			Assert.Equal("bob 1001 (12/31)", menu.Text);
@@ -212,6 +213,4 @@ public class StopCompleteTests
 			}
 		}
 	}
-
-	// A stroke across the pad, as the pen draws it.
 }

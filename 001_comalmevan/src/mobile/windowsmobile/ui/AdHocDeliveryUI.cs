@@ -486,7 +486,7 @@ namespace com.almevan.mobile.windowsmobile.ui
          // 
          this.btnClear.Location = new System.Drawing.Point(90, 110);
          this.btnClear.Name = "btnClear";
-         this.btnClear.Size = new System.Drawing.Size(60, 20);
+         this.btnClear.Size = new System.Drawing.Size(60, 24);
          this.btnClear.TabIndex = 1;
          this.btnClear.Text = "Clear";
          // 
@@ -505,7 +505,7 @@ namespace com.almevan.mobile.windowsmobile.ui
          // btnPhoto
          this.btnPhoto.Location = new Point(84, 88);
          this.btnPhoto.Name = "btnPhoto";
-         this.btnPhoto.Size = new Size(72, 20);
+         this.btnPhoto.Size = new Size(72, 24);
          this.btnPhoto.TabIndex = 13;
          this.btnPhoto.Text = "Photo";
 

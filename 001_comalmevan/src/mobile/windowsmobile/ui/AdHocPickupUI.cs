@@ -94,7 +94,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             // 
             this.btnPhoto.Location = new System.Drawing.Point(86, 70);
             this.btnPhoto.Name = "btnPhoto";
-            this.btnPhoto.Size = new System.Drawing.Size(72, 20);
+            this.btnPhoto.Size = new System.Drawing.Size(72, 24);
             this.btnPhoto.TabIndex = 5;
             this.btnPhoto.Text = "Photo";
             // 

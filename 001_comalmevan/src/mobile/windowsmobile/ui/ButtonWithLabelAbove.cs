@@ -49,7 +49,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			_label.Size = new Size(220, 18);
 			_button.Location = new Point(0, 19);
 			_button.Name = "_button";
-			_button.Size = new Size(72, 20);
+			_button.Size = new Size(72, 24);
 			_button.TabIndex = 1;
 			AutoScaleDimensions = new SizeF(96F, 96F);
 			AutoScaleMode = AutoScaleMode.Dpi;
@@ -57,7 +57,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			Controls.Add(_button);
 			Controls.Add(_label);
 			Name = "ButtonWithLabelAbove";
-			Size = new Size(220, 39);
+			Size = new Size(220, 43);
 			ResumeLayout(false);
 		}
 	}

@@ -193,7 +193,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             _button.Enabled = false;
             _button.Location = new Point(148, 0);
             _button.Name = "_button";
-            _button.Size = new Size(72, 20);
+            _button.Size = new Size(72, 24);
             _button.TabIndex = 3;
             _button.Visible = false;
             AutoScaleDimensions = new SizeF(96F, 96F);

@@ -225,11 +225,11 @@ namespace com.almevan.mobile.windowsmobile.ui
 				btnPhoto.Text = "Photo";
 				int width = this.isMobileDevice() ? Screen.PrimaryScreen.Bounds.Width : 240;
 				// Sizes are set for a 240-wide screen and scaled; on a 480-wide screen scale is 2,
-				// giving a 100x40 button centred at 240.
+				// giving a 100x48 button centred at 240.
 				float scale = (float)width / (float)240;	//the win mob emulator is 320x240, so convert all constants that are based on that using this scale
 				btnPhoto.Bounds = new Rectangle(
 					width / 2 - (int)(scale * 25), y + yPad, 
-					(int)(scale * 50), (int)(scale * 20));
+					(int)(scale * 50), (int)(scale * 24));
 				btnPhoto.Click += delegate(Object sender, EventArgs e) {
 					WindowsMobileDevice wmDevice = (WindowsMobileDevice)device;
 					// The file name uses the current time in milliseconds so each photo gets its

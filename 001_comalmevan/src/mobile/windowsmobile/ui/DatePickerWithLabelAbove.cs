@@ -28,6 +28,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 				// bringing it to front replaces the button.
 				_dateTimePicker.Visible = true;  
 				_dateTimePicker.BringToFront();
+				_dateTimePicker.Focus();
 				// The key message is only sent on Windows CE, to open the drop-down straight away.
 				if(Environment.OSVersion.Platform == PlatformID.WinCE) 
 				{

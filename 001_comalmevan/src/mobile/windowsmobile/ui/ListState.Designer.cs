@@ -40,7 +40,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             // 
             this.btnSelectUnselect.Location = new System.Drawing.Point(23, 235);
             this.btnSelectUnselect.Name = "btnSelectUnselect";
-            this.btnSelectUnselect.Size = new System.Drawing.Size(80, 20);
+            this.btnSelectUnselect.Size = new System.Drawing.Size(80, 24);
             this.btnSelectUnselect.TabIndex = 1;
             this.btnSelectUnselect.Text = "Select All";
 
@@ -49,7 +49,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             // 
             this.btnDelete.Location = new System.Drawing.Point(137, 235);
             this.btnDelete.Name = "btnDelete";
-            this.btnDelete.Size = new System.Drawing.Size(80, 20);
+            this.btnDelete.Size = new System.Drawing.Size(80, 24);
             this.btnDelete.TabIndex = 2;
             this.btnDelete.Text = "Delete";
 

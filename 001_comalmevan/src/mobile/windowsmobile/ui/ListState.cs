@@ -201,7 +201,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                     bounds = btnSelectUnselect.Bounds;
                     // With no Delete button, Select All is centred on the screen. On a 240-pixel
                     // screen with an 80-pixel button: 120 - 40 = 80.
-                    int left = Screen.PrimaryScreen.Bounds.Width / 2 - bounds.Width / 2;
+                    int left = (isMobileDevice() ? Screen.PrimaryScreen.Bounds.Width : 240) / 2 - bounds.Width / 2;
                     btnSelectUnselect.Bounds = new Rectangle(left, bounds.Y, bounds.Width, bounds.Height);
                 }
 

@@ -342,7 +342,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			//
 			this.btnDelete.Location = new System.Drawing.Point(85, 237);
 			this.btnDelete.Name = "btnDelete";
-			this.btnDelete.Size = new System.Drawing.Size(70, 20);
+			this.btnDelete.Size = new System.Drawing.Size(70, 24);
 			this.btnDelete.TabIndex = 3;
 			this.btnDelete.Text = "Delete";
 			//

@@ -198,7 +198,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// 
 			this.btnJobs.Location = new System.Drawing.Point(8, 148);
 			this.btnJobs.Name = "btnJobs";
-			this.btnJobs.Size = new System.Drawing.Size(59, 20);
+			this.btnJobs.Size = new System.Drawing.Size(59, 24);
 			this.btnJobs.TabIndex = 13;
 			this.btnJobs.Text = "Jobs";
 			// 
@@ -206,7 +206,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// 
 			this.btnSign.Location = new System.Drawing.Point(90, 148);
 			this.btnSign.Name = "btnSign";
-			this.btnSign.Size = new System.Drawing.Size(59, 20);
+			this.btnSign.Size = new System.Drawing.Size(59, 24);
 			this.btnSign.TabIndex = 14;
 			this.btnSign.Text = "Sign";
 			// 
@@ -214,7 +214,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// 
 			this.btnPhoto.Location = new System.Drawing.Point(169, 148);
 			this.btnPhoto.Name = "btnPhoto";
-			this.btnPhoto.Size = new System.Drawing.Size(59, 20);
+			this.btnPhoto.Size = new System.Drawing.Size(59, 24);
 			this.btnPhoto.TabIndex = 15;
 			this.btnPhoto.Text = "Photo";
 			// 

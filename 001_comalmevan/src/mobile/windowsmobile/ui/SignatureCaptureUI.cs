@@ -403,7 +403,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 			// 
 			this.btnDecline.Location = new System.Drawing.Point(150, 110);
 			this.btnDecline.Name = "btnDecline";
-			this.btnDecline.Size = new System.Drawing.Size(60, 20);
+			this.btnDecline.Size = new System.Drawing.Size(60, 24);
 			this.btnDecline.TabIndex = 7;
 			this.btnDecline.Text = "Decline";
 			// 
@@ -420,7 +420,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 			// 
 			this.btnClear.Location = new System.Drawing.Point(30, 110);
 			this.btnClear.Name = "btnClear";
-			this.btnClear.Size = new System.Drawing.Size(60, 20);
+			this.btnClear.Size = new System.Drawing.Size(60, 24);
 			this.btnClear.TabIndex = 1;
 			this.btnClear.Text = "Clear";
 			// 

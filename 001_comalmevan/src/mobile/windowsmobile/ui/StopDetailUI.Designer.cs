@@ -722,7 +722,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             // 
             this.btnStopComplete.Location = new System.Drawing.Point(0x77, 0x174);
             this.btnStopComplete.Name = "btnStopComplete";
-            this.btnStopComplete.Size = new System.Drawing.Size(100, 20);
+            this.btnStopComplete.Size = new System.Drawing.Size(100, 24);
             this.btnStopComplete.TabIndex = 15;
             this.btnStopComplete.Text = "Stop Complete";
             // 
@@ -730,7 +730,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             // 
             this.btnAck.Location = new System.Drawing.Point(8, 0x174);
             this.btnAck.Name = "btnAck";
-            this.btnAck.Size = new System.Drawing.Size(88, 20);
+            this.btnAck.Size = new System.Drawing.Size(88, 24);
             this.btnAck.TabIndex = 14;
             this.btnAck.Text = "Ack Stop";
             // 
@@ -1076,7 +1076,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                 //
                 // Measure how much room the labels use, and make each field fill as much remaining space as possible
                 //
-                int maxWidth = Screen.PrimaryScreen.Bounds.Width - this.lblStopName.Location.X;
+                int maxWidth = (isMobileDevice() ? Screen.PrimaryScreen.Bounds.Width : 240) - this.lblStopName.Location.X;
                 int fieldSize = maxWidth - this.stopName.Location.X;
                 System.Drawing.Size size = new Size(fieldSize, stopName.Size.Height);
                 this.stopName.Size = size;
@@ -1092,10 +1092,11 @@ namespace com.almevan.mobile.windowsmobile.ui
             //
             // sync the button to above the bottom of the Stop Info tab 
             // this will resolve it being mis-placed
-            int divider = (Screen.PrimaryScreen.Bounds.Width - this.btnAck.Size.Width - this.btnStopComplete.Size.Width) / 3;
+            int formWidth = isMobileDevice() ? Screen.PrimaryScreen.Bounds.Width : 240;
+            int divider = (formWidth - this.btnAck.Size.Width - this.btnStopComplete.Size.Width) / 3;
             yLabel = Math.Max(yLabel, this.tabStop.Bottom - (this.btnAck.Size.Height+10));
             this.btnAck.Location = new Point(divider, yLabel);
-            this.btnStopComplete.Location = new Point(Screen.PrimaryScreen.Bounds.Width - (this.btnStopComplete.Size.Width + divider), yLabel);
+            this.btnStopComplete.Location = new Point(formWidth - (this.btnStopComplete.Size.Width + divider), yLabel);
 
             // Setup the data displays
             dataHandler.setTabInfoValues();

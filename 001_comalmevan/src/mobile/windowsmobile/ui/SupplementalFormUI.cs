@@ -147,7 +147,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                                 }
                             };
 
-                            btn.Size = new Size(100, 20);
+                            btn.Size = new Size(100, 24);
                             // Centres the 100-pixel-wide button by moving it 50 left of the
                             // screen's midpoint.
                             btn.Location = new Point((isMobileDevice() ? Screen.PrimaryScreen.Bounds.Width : 240) / 2 - 50, y);
