@@ -123,7 +123,7 @@ public class ExchangeTests
 	[Fact]
 	public void ALoginRefusedWithASpecialStatusShowsWhy()
 	{
-		string otherSession = "\nsession|{00000000-0000-0000-0000-000000000001}|102||12/31/2030 08:00:00\n";
+		string otherSession = "\nsession|{00000000-0000-0000-0000-000000000001}|102|\n";
 		var cases = new[] {
 			new { user = "alice", password = "alice123", edit = (Func<string, string>)(t => t + otherSession),
 				message = HttpResult.STR_CONCURRENT_LOGINS_EXCEEDED },

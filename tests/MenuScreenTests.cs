@@ -287,7 +287,6 @@ public class MenuScreenTests
 			s.Right();
 			s.Pump(300);
 			Assert.Equal("Please sign for the delivery", s.LastDialog);
-			// A stroke on the pad, as StopCompleteTests draws it.
 			Ui.Sign(Ui.Get<SignaturePad>(s.State, "signaturePad"));
 			s.Right();
 			Assert.Equal("", s.Control<System.Windows.Forms.TextBox>("tfDeliver").Text);

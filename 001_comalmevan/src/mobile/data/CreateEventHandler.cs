@@ -988,7 +988,7 @@ namespace com.almevan.mobile.data
 					
 					if (!bValidateReferences)
 					{
-						app.showOkDialog(21, "Invalid Reference", "No matching reference found", "MobileNvcfgSoundScanPieceNotFound", 2, - 1);
+						app.showOkDialog(21, "Invalid Reference", "No matching reference found", "MobileNvcfgSoundScanOnPieceNotFound", 2, - 1);
 					}
 					else
 					{
