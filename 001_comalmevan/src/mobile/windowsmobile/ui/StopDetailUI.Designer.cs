@@ -1071,12 +1071,13 @@ namespace com.almevan.mobile.windowsmobile.ui
             //
             // Size the fields
             //
+            int formWidth = isMobileDevice() ? Screen.PrimaryScreen.Bounds.Width : 240;
             if (stopFieldAppearance == 0)
             {
                 //
                 // Measure how much room the labels use, and make each field fill as much remaining space as possible
                 //
-                int maxWidth = (isMobileDevice() ? Screen.PrimaryScreen.Bounds.Width : 240) - this.lblStopName.Location.X;
+                int maxWidth = formWidth - this.lblStopName.Location.X;
                 int fieldSize = maxWidth - this.stopName.Location.X;
                 System.Drawing.Size size = new Size(fieldSize, stopName.Size.Height);
                 this.stopName.Size = size;
@@ -1092,7 +1093,6 @@ namespace com.almevan.mobile.windowsmobile.ui
             //
             // sync the button to above the bottom of the Stop Info tab 
             // this will resolve it being mis-placed
-            int formWidth = isMobileDevice() ? Screen.PrimaryScreen.Bounds.Width : 240;
             int divider = (formWidth - this.btnAck.Size.Width - this.btnStopComplete.Size.Width) / 3;
             yLabel = Math.Max(yLabel, this.tabStop.Bottom - (this.btnAck.Size.Height+10));
             this.btnAck.Location = new Point(divider, yLabel);
