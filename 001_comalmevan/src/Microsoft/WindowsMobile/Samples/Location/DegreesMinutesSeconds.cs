@@ -35,7 +35,8 @@ namespace Microsoft.WindowsMobile.Samples.Location
 		public DegreesMinutesSeconds(double decimalDegrees)
 		{
 			// The cast truncates toward zero, so -73.9 gives -73 degrees. Minutes and seconds are
-			// taken from the absolute remainder and are never negative.
+			// taken from the absolute remainder and are negative only when degrees is zero and
+			// the value is negative.
 			degrees = (int)decimalDegrees;
 
 			double decMinutes = 
@@ -45,6 +46,12 @@ namespace Microsoft.WindowsMobile.Samples.Location
 
 			// For example, 12.5125 gives 12 degrees, 30.75 minutes and 45 seconds.
 			seconds = (decMinutes - minutes) * 60;
+
+			if (degrees == 0 && decimalDegrees < 0)
+			{
+				minutes = -minutes;
+				seconds = -seconds;
+			}
 		}
 
 		public DegreesMinutesSeconds(int degrees, int minutes, double seconds)
