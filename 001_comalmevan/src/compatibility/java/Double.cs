@@ -24,8 +24,11 @@ namespace com.almevan.compatibility.java
 
         public bool equals(object obj)
         {
-            // Compares against the boxed argument, so only a boxed double can match; a Double
-            // wrapper never does.
+            // Compares against the wrapped value of a Double argument, or against the boxed
+            // argument otherwise.
+            Double other = obj as Double;
+            if (other != null)
+                return this._doubleValue.Equals(other._doubleValue);
             return this._doubleValue.Equals(obj);
         }
 
