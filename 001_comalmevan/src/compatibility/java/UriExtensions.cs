@@ -7,7 +7,11 @@ namespace com.almevan.compatibility.java
         private static int getQueryStartIndex(String s, bool bEscaped)
         {
             // With escaped input the '?' still appears as %3F. Both letter cases are tried.
-            int i = bEscaped ? s.IndexOf("%3F") : s.IndexOf('?');
+            int i = s.IndexOf('?');
+            if (bEscaped && i == -1)
+            {
+                i = s.IndexOf("%3F");
+            }
             if (bEscaped && i == -1)
             {
                 i = s.IndexOf("%3f");
@@ -41,7 +45,7 @@ namespace com.almevan.compatibility.java
         }
         public static String getQuery(this Uri _uri, bool bEscaped)
         {
-            String s = _uri.Query;
+            String s = bEscaped ? _uri.Query : Uri.UnescapeDataString(_uri.Query);
             if (s != null && s.startsWith("?"))
             {
                 s = s.substring(1);

@@ -921,7 +921,7 @@ namespace com.almevan.mobile.data
 		public static String getQueryParameter(Uri uri, String name)
 		{
 			String value = null;
-			String[] pairs = EcUtil.sSplit((uri == null) ? null : uri.getQuery(), "&");
+			String[] pairs = EcUtil.sSplit((uri == null) ? null : uri.getQuery(true), "&");
 			for (int i = 0; value == null && i < pairs.Length; i++)
 			{
 				int eq = pairs[i].IndexOf('=');
