@@ -299,9 +299,9 @@ namespace com.almevan.mobile
 			updateInterval = ParameterSet.getInt(2);
 			sendInterval = ParameterSet.getInt(3);
 			// Number of queued fixes that triggers a send, found by integer division. For example,
-			// an update every 30 s and a send every 120 s give 4. A parameter 2 of 0 throws here,
-			// and a ratio below 1 is raised to 1.
-			updateSendRatio = sendInterval / updateInterval;
+			// an update every 30 s and a send every 120 s give 4. A parameter 2 of 0 or less gives
+			// a ratio of 1, and a ratio below 1 is raised to 1.
+			updateSendRatio = updateInterval > 0 ? sendInterval / updateInterval : 1;
 			if(updateSendRatio < 1) {
 				updateSendRatio = 1;
 			}
@@ -509,10 +509,12 @@ namespace com.almevan.mobile
 					}
 					// The queue is cleared on success, and also when the session has expired,
 					// because those fixes can no longer be sent. Any other failure keeps them for
-					// a retry. A fix queued during the request is cleared with the rest.
+					// a retry. A fix queued during the request is kept.
 					if(result.httpOK() || bLogoutDetected) {
 						lock(appData.vGPS) {
-							appData.vGPS.removeAllElements();
+							for(int j = 0; j < i && appData.vGPS.size() > 0; j++) {
+								appData.vGPS.removeElementAt(0);
+							}
 						}
 					}
 					if(bLogoutDetected) {
