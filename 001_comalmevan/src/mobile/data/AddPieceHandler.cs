@@ -522,8 +522,8 @@ namespace com.almevan.mobile.data {
                         app.showOkDialog(28, null, sMsg);
 						Integer index_PU = (Integer)this.cbJobStopPU.getSelectedObject();
 						// Assumes the pickup list holds Integer indexes into vJobStops.
-						JobStopItem currentJobStop = (JobStopItem)this.appData.vJobStops.elementAt(index_PU.intValue());
-						JobInfo job = this.appData.getJob(currentJobStop.JobID);
+						JobStopItem currentJobStop = index_PU != null ? (JobStopItem)this.appData.vJobStops.elementAt(index_PU.intValue()) : null;
+						JobInfo job = currentJobStop != null ? this.appData.getJob(currentJobStop.JobID) : null;
 						if(job != null) {
 							JobStopInfo firstJobStop = job.getFirstJobStop(this.appData);
 							// When the pickup is not the job's first stop, the last delivery entry
