@@ -252,11 +252,11 @@ namespace com.almevan.mobile.data
 				if (networkStatus == HttpResult.RESULT_CONNECTED)
 				{
 					// intData is the aManifest index saved when the list was built. ManifestDate
-					// needs at least two '|' fields.
+					// is left empty when there is no second '|' field.
 					string[] manifestParts = EcUtil.sSplit(appData.aManifest[selectedManifest.intData], "|");
 
 					appData.ManifestID = manifestParts[0];
-					appData.ManifestDate = manifestParts[1];
+					appData.ManifestDate = (EcUtil.arrayLength(manifestParts) > 1 ? manifestParts[1] : "");
 					// Pending transfers are cleared before logging into the chosen manifest.
 					appData.hPendingTransfers.clear();
 					app.transitionState(StateMachine.HTTP_STATE, new Integer(StateMachine.LIST_STOPS_STATE));
