@@ -584,7 +584,7 @@ namespace com.almevan.mobile.data
                                 {
                                     try
                                     {
-                                        int tabDocs = EcUtil.intValue(values[i]);
+                                        int tabDocs = EcUtil.intValue(parent.getValue(keys[i]));
                                         values[i] = EcUtil.valueOf(tabDocs | 2);
                                     }
                                     catch (Exception ex)
