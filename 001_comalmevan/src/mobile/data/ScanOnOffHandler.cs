@@ -1429,6 +1429,7 @@ namespace com.almevan.mobile.data
                         // list.
                         if (pieceUnscanned.bMobileAdded)
                         {
+                            removeHashedPieceReference(pieceUnscanned);
                             for (int x = 0; x < appData.vJobStops.size(); x++)
                             {
                                 JobStopItem jsitem = (JobStopItem)appData.vJobStops.elementAt(x);
