@@ -204,7 +204,7 @@ namespace com.almevan.mobile.data
                 }
             }
 
-            return addEvent(tfReference.getText(), eventType, cbLocation.getSelectedString(),
+            return addEvent(tfReference.getText(), eventType, (cbLocation != null) ? cbLocation.getSelectedString() : "",
                 tfNote.getText(), containerRef, cbCreatedEvents, bFromScanner);
         }
     }
