@@ -169,9 +169,9 @@ namespace com.almevan.mobile.data
         if (k == 1) {
         num3 += 128;
         }
-        // Each value must fit in one byte below 255. Points that do not fit are logged and left
-        // out, not clamped.
-        if ((double)num2 >= (double)(float)0 && (double)num2 < (double)(float)255 && (double)num3 >= (double)(float)0 && (double)num3 < (double)(float)255) {
+        // Each value must fit in one byte below 255, and a Y after the first point must stay below
+        // 128. Points that do not fit are logged and left out, not clamped.
+        if ((double)num2 >= (double)(float)0 && (double)num2 < (double)(float)255 && (double)num3 >= (double)(float)0 && (double)num3 < (double)(float)(k == 1 ? 255 : 128)) {
         sb.append(EcUtil.padHex((int)num2));
         sb.append(EcUtil.padHex((int)num3));
         }
