@@ -315,6 +315,8 @@ namespace com.almevan.mobile.data
 				}
 			}
 			
+			if (stopCompleteButton == null)
+				return;
 			JobInfo onDemandJob = appData.getOnDemandJob(appData.iStopIndex);
 			
 			// check for Custom action button label
@@ -344,8 +346,8 @@ namespace com.almevan.mobile.data
 			// parameter 50 is above 0; otherwise the button text is left as it is.
 			if (!EcUtil.isNullEmpty(customActionText))
 			{
-				// stopCompleteButton is used without a null check here and below, unlike
-				// ackButton.
+				// stopCompleteButton is known to be non-null here and below, as a screen without
+				// it returns above.
 				stopCompleteButton.setText(customSecondLabel);
 			}
 			else if (onDemandJob != null)
@@ -1009,6 +1011,10 @@ namespace com.almevan.mobile.data
 				if (packageType != null)
 				{
 					setLabelText(morePackageType, packageType.Description);
+				}
+				else
+				{
+					setLabelText(morePackageType, "");
 				}
 
 				String driverPay = EcUtil.formatCurrency(jsItem.DriverPay1);
