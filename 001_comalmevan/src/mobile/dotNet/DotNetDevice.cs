@@ -255,6 +255,10 @@ namespace com.almevan.mobile.dotNet
                 // the source in place.
                 if (bOverwrite || !dest.Exists)
                 {
+                    if (dest.Exists)
+                    {
+                        dest.Delete();
+                    }
                     source.MoveTo(dest.FullName);
                     // A fresh FileInfo is used because the source object now points at the new
                     // location and its cached state may be stale.
