@@ -184,11 +184,9 @@ namespace com.almevan.mobile.dotNet
         {
             bool retVal = false;
 
-            // A free store is claimed by resetting the event; a thread that already owns it
+            // A free store is claimed by consuming the event's signal; a thread that already owns it
             // re-enters without waiting; any other thread blocks until close sets the event.
-            if (owner == null)
-                autoResetEvent.Reset();
-            else if (owner != System.Threading.Thread.CurrentThread)
+            if (owner != System.Threading.Thread.CurrentThread)
             {
                 try
                 {
