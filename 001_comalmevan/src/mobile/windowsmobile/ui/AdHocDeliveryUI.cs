@@ -194,7 +194,11 @@ namespace com.almevan.mobile.windowsmobile.ui
          if (bSetVisible)
          {
             // Image
-            pictureBox1.Image = null;
+            if (null != pictureBox1.Image)
+            {
+               pictureBox1.Image.Dispose();
+               pictureBox1.Image = null;
+            }
 
             // Only the Base64 path opens a stream. The finally block closes it whether or not
             // decoding succeeds.
@@ -217,7 +221,15 @@ namespace com.almevan.mobile.windowsmobile.ui
                      if (isEncoded)
                      {
                         fis = new Base64InputStream(jpgFile.OpenRead());
-                        pictureBox1.Image = new Bitmap(fis);
+                        MemoryStream decoded = new MemoryStream();
+                        byte[] chunk = new byte[4096];
+                        int count;
+                        while ((count = fis.Read(chunk, 0, chunk.Length)) > 0)
+                        {
+                           decoded.Write(chunk, 0, count);
+                        }
+                        decoded.Position = 0;
+                        pictureBox1.Image = new Bitmap(decoded);
                      }
                      else
                      {

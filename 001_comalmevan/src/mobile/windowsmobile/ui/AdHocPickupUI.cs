@@ -185,7 +185,12 @@ namespace com.almevan.mobile.windowsmobile.ui
         {
             if (bSetVisible)
             {
+                Image previousImage = this.pictureBox1.Image;
                 this.pictureBox1.Image = null;
+                if (previousImage != null)
+                {
+                    previousImage.Dispose();
+                }
                 Stream inputStream = null;
                 try
                 {
@@ -206,7 +211,15 @@ namespace com.almevan.mobile.windowsmobile.ui
                             if (bBase64)
                             {
                                 inputStream = new Base64InputStream(photoFile.OpenRead());
-                                this.pictureBox1.Image = new Bitmap(inputStream);
+                                MemoryStream decoded = new MemoryStream();
+                                byte[] chunk = new byte[4096];
+                                int count;
+                                while ((count = inputStream.Read(chunk, 0, chunk.Length)) > 0)
+                                {
+                                    decoded.Write(chunk, 0, count);
+                                }
+                                decoded.Position = 0;
+                                this.pictureBox1.Image = new Bitmap(decoded);
                             }
                             else
                             {

@@ -116,7 +116,15 @@ namespace com.almevan.mobile.windowsmobile.ui
 						if( isBase64 ) 
 						{
 							s_encode = new Base64InputStream(file.OpenRead());
-							this.Image = new System.Drawing.Bitmap(s_encode);
+							System.IO.MemoryStream decoded = new System.IO.MemoryStream();
+							byte[] chunk = new byte[4096];
+							int count;
+							while((count = s_encode.Read(chunk, 0, chunk.Length)) > 0)
+							{
+								decoded.Write(chunk, 0, count);
+							}
+							decoded.Position = 0;
+							this.Image = new System.Drawing.Bitmap(decoded);
 						}
 						else 
 						{
