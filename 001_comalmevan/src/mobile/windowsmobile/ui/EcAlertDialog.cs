@@ -93,6 +93,11 @@ namespace com.almevan.mobile.windowsmobile.ui
 			
 			}
 
+			else {
+				aButtonSpecs[(int) DialogResult.Yes] = buttonOneSpec;
+				aButtonSpecs[(int) DialogResult.No] = buttonTwoSpec;
+				aButtonSpecs[(int) DialogResult.Cancel] = buttonThreeSpec;
+			}
 			soundFile = (string)app.getData().hNvConfig.get(soundKey);
 			// A fallback outside -1 to 4 is stored as -1, meaning none.
 			switch (fallback)
