@@ -48,6 +48,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             // The list is always emptied, so hiding the state leaves no stale rows and showing it
             // rebuilds them from getListItems.
             listView.Items.Clear();
+            checkCount = 0;
 
             if (bSetVisible)
             {
@@ -183,9 +184,10 @@ namespace com.almevan.mobile.windowsmobile.ui
             if (listView.CheckBoxes)
             {
                 aInitialCheckStates = EcListItem.getCheckStates(getListItems());
-                // These handlers are attached each time initCheckboxes runs; entering the state
-                // more than once adds them again, so each click or check is handled once per
-                // attachment.
+                // These handlers are detached and attached again each time initCheckboxes runs,
+                // so each click or check is handled once however often the state is entered.
+                btnSelectUnselect.Click -= new EventHandler(btnSelectUnselectClicked);
+                listView.ItemCheck -= new ItemCheckEventHandler(listViewItemChecked);
                 btnSelectUnselect.Click += new EventHandler(btnSelectUnselectClicked);
                 listView.ItemCheck += new ItemCheckEventHandler(listViewItemChecked);
 
