@@ -22,6 +22,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		private LabelWrapper lwMsgID;
 		private LabelWrapper lwTimestamp;
 		private TextFieldWrapper tfwMsgReceived;
+		private Rectangle msgSendBounds;
 
 		private IContainer components;
 		
@@ -48,8 +49,11 @@ namespace com.almevan.mobile.windowsmobile.ui
 			messageIndex = ((Integer)stateInput).intValue();
 
 			// A negative index means a new message: the send box is stretched up to the timestamp
-			// label's top, taking the space of the hidden received-message area. The box is not
-			// restored later, so the resize holds for later entries to this form.
+			// label's top, taking the space of the hidden received-message area. The box gets its
+			// first bounds back when a reply is entered.
+			if (msgSendBounds.IsEmpty) {
+				msgSendBounds = msgSend.Bounds;
+			}
 			if (messageIndex < 0) {
 				Rectangle bounds = msgSend.Bounds;
 				msgSend.Bounds = new Rectangle(
@@ -57,6 +61,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 					lblTimestamp.Bounds.Y, 
 					bounds.Width, 
 					msgSend.Bounds.Bottom - lblTimestamp.Bounds.Top);
+			} else {
+				msgSend.Bounds = msgSendBounds;
 			}
 			
 			base.enterState(stateInput);
@@ -79,6 +85,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 				// Three cases: new message (no received text shown), no message handler (an error
 				// in the received box), or a reply showing the message at messageIndex.
+				lblTimestamp.Visible = true;
+				msgReceived.Visible = true;
 				if (messageIndex < 0) {
 					this.Text = "Send New Message";
 					lblTimestamp.Visible = false;
