@@ -55,7 +55,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 		protected void removeAllPhotosFromUI()
 		{
-            PhotoState.removeAllPhotosFromUI(this, vPhotos);
+            PhotoState.removeAllPhotosFromUI(this, vPhotos, photoPadY);
 		}
 
 		protected virtual void positionPhotos()

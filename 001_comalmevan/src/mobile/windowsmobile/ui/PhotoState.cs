@@ -167,7 +167,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                 {
                     // When bRemoveExisting is true, old photos are cleared before the new ones are
                     // stacked, so the stacking starts again at getFirstPhotoY.
-                    removeAllPhotosFromUI(ui, vPhotos);
+                    removeAllPhotosFromUI(ui, vPhotos, photoPadY);
                 }
 
                 // Accepts one Uri or a Vector of them; entries in a Vector that are not a Uri are
@@ -232,7 +232,28 @@ namespace com.almevan.mobile.windowsmobile.ui
 
         protected void removeAllPhotosFromUI()
         {
-            removeAllPhotosFromUI(this, vPhotos);
+            removeAllPhotosFromUI(this, vPhotos, photoPadY);
+        }
+
+        internal static void removeAllPhotosFromUI(Control ui, Vector vPhotos, Int32 photoPadY)
+        {
+            if ((ui != null) && (vPhotos != null))
+            {
+                // Move the other controls back up by each photo's height plus padding, last photo first.
+                for (Int32 i = vPhotos.size() - 1; i >= 0; i--)
+                {
+                    DeletablePictureBox pb = (DeletablePictureBox)vPhotos.elementAt(i);
+                    foreach (Control control in ui.Controls)
+                    {
+                        Rectangle r = control.Bounds;
+                        if ((r.Y >= pb.Bounds.Y) && (!vPhotos.contains(control)))
+                        {
+                            control.Bounds = new Rectangle(r.X, r.Y - (pb.Bounds.Height + photoPadY), r.Width, r.Height);
+                        }
+                    }
+                }
+            }
+            removeAllPhotosFromUI(ui, vPhotos);
         }
 
         internal static void removeAllPhotosFromUI(Control ui, Vector vPhotos)
