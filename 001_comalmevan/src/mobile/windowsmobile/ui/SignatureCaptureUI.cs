@@ -165,7 +165,11 @@ namespace com.almevan.mobile.windowsmobile.ui {
 
 				// Populate the Orders tab
 				Vector vecOrders = dataHandler.getOrders();
-				// Rows are added without clearing the list first.
+				// Every list is cleared first so rows from an earlier showing do not repeat.
+				Orders.Items.Clear();
+				CompletedPieces.Items.Clear();
+				MissingPieces.Items.Clear();
+				Exceptions.Items.Clear();
 				for(int iItem = 0; iItem < vecOrders.size(); iItem++) {
 					ListViewItem listItem = new ListViewItem((String)vecOrders.elementAt(iItem));
 					Orders.Items.Add(listItem);
