@@ -187,6 +187,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		/// </summary>
 		public void loadSignature(string encodedSignatureData)
 		{
+			clear();
 			sigData.loadEncodedSignatureData(encodedSignatureData);
 
 			sigData.drawSignature(this);
