@@ -1172,6 +1172,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                 dataHandler.setTabMoreValues(jobStop);
                 dataHandler.setTabNotesValues(jobStop);
                 this.notesNote.Text = jobStop.Note;
+                this.notesNotes.Text = "";
                 int deliveryConsolidation = ParameterSet.getInt(39);
                 if (deliveryConsolidation == 1 || deliveryConsolidation == 2)
                 {
