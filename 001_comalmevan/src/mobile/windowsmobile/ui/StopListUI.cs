@@ -198,9 +198,10 @@ namespace com.almevan.mobile.windowsmobile.ui {
 											case 10:
 											case 11:
 											case 15:
-												// continue still advances j and k together, so the
+												// j is stepped back so only k advances, and the
 												// next field goes into the column the skipped field
 												// would have used.
+												j--;
 												continue;
 											case 7:
 											case 12:
