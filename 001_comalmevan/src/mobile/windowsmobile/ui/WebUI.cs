@@ -54,10 +54,14 @@ namespace com.almevan.mobile.windowsmobile.ui {
             if(EcUtil.isNullEmpty(sURL)) {
                 webView.DocumentText = "<html><body>Error: URL is empty!</body></html>";
             } else {
-                // The Uri constructor throws on a malformed string, and that exception leaves
-                // initState.
-                System.Uri uri = new System.Uri(this.sURL);
-                loadURI(uri);
+                // The Uri constructor throws on a malformed string, and that case shows an
+                // error page.
+                try {
+                    System.Uri uri = new System.Uri(this.sURL);
+                    loadURI(uri);
+                } catch(UriFormatException e) {
+                    webView.DocumentText = "<html><body>Malformed URI: <p>" + this.sURL + "</p><p>" + e.Message + "</p></body></html>";
+                }
             }
         }
 
