@@ -38,14 +38,33 @@ namespace obbeRo
 			InitializeComponent();
 		}
 
+		// Set while an install runs: the application manager's wait pumps messages, and a click
+		// on Install or Exit meanwhile is ignored.
+		private bool bInstalling;
+
 		private void btnExit_Click(object sender, System.EventArgs e)
 		{
-			Close();
+			if (!bInstalling)
+			{
+				Close();
+			}
 		}
 		
 		private void btnInstall_Click(object sender, System.EventArgs e)
 		{
-			InstallProgram();
+			if (bInstalling)
+			{
+				return;
+			}
+			bInstalling = true;
+			try
+			{
+				InstallProgram();
+			}
+			finally
+			{
+				bInstalling = false;
+			}
 		}
 		
 		private void chkHasGPS_Checked(object sender, System.EventArgs e)
