@@ -93,6 +93,20 @@ public class StopTests
 			Assert.Contains("Stop Complete/Enter POD", s.Items());
 			Assert.Equal(0, s.App.getData().iStopIndex);
 		}
+		// On-demand jobs (52) are one row from pickup to delivery (format -1), a field a column.
+		using (ServerStandIn server = new ServerStandIn("52!1"))
+		using (AppSession s = AppSession.Open(server, "1001"))
+			Assert.Equal("J700 | N | 09:30 | 11:00 | 100 Main St | Zone 1 | 5 Elm Rd", s.Rows()[0]);
+		// At a stop of two jobs the notes tab shows the order notes (39) of the job chosen.
+		using (ServerStandIn server = new ServerStandIn("39!1", t => t.Replace("jobstop|5004|701|2|D|4|1001|4|12/31/2030|13:00|A|Suite 12|", "jobstop|5004|701|2|D|3|1001|4|12/31/2030|11:00|A|Pharmacy|")))
+		using (AppSession s = AppSession.Open(server, "1001"))
+		{
+			Stops.SelectRow(s, "5 Elm Rd");
+			s.WaitFor<StopDetailUI>().selectTab(3);
+			Assert.Equal("Keep cold", s.Control<TextBox>("notesNotes").Text);
+			Stops.Pick(s, "J701 D");
+			Assert.Equal("", s.Control<TextBox>("notesNotes").Text);
+		}
 	}
 
 	[Fact]
