@@ -1154,7 +1154,7 @@ namespace com.almevan.mobile.data
 							while (!bLateExists && jobStops.hasMoreElements())
 							{
 								JobStopItem jsItem = (JobStopItem)jobStops.nextElement();
-								bLateExists = jsItem.isLate(0);
+								bLateExists = jsItem.isLate(LateReasonHandler.TRIGGER_STOP_COMPLETE);
 							}
 							jobStops.release();
 						}
@@ -1267,7 +1267,7 @@ namespace com.almevan.mobile.data
 					break;
 				// Any step past SET_COMPLETE ends the chain by moving to state 4.
 				default:
-					app.transitionState(4, true);
+					app.transitionState(StateMachine.CHECK_SEND_DATA_STATE, true);
 					break;
 			}
 		}
@@ -1354,7 +1354,7 @@ namespace com.almevan.mobile.data
 					commitPendingSupplementalForms();
 					commitPendingDocsToSend();
 	
-					app.transitionState(4, true);					
+					app.transitionState(StateMachine.CHECK_SEND_DATA_STATE, true);					
 				}
 			}
 			else
@@ -1682,7 +1682,7 @@ namespace com.almevan.mobile.data
 		{
 			ackStop(iStopIndex);
 			bool bPromptUpdate = (ParameterSet.getInt(51) == 1);
-			app.transitionState(4, bPromptUpdate);
+			app.transitionState(StateMachine.CHECK_SEND_DATA_STATE, bPromptUpdate);
 		}
 
 		/// <summary>
@@ -3551,7 +3551,7 @@ namespace com.almevan.mobile.data
 						for (int i = 0; !bShowPromptToUpdateDialog && i < curStop.vJobStops.size(); i++)
 						{
 							JobStopItem jsItem = (JobStopItem)curStop.vJobStops.elementAt(i);
-							bShowPromptToUpdateDialog = jsItem.isLate(2);
+							bShowPromptToUpdateDialog = jsItem.isLate(LateReasonHandler.TRIGGER_STOP_SELECTED);
 						}
 					}
 					if (bShowPromptToUpdateDialog)
@@ -5236,7 +5236,7 @@ namespace com.almevan.mobile.data
 						{
 							if (shouldGetNewJobs())
 							{
-								app.transitionState(4);
+								app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
 							}
 						}
 					);

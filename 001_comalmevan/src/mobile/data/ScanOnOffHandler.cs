@@ -1119,7 +1119,7 @@ namespace com.almevan.mobile.data
                            // The scan and prompt modes are passed on with the state change, so the
                            // add screen knows which side it serves.
                            System.Object q1 = new int[]{scanMode, promptMode};
-                           app.transitionState(15, q1);
+                           app.transitionState(StateMachine.ADD_PIECE_STATE, q1);
                            return;
                        });
                         ButtonListener clickNo = new ButtonListener(delegate (System.Object data)
@@ -1127,7 +1127,7 @@ namespace com.almevan.mobile.data
                            // On "No", a manual entry moves to state 5. A barcode scan stays on
                            // this screen.
                            if (!bFromBarcodeScanner)
-                               app.transitionState(5);
+                               app.transitionState(StateMachine.MENU_STATE);
                            return;
                        });
                         app.showDialog(21, "Piece Not Found", "Do you want to add piece '" + sPieceReference + "' to this stop?", new ButtonSpec.Yes(clickOk), new ButtonSpec.No(clickNo), null, null, "MobileNvcfgSoundScan" + ((scanMode == MODE_SCAN_ON) ? "On" : "Off") + "PieceNotFound", 2, - 1);
@@ -1490,12 +1490,12 @@ namespace com.almevan.mobile.data
                 }
             }
             if (bAllScanned)
-                app.transitionState(4);
+                app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
             else
             {
                 ButtonListener listener = new ButtonListener(delegate (System.Object data)
                    {
-                       app.transitionState(4);
+                       app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
                        return;
                    });
                 System.String msg = "Not all pieces are scanned " + ((scanMode == MODE_SCAN_ON) ? "on" : "off");

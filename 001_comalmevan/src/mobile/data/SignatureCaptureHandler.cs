@@ -749,7 +749,7 @@ tabController);
                     // leaves the earlier data in place.
                     signatureData = _signatureData;
                     setSignatureDataInStateOutput(stateOutput);
-                    app.transitionState(19, stateConfig);
+                    app.transitionState(StateMachine.POD_STATE, stateConfig);
                 }
             }
         }

@@ -225,12 +225,12 @@ namespace com.almevan.mobile.data
 				for (int i = 0; !lateAlert && i < stop.vJobStops.size(); i++)
 				{
 					JobStopItem jsItem = (JobStopItem) stop.vJobStops.elementAt(i);
-					lateAlert = jsItem.isLate(2);
+					lateAlert = jsItem.isLate(LateReasonHandler.TRIGGER_STOP_SELECTED);
 				}
 				if (lateAlert)
-					app.transitionState(20, new Integer(2));
+					app.transitionState(StateMachine.LATE_REASON_STATE, new Integer(LateReasonHandler.TRIGGER_STOP_SELECTED));
 				else
-					app.transitionState(5);
+					app.transitionState(StateMachine.MENU_STATE);
 			}
 		}
 		
@@ -447,7 +447,7 @@ namespace com.almevan.mobile.data
 							{
 								appData.bSendData = true;
 							}
-							app.transitionState(4, true);
+							app.transitionState(StateMachine.CHECK_SEND_DATA_STATE, true);
 						});
 						app.showDialog(31, (string) null, "Clear Stop?", new ButtonSpec.Yes(clearStopListener), ButtonSpec.No.NoOp);
 					}

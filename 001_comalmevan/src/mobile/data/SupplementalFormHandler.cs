@@ -1365,7 +1365,7 @@
                             appData.processStopComplete(ApplicationData.STOP_COMPLETE_STEP_SET_COMPLETE);
                             break;
                         case SupplementalForm.TRIGGER_SIGNATURE:
-                            app.transitionState(22);
+                            app.transitionState(StateMachine.SIGNATURE_CAPTURE_STATE);
                             break;
                         case SupplementalForm.TRIGGER_ARRIVE_LOCATION:
                             // go back to the stop detail view

@@ -339,7 +339,7 @@ namespace com.almevan.mobile.windowsmobile.ui
          clearPhoto();
 
          // Back drops any captured photo before leaving this screen.
-         app.transitionState(4);
+         app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
       }
 
       protected override void btnRightClicked()

@@ -283,7 +283,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             // The photo is discarded on leaving so it is not attached to a pickup on a later
             // visit.
             this.clearPhoto();
-            this.app.transitionState(4);
+            this.app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
         }
 
         protected override void btnRightClicked()

@@ -355,7 +355,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 						this.stateOutput = new Object[] {dataHandler.cbMissingPieces.getSelectedObject(), new Integer(15), dataHandler.getUIValues()};
 						// The same stateConfig is passed, so coming back rebuilds this screen with
 						// the same scan and prompt modes.
-						app.transitionState(17, stateConfig);	// Back down on the same stack
+						app.transitionState(StateMachine.PIECE_DETAIL_STATE, stateConfig);	// Back down on the same stack
 					};
 				dataHandler.loadMissingPieces();
 
@@ -430,7 +430,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			if (promptMode == 0)
 			{
 				int[] stateInput = new int[] {scanMode, promptMode};
-				app.transitionState(14, stateInput);
+				app.transitionState(StateMachine.SCAN_MATCH_STATE, stateInput);
 			}
 			else
 			{

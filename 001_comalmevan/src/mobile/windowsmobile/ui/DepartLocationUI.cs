@@ -119,7 +119,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		protected override void btnLeftClicked()
 		{
 			// Back leaves through state 4 without validating the location.
-			app.transitionState(4);
+			app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
 		}
 
 		protected override void btnRightClicked()

@@ -106,7 +106,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
         protected override void btnLeftClicked()
         {
-            app.transitionState(5);
+            app.transitionState(StateMachine.MENU_STATE);
         }
 
         protected override void btnRightClicked()
@@ -121,7 +121,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                 // Output is the selected item's intData (1 for Driver, 2 for Route) followed by
                 // the trimmed code, in that order.
                 stateOutput = new Object[] { new Integer(((EcListItem)sel).intData), sText };
-                app.transitionState(3, new Integer(6));
+                app.transitionState(StateMachine.HTTP_STATE, new Integer(StateMachine.LIST_MANIFESTS_STATE));
             }
         }
         #endregion

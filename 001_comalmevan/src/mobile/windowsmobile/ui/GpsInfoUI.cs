@@ -60,7 +60,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		}
 
 		protected override void btnLeftClicked() {
-			app.transitionState(5);
+			app.transitionState(StateMachine.MENU_STATE);
 		}
 
 

@@ -108,7 +108,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		}
 
 		protected override void btnLeftClicked() {
-			app.transitionState(23);
+			app.transitionState(StateMachine.LIST_MESSAGES_STATE);
 		}
 
 		/// <summary>
@@ -120,7 +120,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			if (!EcUtil.isNullEmpty(msgSend.Text)) {
 				stateOutput = app.getData().messageHandler.getSendMessageString(msgSend.Text, messageIndex);
 
-				app.transitionState(3, new Integer(31));
+				app.transitionState(StateMachine.HTTP_STATE, new Integer(StateMachine.MESSAGE_SEND_STATE));
 			}
 		}
 
@@ -260,7 +260,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 				if (appData.messageHandler != null) {
 					appData.messageHandler.deleteMessage(messageIndex);
 				}
-				app.transitionState(23);
+				app.transitionState(StateMachine.LIST_MESSAGES_STATE);
 		    };
 		}
 
@@ -284,7 +284,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		}
 
 		protected override void btnLeftClicked() {
-			app.transitionState(23);
+			app.transitionState(StateMachine.LIST_MESSAGES_STATE);
 		}
 
 		/// <summary>
@@ -293,7 +293,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		/// </summary>
 		protected override void btnRightClicked() {
 			stateOutput = new Integer(messageIndex);
-			app.transitionState(31);
+			app.transitionState(StateMachine.MESSAGE_SEND_STATE);
 		}
 		
 

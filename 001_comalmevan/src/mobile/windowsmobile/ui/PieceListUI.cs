@@ -204,14 +204,14 @@ namespace com.almevan.mobile.windowsmobile.ui {
                     // set it as the state output
                     stateOutput = selItem.objData;
                     // then go to the Piece Detail state
-                    app.transitionState(17, stateConfig);
+                    app.transitionState(StateMachine.PIECE_DETAIL_STATE, stateConfig);
                 }
             }
         }
 
         protected override void btnLeftClicked() {
             // Back always goes to state 5, regardless of which state opened this list.
-            app.transitionState(5);
+            app.transitionState(StateMachine.MENU_STATE);
         }
 
         protected override void btnRightClicked() {

@@ -176,7 +176,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// With no stop selected, the screen leaves for state 5 at once and no fields are
 			// wired.
 			if (stopItem == null) {
-				app.transitionState(5);
+				app.transitionState(StateMachine.MENU_STATE);
 				return;
 			}
 			int platform = app.getPlatform();

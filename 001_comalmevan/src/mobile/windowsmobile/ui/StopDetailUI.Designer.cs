@@ -1298,11 +1298,11 @@ namespace com.almevan.mobile.windowsmobile.ui
         {
             if (ParameterSet.getInt(51) == 1)
             {
-                app.transitionState(5);
+                app.transitionState(StateMachine.MENU_STATE);
             }
             else
             {
-                app.transitionState(11);
+                app.transitionState(StateMachine.LIST_STOPS_STATE);
             }
         }
         /// <summary>
