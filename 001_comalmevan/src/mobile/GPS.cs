@@ -73,7 +73,7 @@ namespace com.almevan.mobile
 			appData = app.getData();
 			// Parameter 1 equal to 2 turns on debug text in GPSDebug and DebugInfo. Any other
 			// value leaves it off.
-			if(ParameterSet.getInt(1) == 2) {
+			if(ParameterSet.getInt(ParameterSet.UseGPS) == 2) {
 				this.bDebug = true;
 			}
 			// Loads the intervals from parameters, so the field initialisers above only hold until
@@ -189,7 +189,7 @@ namespace com.almevan.mobile
 		 * @return 
 		 */
 		public virtual string getFakeLocationMessage() {
-			int offSeconds = ParameterSet.getInt(2);
+			int offSeconds = ParameterSet.getInt(ParameterSet.GPSUpdateInterval);
 			// A parameter 2 of 0 or less yields "a moment" rather than a seconds count.
 			String offSecondsStr = offSeconds > 0 ? "up to " + EcUtil.valueOf(offSeconds) + " seconds" : "a moment";
 			string msg = "Please turn off any fake GPS apps to continue."
@@ -296,8 +296,8 @@ namespace com.almevan.mobile
 		}
 
 		virtual protected void resetIntervalValues() {
-			updateInterval = ParameterSet.getInt(2);
-			sendInterval = ParameterSet.getInt(3);
+			updateInterval = ParameterSet.getInt(ParameterSet.GPSUpdateInterval);
+			sendInterval = ParameterSet.getInt(ParameterSet.GPSSendInterval);
 			// Number of queued fixes that triggers a send, found by integer division. For example,
 			// an update every 30 s and a send every 120 s give 4. A parameter 2 of 0 or less gives
 			// a ratio of 1, and a ratio below 1 is raised to 1.
@@ -335,7 +335,7 @@ namespace com.almevan.mobile
 				// Fixes are neither queued nor sent while the app is suspended.
 				if(d.InSuspend == 0) {
 					this.saveMapData(fix);
-					if(ParameterSet.getInt(4) == 1) {
+					if(ParameterSet.getInt(ParameterSet.GPSSendMode) == 1) {
 						// A send happens when the queue holds at least the ratio of fixes, or when
 						// sendInterval seconds have passed since the last send on the fix clock.
 						// lastSend is updated even if a send is already in progress, which pushes

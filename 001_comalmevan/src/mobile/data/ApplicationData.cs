@@ -409,7 +409,7 @@ namespace com.almevan.mobile.data
 				String protocol = "http://";
 				// With HTTPS on, the "cms." prefix is permanently removed from Server, so the next
 				// save stores the shortened host.
-				if (ParameterSet.getInt(108) > 0)
+				if (ParameterSet.getInt(ParameterSet.UseHTTPS) > 0)
 				{
 					protocol = "https://";
 					if (Server.StartsWith("cms.") && Server.EndsWith(".almevan.com"))
@@ -723,7 +723,7 @@ namespace com.almevan.mobile.data
 		public JobInfo getOnDemandJob(int stopIndex)
 		{
 			JobInfo onDemandJob = null;
-			if ((ParameterSet.getInt(52) == 1) && (0 <= stopIndex) && (stopIndex < vStops.size()))
+			if ((ParameterSet.getInt(ParameterSet.OnDemandJobs) == 1) && (0 <= stopIndex) && (stopIndex < vStops.size()))
 			{
 				int numJobStopsAtStop = 0;
 				JobInfo tmpJob = null;
@@ -929,8 +929,8 @@ namespace com.almevan.mobile.data
 			if (stop != null)
 			{
 				bool doJobStopSelection = false;
-				int eventRequired = ParameterSet.getInt(44);
-				if ((eventRequired > 0) || (ParameterSet.getInt(159) > 0))
+				int eventRequired = ParameterSet.getInt(ParameterSet.ChooseComplete);
+				if ((eventRequired > 0) || (ParameterSet.getInt(ParameterSet.RequirePriorJobstopsCompleteDelivery) > 0))
 				{
 					int numToSetCompleted = this.setDefaultCompletedJobStops();
 					if (numToSetCompleted == 0)
@@ -944,7 +944,7 @@ namespace com.almevan.mobile.data
 				}
 
 				bool bPreviousJobsAreComplete = true;
-				if (!doJobStopSelection && (ParameterSet.getInt(159) > 0))
+				if (!doJobStopSelection && (ParameterSet.getInt(ParameterSet.RequirePriorJobstopsCompleteDelivery) > 0))
 				{
 					for (int i = 0; bPreviousJobsAreComplete && i < stop.vJobStops.size(); i++)
 					{
@@ -957,7 +957,7 @@ namespace com.almevan.mobile.data
 				{
 					app.transitionState(ApplicationData.DIALOG_WEIGHT_NOT_NUMBER);
 				}
-				else if ((eventRequired == 0) && (ParameterSet.getInt(105) > 0) && !stop.isPickupCompleted(app))
+				else if ((eventRequired == 0) && (ParameterSet.getInt(ParameterSet.RequirePickupComplete) > 0) && !stop.isPickupCompleted(app))
 				{
 					String txt = "The corresponding pickup stop has not been completed yet.  You cannot complete this stop until you complete the pickup.";
 					app.showOkDialog(ApplicationData.DIALOG_PICKUP_NOT_DONE, "Pickup not done", txt);
@@ -967,7 +967,7 @@ namespace com.almevan.mobile.data
 					String txt = "You cannot complete this stop until you complete the previous stops for the jobs on this stop.";
 					app.showOkDialog(ApplicationData.DIALOG_PICKUP_NOT_DONE, "Previous stops not done", txt);
 				}
-				else if (ParameterSet.getInt(50) > 0)
+				else if (ParameterSet.getInt(ParameterSet.MenuDepartLocation) > 0)
 				{
 					app.transitionState(ApplicationData.DIALOG_ENTER_SERVER);
 				}
@@ -995,7 +995,7 @@ namespace com.almevan.mobile.data
 				case ApplicationData.STOP_COMPLETE_STEP_CHECK_EARLY:
 					{
 						String msg = null;
-						int departPreventionType = ParameterSet.getInt(98);
+						int departPreventionType = ParameterSet.getInt(ParameterSet.EarlyStopComplete);
 						// Parameter 98 selects the early-departure rule. 1 turns the check off, 2
 						// uses the early time and falls back to the scheduled time when there is
 						// none, and any other value uses the scheduled time.
@@ -1107,11 +1107,11 @@ namespace com.almevan.mobile.data
 							}
 							else if (!bAllPickupsCompleted)
 							{
-								requireType = ParameterSet.getInt(75);
+								requireType = ParameterSet.getInt(ParameterSet.RequirePiecesCompletePickup);
 							}
 							else if (!bAllDeliveriesCompleted)
 							{
-								requireType = ParameterSet.getInt(145);
+								requireType = ParameterSet.getInt(ParameterSet.RequirePiecesCompleteDelivery);
 							}
 
 							switch (requireType)
@@ -1173,8 +1173,8 @@ namespace com.almevan.mobile.data
 					{
 						bool bError = false;
 						float driverCODCollected = 0;
-						int requireCOD = ParameterSet.getInt(116);
-						int interceptStop = ParameterSet.getInt(135);
+						int requireCOD = ParameterSet.getInt(ParameterSet.EditCOD);
+						int interceptStop = ParameterSet.getInt(ParameterSet.CodStop);
 						
 						ApplicationData.JobStopEnumerator jobStops = getJobStopsToSetCompleted();
 						while (jobStops.hasMoreElements())
@@ -1281,7 +1281,7 @@ namespace com.almevan.mobile.data
 		private void setStopComplete()
 		{
 			int requiredAction = 0;
-			int requirePiecesComplete = ParameterSet.getInt(17);
+			int requirePiecesComplete = ParameterSet.getInt(ParameterSet.StopComplete);
 			if ((requirePiecesComplete == 0) || (requirePiecesComplete == 3))
 			{
 				requiredAction |= 0x02;
@@ -1300,7 +1300,7 @@ namespace com.almevan.mobile.data
 					{
 				        requiredAction |= 0x01;
 			        }
-			        if (ParameterSet.getInt(41) == 2)
+			        if (ParameterSet.getInt(ParameterSet.EditPieces) == 2)
 			        {
 				        if ((js.Pieces.trim().length() == 0) || (js.Pieces.trim().Equals("0")))
 				        {
@@ -1339,7 +1339,7 @@ namespace com.almevan.mobile.data
 
 					// Parameter 5 is a bit field. 0, or bit position 2 set, flags data to be sent
 					// right after completion.
-					int ackSetting = ParameterSet.getInt(5);
+					int ackSetting = ParameterSet.getInt(ParameterSet.UpdateMode);
 					if (ackSetting == 0)
 					{
 						bSendData = true;
@@ -1396,7 +1396,7 @@ namespace com.almevan.mobile.data
 				if (EcUtil.isNullEmpty(curStop.ArriveDateTimeSource))
 				{
 					jsitem.ArriveDateTimeSource = "Man";
-					if (ParameterSet.getInt(19) > 0)
+					if (ParameterSet.getInt(ParameterSet.MenuArriveLocation) > 0)
 					{
 						jsitem.ArriveDateTimeSource = jsitem.ArriveDateTimeSource + "0";
 					}
@@ -1422,7 +1422,7 @@ namespace com.almevan.mobile.data
 				if (EcUtil.isNullEmpty(curStop.DepartDateTimeSource))
 				{
 					jsitem.DepartDateTimeSource = "Man";
-					if (ParameterSet.getInt(50) > 0)
+					if (ParameterSet.getInt(ParameterSet.MenuDepartLocation) > 0)
 					{
 						jsitem.DepartDateTimeSource = jsitem.DepartDateTimeSource + "0";
 					}
@@ -1433,8 +1433,8 @@ namespace com.almevan.mobile.data
 				}
 			}
 			
-			int gpsArriveStopComplete = ParameterSet.getInt(102);
-			int gpsStopComplete = ParameterSet.getInt(115);
+			int gpsArriveStopComplete = ParameterSet.getInt(ParameterSet.GpsEnabledMenuItems);
+			int gpsStopComplete = ParameterSet.getInt(ParameterSet.GpsEnabledMenuItemsEventAlways);
 			// Bit 4 of each setting applies to every stop type. Bits 5 and 6 are consulted only
 			// when bit 4 is clear in both settings, and they apply to pickups and deliveries; a B
 			// stop accepts either bit.
@@ -1467,14 +1467,14 @@ namespace com.almevan.mobile.data
 				}
 				
 				// A fix older than parameter 113 seconds is ignored, so no GPS event is written.
-				if ((currentLocation != null) && (EcUtil.currentTimeMillis() - currentLocation.FixReceivedTimeStamp) <= (ParameterSet.getInt(113) * 1000))
+				if ((currentLocation != null) && (EcUtil.currentTimeMillis() - currentLocation.FixReceivedTimeStamp) <= (ParameterSet.getInt(ParameterSet.GpsEnabledMenuItemsAge) * 1000))
 				{
 					// A fake fix always produces an event, even when only the plain GPS flag is
 					// set. Being beyond the parameter 110 distance upgrades the event to the alert
 					// type.
 					String eventType = (doSetCompleteGPSEvent || currentLocation.bIsFakeLocation) ? "GPSStopComplete" : null;
 					double proximity = jsitem.proximityTo(currentLocation);
-					if (!double.IsNaN(proximity) && (proximity >= ParameterSet.getInt(110)))
+					if (!double.IsNaN(proximity) && (proximity >= ParameterSet.getInt(ParameterSet.GpsEnabledMenuItemsProximity)))
 					{
 						eventType = "GPSAlertStopComplete";
 					}
@@ -1681,7 +1681,7 @@ namespace com.almevan.mobile.data
 		public void processAckStop()
 		{
 			ackStop(iStopIndex);
-			bool bPromptUpdate = (ParameterSet.getInt(51) == 1);
+			bool bPromptUpdate = (ParameterSet.getInt(ParameterSet.MenuStopDetail) == 1);
 			app.transitionState(StateMachine.CHECK_SEND_DATA_STATE, bPromptUpdate);
 		}
 
@@ -1742,7 +1742,7 @@ namespace com.almevan.mobile.data
 				
 				if (bChanged)
 				{
-					int ackSetting = ParameterSet.getInt(5);
+					int ackSetting = ParameterSet.getInt(ParameterSet.UpdateMode);
 					if (EcUtil.isBitSetAtPosition(2, ackSetting))
 					{
 						bSendData = true;
@@ -1763,11 +1763,11 @@ namespace com.almevan.mobile.data
 						bool doAutoAck = false;
 						if (jsitem.StopType.Equals("P"))
 						{
-							doAutoAck = (ParameterSet.getInt(27) == 1);
+							doAutoAck = (ParameterSet.getInt(ParameterSet.AutoAckPU) == 1);
 						}
 						else
 						{
-							doAutoAck = (ParameterSet.getInt(28) == 1);
+							doAutoAck = (ParameterSet.getInt(ParameterSet.AutoAckDL) == 1);
 						}
 						if (doAutoAck)
 						{
@@ -1905,12 +1905,12 @@ namespace com.almevan.mobile.data
 			{
 				bool bAddStopToVector = false;
 				JobStopItem js = (JobStopItem)vJobStops.elementAt(i);
-				int consolidationBits = ParameterSet.getInt(35);
-				int consolidationMinutes = ParameterSet.getInt(59);
-				String name_regexp = EcUtil.MobileDecode(ParameterSet.get(121));
-				String addr_regexp = EcUtil.MobileDecode(ParameterSet.get(122));
-				int name_regexp_flags = ParameterSet.getInt(128);
-				int addr_regexp_flags = ParameterSet.getInt(129);
+				int consolidationBits = ParameterSet.getInt(ParameterSet.StopConsolidation);
+				int consolidationMinutes = ParameterSet.getInt(ParameterSet.StopConsolidationMinutes);
+				String name_regexp = EcUtil.MobileDecode(ParameterSet.get(ParameterSet.ConsolidationNameRegExp));
+				String addr_regexp = EcUtil.MobileDecode(ParameterSet.get(ParameterSet.ConsolidationAddrRegExp));
+				int name_regexp_flags = ParameterSet.getInt(ParameterSet.StopConsolidationNameFlags);
+				int addr_regexp_flags = ParameterSet.getInt(ParameterSet.StopConsolidationAddrFlags);
 				ParameterSet ps = null;
 				if (js.customerParamSetID >= 0)
 				{
@@ -2262,7 +2262,7 @@ namespace com.almevan.mobile.data
 							{
 								if (isConsolidatable)
 								{
-									int typeCheck = ParameterSet.getInt(160);
+									int typeCheck = ParameterSet.getInt(ParameterSet.ConsolidationStopTypeOptions);
 									if (ps != null)
 									{
 										typeCheck = ps.getIntValue(160);
@@ -2299,7 +2299,7 @@ namespace com.almevan.mobile.data
 								if ((consolidationBits & 2048) != 0 && 
 									((js.CustomerShipToCode.trim().length() > 0) || (tmpStop.CustomerShipToCode.trim().length() > 0)))
 								{
-									int requireCustShip = ParameterSet.getInt(120);
+									int requireCustShip = ParameterSet.getInt(ParameterSet.ConsolidationShiptoOptions);
 									if (ps != null)
 									{
 										requireCustShip = ps.getIntValue(120);
@@ -2809,7 +2809,7 @@ namespace com.almevan.mobile.data
 
 			setSelectedStop(ApplicationData.NO_STOP_SELECTED, true);
 
-			if (ParameterSet.getInt(82) == 0)
+			if (ParameterSet.getInt(ParameterSet.AutoSendEventInterval) == 0)
 			{
 				lock (vSupplementalFormsLock)
 				{
@@ -2843,7 +2843,7 @@ namespace com.almevan.mobile.data
 								PhotoDataHandler.vPhotosToSend.removeElementAt(i);
 								break;
 							case 7:
-								if (ParameterSet.getInt(82) == 0)
+								if (ParameterSet.getInt(ParameterSet.AutoSendEventInterval) == 0)
 								{
 									dev.deleteFile(photoInfo.photoURI);
 									PhotoDataHandler.vPhotosToSend.removeElementAt(i);
@@ -3516,10 +3516,10 @@ namespace com.almevan.mobile.data
 
 					StopItem curStop = getSelectedStop();
 
-					int gpsSetting = ParameterSet.getInt(93);
+					int gpsSetting = ParameterSet.getInt(ParameterSet.ArriveLocationSendEvent);
 					
 					bool gpsCheckProceed = false;
-					if (gpsSetting >= 2 && ParameterSet.getInt(51) > 0)
+					if (gpsSetting >= 2 && ParameterSet.getInt(ParameterSet.MenuStopDetail) > 0)
 					{
 						gpsCheckProceed = (gpsSetting == 2);
 						if (!gpsCheckProceed)
@@ -3546,7 +3546,7 @@ namespace com.almevan.mobile.data
 					
 					bool bShowPromptToUpdateDialog = false;
 
-					if (ParameterSet.getInt(51) != 0)
+					if (ParameterSet.getInt(ParameterSet.MenuStopDetail) != 0)
 					{
 						for (int i = 0; !bShowPromptToUpdateDialog && i < curStop.vJobStops.size(); i++)
 						{
@@ -3574,7 +3574,7 @@ namespace com.almevan.mobile.data
 		public int getStateForNewlySelectedStop()
 		{
 			int stateID = 5;
-			if (bNewStopSelected && (-1 < iStopIndex) && (iStopIndex < vStops.size()) && (ParameterSet.getInt(51) == 0))
+			if (bNewStopSelected && (-1 < iStopIndex) && (iStopIndex < vStops.size()) && (ParameterSet.getInt(ParameterSet.MenuStopDetail) == 0))
 			{
 				stateID = ApplicationData.DIALOG_CONFIRM_LOGOFF;
 				if (app.getPlatform() == ApplicationData.MIDP)
@@ -3607,7 +3607,7 @@ namespace com.almevan.mobile.data
 				System.Text.StringBuilder stopNotes = new System.Text.StringBuilder();
 				System.Text.StringBuilder orderNotes = new System.Text.StringBuilder();
 				System.Text.StringBuilder driverNotes = new System.Text.StringBuilder();
-				int shareNotes = ParameterSet.getInt(39);
+				int shareNotes = ParameterSet.getInt(ParameterSet.DisplayNotes);
 				JobInfo onDemandJob = getOnDemandJob();
 				for (int i = 0; i < vJobStops.size(); i++)
 				{
@@ -3627,7 +3627,7 @@ namespace com.almevan.mobile.data
 								dups.put(key, jsItem.OrderPriorityID);
 							}
 						}
-						if (ParameterSet.getInt(64) > 0)
+						if (ParameterSet.getInt(ParameterSet.DisplayNotesDialog) > 0)
 						{
 							if (onDemandJob == null)
 							{
@@ -3690,7 +3690,7 @@ namespace com.almevan.mobile.data
 					sb.append(priorityNotes.toString());
 					notesExists = true;
 				}
-				if (ParameterSet.getInt(64) > 0)
+				if (ParameterSet.getInt(ParameterSet.DisplayNotesDialog) > 0)
 				{
 					if (onDemandJob != null)
 					{
@@ -3739,7 +3739,7 @@ namespace com.almevan.mobile.data
 				// when parameter 64 is on.
 				if (notesExists)
 				{
-					if (ParameterSet.getInt(64) > 0)
+					if (ParameterSet.getInt(ParameterSet.DisplayNotesDialog) > 0)
 					{
 						if (orderNotes.Length > 0)
 						{
@@ -4865,7 +4865,7 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		public void saveData()
 		{
-			if (app.getPlatform() == ApplicationData.MIDP && ParameterSet.getInt(21) != 1)
+			if (app.getPlatform() == ApplicationData.MIDP && ParameterSet.getInt(ParameterSet.Flash) != 1)
 			{
 				return;
 			}
@@ -4900,7 +4900,7 @@ namespace com.almevan.mobile.data
 		public bool GPSOK()
 		{
 			bool retval = false;
-			if ((ParameterSet.getInt(1) >= 1) && app.getDevice().hasGPS())
+			if ((ParameterSet.getInt(ParameterSet.UseGPS) >= 1) && app.getDevice().hasGPS())
 			{
 				if (setGPS())
 				{
@@ -4973,11 +4973,11 @@ namespace com.almevan.mobile.data
 
 		public void mapAddress(String street, String city, String state, String zip, double latitude, double longitude, int mapType, int transitionToState)
 		{
-			if ((ParameterSet.getInt(73) > 0) && mapAddressOK(street, city, state, zip))
+			if ((ParameterSet.getInt(ParameterSet.MenuMaps) > 0) && mapAddressOK(street, city, state, zip))
 			{
-				bool useLatLong = (ParameterSet.getInt(158) > 0) && !double.IsNaN(latitude) && !double.IsNaN(longitude);
+				bool useLatLong = (ParameterSet.getInt(ParameterSet.UseStopLatLonInMaps) > 0) && !double.IsNaN(latitude) && !double.IsNaN(longitude);
 				String protocol = "http://";
-				if (ParameterSet.getInt(108) > 0)
+				if (ParameterSet.getInt(ParameterSet.UseHTTPS) > 0)
 				{
 					protocol = "https://";
 				}
@@ -5142,7 +5142,7 @@ namespace com.almevan.mobile.data
 					}
 				}
 
-				if (!bNeed && ParameterSet.getInt(82) == 0)
+				if (!bNeed && ParameterSet.getInt(ParameterSet.AutoSendEventInterval) == 0)
 				{
 					if ((this.vEvents != null) && (this.vEvents.size() > 0))
 					{
@@ -5170,7 +5170,7 @@ namespace com.almevan.mobile.data
 					}
 				}
 
-				if (!bNeed && ParameterSet.getInt(4) == 2)
+				if (!bNeed && ParameterSet.getInt(ParameterSet.GPSSendMode) == 2)
 				{
 					if ((this.vGPS != null) && (this.vGPS.size() > 0))
 					{
@@ -5190,7 +5190,7 @@ namespace com.almevan.mobile.data
 			bool bGetNew = false;
 			if (bNewJobsPending && !EcUtil.isNullEmpty(ManifestID))
 			{
-				int asyncGetNew = ParameterSet.getInt(5);
+				int asyncGetNew = ParameterSet.getInt(ParameterSet.UpdateMode);
 				if ((asyncGetNew == 0) || EcUtil.isBitSetAtPosition(3, asyncGetNew))
 				{
 					bGetNew = app.getCurrentState().getStateID() == 5 && !isStopSelected();
@@ -5228,7 +5228,7 @@ namespace com.almevan.mobile.data
 			{
 				if (messageHandler.haveNewItems() && (!this.bDeferMessageAlert))
 				{
-					int activityNotFoundType = ParameterSet.getInt(36);
+					int activityNotFoundType = ParameterSet.getInt(ParameterSet.MessagesTimeout);
 					
 					ButtonListener buttonListener_Ok =
 						new ButtonListener(
@@ -5265,7 +5265,7 @@ namespace com.almevan.mobile.data
 		{
 			if ((iStopIndex != ApplicationData.NO_STOP_SELECTED) && bNewStopSelected)
 			{
-				if (ParameterSet.getInt(64) > 0)
+				if (ParameterSet.getInt(ParameterSet.DisplayNotesDialog) > 0)
 				{
 					showNotesDialog();
 				}
@@ -5287,10 +5287,10 @@ namespace com.almevan.mobile.data
 			{
 				messageHandler = new MessageHandler(app);
 			}
-			int setting = ParameterSet.getInt(7);
+			int setting = ParameterSet.getInt(ParameterSet.MenuMessages);
 			if (setting >= 3)
 			{
-				if (ParameterSet.getInt(139) > 0 || setting == 4)
+				if (ParameterSet.getInt(ParameterSet.PushMessaging) > 0 || setting == 4)
 				{
 					if (messageHandler.bFirstPoll)
 					{
@@ -5311,7 +5311,7 @@ namespace com.almevan.mobile.data
 		{
 			if (ManifestID != null && ManifestID.Length > 0)
 			{
-				if ((ParameterSet.getInt(1) >= 1) && app.getDevice().hasGPS() && setGPS())
+				if ((ParameterSet.getInt(ParameterSet.UseGPS) >= 1) && app.getDevice().hasGPS() && setGPS())
 				{
 					gps.start();
 				}
@@ -5324,7 +5324,7 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		public void checkStartAutoSendEvents()
 		{
-			long sec = ParameterSet.getInt(82) * 1000;
+			long sec = ParameterSet.getInt(ParameterSet.AutoSendEventInterval) * 1000;
 			if ((sec > 0) && (!EcUtil.isNullEmpty(UserGUID)))
 			{
 				if (autoSendEventTimer == null)
@@ -5335,7 +5335,7 @@ namespace com.almevan.mobile.data
 					autoSendEventTimer = new System.Threading.Timer(
 						delegate(object state)
 						{
-							if (ParameterSet.getInt(82) > 0)
+							if (ParameterSet.getInt(ParameterSet.AutoSendEventInterval) > 0)
 							{
 								HttpHandler.sendEvents(app);
 							}
@@ -5358,7 +5358,7 @@ namespace com.almevan.mobile.data
 		
 		public void checkCreateBarcode()
 		{
-			if ((app.getPlatform() != ApplicationData.WINDOWS_MOBILE) && (ParameterSet.getInt(0) == 1) && app.getDevice().hasBarcodeReader())
+			if ((app.getPlatform() != ApplicationData.WINDOWS_MOBILE) && (ParameterSet.getInt(ParameterSet.UseBarCode) == 1) && app.getDevice().hasBarcodeReader())
 			{
 				if (bFirstTimeBarCodeReader)
 				{
@@ -5388,7 +5388,7 @@ namespace com.almevan.mobile.data
 		public bool checkArriveLocation(StopItem stop, String requestedAction)
 		{
 			bool status = true;
-			if (EcUtil.isBitSetAtPosition(2, ParameterSet.getInt(111)))
+			if (EcUtil.isBitSetAtPosition(2, ParameterSet.getInt(ParameterSet.MenuArrivedAtStop)))
 			{
 				if ((stop != null) && ((stop.checkAckStopAndArriveLocation() & 2) > 0))
 				{
@@ -5435,7 +5435,7 @@ namespace com.almevan.mobile.data
 					break;
 				}
 				
-				int gpsSetting = ParameterSet.getInt(102);
+				int gpsSetting = ParameterSet.getInt(ParameterSet.GpsEnabledMenuItems);
 				bool doCheckProximity = EcUtil.isBitSetAtPosition(bitPosition, gpsSetting);
 				if (!doCheckProximity)
 				{
@@ -5454,7 +5454,7 @@ namespace com.almevan.mobile.data
 				}
 				
 				bool passProximity = true;
-				if ((doCheckProximity) && (currentLocation != null) &&((EcUtil.currentTimeMillis() - currentLocation.FixReceivedTimeStamp) <= (ParameterSet.getInt(113) * 1000)))
+				if ((doCheckProximity) && (currentLocation != null) &&((EcUtil.currentTimeMillis() - currentLocation.FixReceivedTimeStamp) <= (ParameterSet.getInt(ParameterSet.GpsEnabledMenuItemsAge) * 1000)))
 				{
 					double proximity = stop.proximityTo(currentLocation);
 
@@ -5467,12 +5467,12 @@ namespace com.almevan.mobile.data
 						}
 						if (proximity > 0)
 						{
-							if (proximity > ParameterSet.getInt(110))
+							if (proximity > ParameterSet.getInt(ParameterSet.GpsEnabledMenuItemsProximity))
 							{
 								passProximity = false;
 								String msg = "You are not close enough to the stop location to do this action";
 
-								int overrridePasswordType = ParameterSet.getInt(114);
+								int overrridePasswordType = ParameterSet.getInt(ParameterSet.GpsEnabledMenuItemsOverridable);
 								bool isOverridePasswordOn = EcUtil.isBitSetAtPosition(bitPosition, overrridePasswordType);
 								if (!isOverridePasswordOn)
 								{
@@ -5561,7 +5561,7 @@ namespace com.almevan.mobile.data
 			}
 			String gpsInfo = (bEnforceFixAge) ? null : "Lat=0, Long=0";
 			String latLon = "";
-			if ((fix != null) && (EcUtil.currentTimeMillis() - fix.FixReceivedTimeStamp) <= (ParameterSet.getInt(113) * 1000))
+			if ((fix != null) && (EcUtil.currentTimeMillis() - fix.FixReceivedTimeStamp) <= (ParameterSet.getInt(ParameterSet.GpsEnabledMenuItemsAge) * 1000))
 			{
 				gpsInfo = "Lat=" + EcUtil.valueOf(fix.getLatitude()) + ", Long=" + EcUtil.valueOf(fix.getLongitude());
 				latLon = EcUtil.valueOf(fix.getLatitude()) + ", " + EcUtil.valueOf(fix.getLongitude());
@@ -5644,17 +5644,17 @@ namespace com.almevan.mobile.data
 				String strForced = "";
 				if (EcUtil.isNullEmpty(ManifestID))
 				{
-					currentDelta = ParameterSet.getInt(94);
+					currentDelta = ParameterSet.getInt(ParameterSet.ForceLogoutNoManifest);
 					strForced = "No manifest selected";
 				}
 				else if (vJobStops.size() == 0)
 				{
-					currentDelta = ParameterSet.getInt(95);
+					currentDelta = ParameterSet.getInt(ParameterSet.ForceLogoutNoStops);
 					strForced = "No stops";
 				}
 				else
 				{
-					currentDelta = ParameterSet.getInt(96);
+					currentDelta = ParameterSet.getInt(ParameterSet.ForceLogoutWithStops);
 					strForced = "Stops exist";
 				}
 				
@@ -5770,7 +5770,7 @@ namespace com.almevan.mobile.data
 			
 			level &= 0x00000007;
 			
-			int configValue = ParameterSet.getInt(57);
+			int configValue = ParameterSet.getInt(ParameterSet.LoggingConfig);
 			if (configValue != 0 && level > 0)
 			{
 				switch (facility)
@@ -5922,7 +5922,7 @@ namespace com.almevan.mobile.data
 		public JobStopEnumerator getJobStopsToSetCompleted()
 		{
 			JobStopEnumerator retval = null;
-			if (ParameterSet.getInt(44) == 0)
+			if (ParameterSet.getInt(ParameterSet.ChooseComplete) == 0)
 			{
 				retval = this.getJobStopsAtStop();
 			}

@@ -353,12 +353,12 @@ namespace com.almevan.mobile.data
 
 				// Bit 3 of this setting blocks arrival while another stop is arrived but not
 				// complete. Bit 4 blocks arrival before the scheduled time.
-				int arriveChecks = ParameterSet.getInt(111);
+				int arriveChecks = ParameterSet.getInt(ParameterSet.MenuArrivedAtStop);
 				bool bCheckUncompleted = EcUtil.isBitSetAtPosition(3, arriveChecks);
 				bool bUncompleted = false;
 				bool bCheckTimeEarlyAndLate = EcUtil.isBitSetAtPosition(4, arriveChecks);
 				Date earliestArriveDateTime = null;
-				bool bCheckPreviousJobstops = EcUtil.isBitSetAtPosition(3, ParameterSet.getInt(159));
+				bool bCheckPreviousJobstops = EcUtil.isBitSetAtPosition(3, ParameterSet.getInt(ParameterSet.RequirePriorJobstopsCompleteDelivery));
 				bool bFirstNotUncompleted = true;
 				if (bCheckUncompleted || bCheckTimeEarlyAndLate || bCheckPreviousJobstops)
 				{

@@ -40,7 +40,7 @@ namespace com.almevan.mobile.data
 			{
 				// With parameter 50 set to 2 a location is required, so an empty entry only shows
 				// a notice and the stop is left as it is.
-				if (ParameterSet.getInt(50) == 2)
+				if (ParameterSet.getInt(ParameterSet.MenuDepartLocation) == 2)
 				{
 					string sMessage = "You must enter a Location";
 					app.showOkDialog(32, "No Location Entered", sMessage);

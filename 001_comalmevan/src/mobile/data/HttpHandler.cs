@@ -528,7 +528,7 @@ namespace com.almevan.mobile.data
 				String messageUpdate = (appData.messageHandler != null) ? appData.messageHandler.getUpdateString() : "";
 				request.addElement(messageUpdate);
 				Vector vGPS = new Vector();
-				if (ParameterSet.getInt(4) == 2)
+				if (ParameterSet.getInt(ParameterSet.GPSSendMode) == 2)
 				{
 					vGPS = copy(appData.vGPS, appData.vGPS);
 					for (int i = 0; i < vGPS.size(); i++)

@@ -947,7 +947,7 @@ namespace com.almevan.mobile.data
 				}
 			}
 
-			if (ParameterSet.getInt(161) > 0)
+			if (ParameterSet.getInt(ParameterSet.MenuCreatePieces) > 0)
 			{
 				if (selectedStop.StopType.equals(ApplicationData.STOPTYPE_PICKUP) || selectedStop.StopType.equals(ApplicationData.STOPTYPE_BOTH))
 				{

@@ -49,7 +49,7 @@ namespace com.almevan.mobile.data
 
         public void start()
         {
-            long lPollInterval = (ParameterSet.getInt(34) * 1000);
+            long lPollInterval = (ParameterSet.getInt(ParameterSet.MessagesPollInterval) * 1000);
             // The first tick comes after 5 s, then one every parameter 34 seconds. For example, a
             // value of 30 gives a 30000 ms period.
             pollTimer = new Timer(new TimerCallback(pollMessages), null, 5000, lPollInterval);
@@ -83,7 +83,7 @@ namespace com.almevan.mobile.data
         {
             ApplicationData data = app.getData();
             // Polling runs only when parameter 7 is at least 3 or there are queued texts to send.
-            if (ParameterSet.getInt(7) >= 3
+            if (ParameterSet.getInt(ParameterSet.MenuMessages) >= 3
                 || !EcUtil.isNullEmpty(data.sMessagesToSend))
             {
                 int nNewText = 0;
@@ -92,7 +92,7 @@ namespace com.almevan.mobile.data
                 bool bNewOptimization = false;
                 int nTotalUnread = 0;
                 bool bIos = (app.getPlatform() == 3);
-                bool bAlwayPolling = (ParameterSet.getInt(139) > 0);
+                bool bAlwayPolling = (ParameterSet.getInt(ParameterSet.PushMessaging) > 0);
                 bool fPolled = false;
                 if (bFirstPoll)
                 {
@@ -392,7 +392,7 @@ namespace com.almevan.mobile.data
                                     {
                                         data.bNewJobsPending = true;
 
-                                        int nMobileAssignWork = ParameterSet.getInt(5);
+                                        int nMobileAssignWork = ParameterSet.getInt(ParameterSet.UpdateMode);
                                         if (nMobileAssignWork == 0
                                                 || EcUtil.isBitSetAtPosition(3, nMobileAssignWork))
                                         {
@@ -432,7 +432,7 @@ namespace com.almevan.mobile.data
                 {
                     OnMessagePollFinished(new MessagePollFinishedEventArgs(nNewJobs, nNewText));
                 }
-            } // if ( ParameterSet.getInt(7) >= 3 || !EcUtil.isNullEmpty(data.sMessagesToSend) ) {
+            } // if ( ParameterSet.getInt(ParameterSet.MenuMessages) >= 3 || !EcUtil.isNullEmpty(data.sMessagesToSend) ) {
         }
         public com.almevan.compatibility.java.Vector getMessageList()
         {

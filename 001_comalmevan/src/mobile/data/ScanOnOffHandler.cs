@@ -152,11 +152,11 @@ namespace com.almevan.mobile.data
 			{
 					
 				case MODE_SCAN_ON: 
-					bResult = (ParameterSet.getInt(66) == 1);
+					bResult = (ParameterSet.getInt(ParameterSet.CreateEventsPickup) == 1);
 					break;
 					
 				case MODE_SCAN_OFF: 
-					bResult = (ParameterSet.getInt(67) == 1);
+					bResult = (ParameterSet.getInt(ParameterSet.CreateEventsDelivery) == 1);
 					break;
 					
 				default: 
@@ -534,7 +534,7 @@ namespace com.almevan.mobile.data
 				// Parameter 86 picks whether container references are tried before piece
 				// references: 0 means pieces only, 1 means both, 2 means both on scan-on only.
 				// Create mode never matches containers.
-				switch (ParameterSet.getInt(86))
+				switch (ParameterSet.getInt(ParameterSet.MatchContainer))
 				{
 						
 					case 0: 
@@ -747,7 +747,7 @@ namespace com.almevan.mobile.data
                                         // current reference fits the configured piece format. In
                                         // all other cases a new format-2 piece is cloned, and the
                                         // original stays expected.
-                                        if (EcUtil.isNullEmpty((System.String)ParameterSet.get(78)))
+                                        if (EcUtil.isNullEmpty((System.String)ParameterSet.get(ParameterSet.PieceFormatMatchRegExp)))
                                             bUpdatePieces = true;
                                         else
                                         {
@@ -958,7 +958,7 @@ namespace com.almevan.mobile.data
 			PieceItem autogen_piece = null;
 			// Parameter 79 turns replacement on: 0 means off, 2 means ask first, and any other
 			// positive value replaces without asking.
-			if (ParameterSet.getInt(79) > 0)
+			if (ParameterSet.getInt(ParameterSet.ReplaceSystemGeneratedPiece) > 0)
 			{
 				for (int i = 0; autogen_piece == null && i < appData.vJobStops.size(); i++)
 				{
@@ -1055,7 +1055,7 @@ namespace com.almevan.mobile.data
 
                 if (okToProcess)
                 {
-                    int autogen_action = ParameterSet.getInt(79);
+                    int autogen_action = ParameterSet.getInt(ParameterSet.ReplaceSystemGeneratedPiece);
                     // Replacement is skipped when it is switched off, in create mode, or when the
                     // scan already produced a result.
                     if (autogen_action == 0 || promptMode == PROMPT_MODE_CREATE)
@@ -1211,11 +1211,11 @@ namespace com.almevan.mobile.data
 			int nResult = 0;
 			if (scanMode == MODE_SCAN_ON)
 			{
-				nResult = ParameterSet.getInt(107);
+				nResult = ParameterSet.getInt(ParameterSet.ScanOnPieceQuantity);
 			}
 			else if (scanMode == MODE_SCAN_OFF)
 			{
-				nResult = ParameterSet.getInt(117);
+				nResult = ParameterSet.getInt(ParameterSet.ScanOffPieceQuantity);
 			}
 			return nResult;
 		}
@@ -1282,11 +1282,11 @@ namespace com.almevan.mobile.data
 			int nResult = 0;
 			if (scanMode == MODE_SCAN_ON)
 			{
-				nResult = ParameterSet.getInt(46);
+				nResult = ParameterSet.getInt(ParameterSet.DisplayPieceTypePU);
 			}
 			else if (scanMode == MODE_SCAN_OFF)
 			{
-				nResult = ParameterSet.getInt(47);
+				nResult = ParameterSet.getInt(ParameterSet.DisplayPieceTypeDL);
 			}
 			return nResult;
 		}

@@ -108,7 +108,7 @@ namespace com.almevan.mobile.data
 
                 // Under this parameter setting a zero count is shown as an empty field so it must
                 // be typed, instead of a 0 that could be accepted unchanged.
-                if (ParameterSet.getInt(41) == 2 && pieces == 0)
+                if (ParameterSet.getInt(ParameterSet.EditPieces) == 2 && pieces == 0)
                 {
                     tfPodPieces.setText("");
                 }
@@ -196,7 +196,7 @@ namespace com.almevan.mobile.data
             int sigCapCanEditPiecesWeight = 0;
             int iNumJobStopsToAddToForm = 0;
 
-            if ((ParameterSet.getInt(41) > 0) || (ParameterSet.getInt(42) > 0))
+            if ((ParameterSet.getInt(ParameterSet.EditPieces) > 0) || (ParameterSet.getInt(ParameterSet.EditWeight) > 0))
             {
                 ApplicationData.JobStopEnumerator e = appData.getJobStopsToSetCompleted();
                 while (e.hasMoreElements())
@@ -211,11 +211,11 @@ namespace com.almevan.mobile.data
             }
             if (iNumJobStopsToAddToForm == 1)
             {
-                if (ParameterSet.getInt(41) > 0)
+                if (ParameterSet.getInt(ParameterSet.EditPieces) > 0)
                 {
                     sigCapCanEditPiecesWeight |= 1;
                 }
-                if (ParameterSet.getInt(42) > 0)
+                if (ParameterSet.getInt(ParameterSet.EditWeight) > 0)
                 {
                     sigCapCanEditPiecesWeight |= 2;
                 }
@@ -261,7 +261,7 @@ namespace com.almevan.mobile.data
         {
             string orderNotes = null;
             // Notes are looked up only for parameter values 1 and 2; any other value returns null.
-            int orderNotesWhere = ParameterSet.getInt(39);
+            int orderNotesWhere = ParameterSet.getInt(ParameterSet.DisplayNotes);
             if (orderNotesWhere == 1 || orderNotesWhere == 2)
             {
                 if (!EcUtil.isNullEmpty(orderNumber))
@@ -592,7 +592,7 @@ tabController);
 
             // Bit 2 of parameter 150 turns on the viewed check, and bit 1 turns on the edited
             // check below.
-            if (app != null && vDocs != null && EcUtil.isBitSetAtPosition(2, ParameterSet.getInt(150)))
+            if (app != null && vDocs != null && EcUtil.isBitSetAtPosition(2, ParameterSet.getInt(ParameterSet.SigCaptureTabDocs)))
             {
                 // notviewed is superfluous on pc, so only check it on a device
                 int platform = app.getPlatform();
@@ -648,7 +648,7 @@ tabController);
         {
             var unedited = 0;
 
-            if (app != null && vDocs != null && EcUtil.isBitSetAtPosition(1, ParameterSet.getInt(150)))
+            if (app != null && vDocs != null && EcUtil.isBitSetAtPosition(1, ParameterSet.getInt(ParameterSet.SigCaptureTabDocs)))
             {
                 // unedited is superfluous on pc, so only check it on a device
                 int platform = app.getPlatform();

@@ -176,7 +176,7 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		public virtual void  selectStop()
 		{
-			if (ParameterSet.getInt(51) == 0)
+			if (ParameterSet.getInt(ParameterSet.MenuStopDetail) == 0)
 			{
 				IGPS gps = app.getDevice().getGPS();
 				GPSFix fix = gps != null ? gps.getLastKnownLocation() : null;
@@ -190,7 +190,7 @@ namespace com.almevan.mobile.data
 				// stop is dereferenced below without a null check, so a stop must be selected
 				// before this is called.
 				StopItem stop = appData.getSelectedStop();
-				int arriveOption = ParameterSet.getInt(93);
+				int arriveOption = ParameterSet.getInt(ParameterSet.ArriveLocationSendEvent);
 				// Parameter 93: values below 2 never send an arrival; exactly 2 sends for every
 				// stop type; higher values pick stop types by bit.
 				if (arriveOption >= 2)
@@ -262,7 +262,7 @@ namespace com.almevan.mobile.data
 		{
 
 			// Parameter 138 bits: bit 1 turns acknowledge on, bit 2 turns the complete button on.
-			int ackStopFunction = ParameterSet.getInt(138);
+			int ackStopFunction = ParameterSet.getInt(ParameterSet.StopDetailInfoTabButtons);
 			bool ackStopStatus = EcUtil.isBitSetAtPosition(1, ackStopFunction);
 			
 			bool ackStopEnable = false;
@@ -270,7 +270,7 @@ namespace com.almevan.mobile.data
 			
 			// The job stops are scanned only when either result can matter: acknowledge is on, or
 			// parameter 143 is 0 (the only case in which pieces disable Complete).
-			if (ackStopStatus || ParameterSet.getInt(143) == 0)
+			if (ackStopStatus || ParameterSet.getInt(ParameterSet.ClearStopAutoPodIfPieces) == 0)
 			{
 				for (int i = 0; i < appData.vJobStops.size(); i++)
 				{
@@ -325,7 +325,7 @@ namespace com.almevan.mobile.data
 			// Parameter 77 holds "action=label"; with no label part, the action text doubles as
 			// the label. Example: "Sign=Done" gives action "Sign" and label "Done", while "Sign"
 			// gives "Sign" for both.
-			String customString = EcUtil.MobileDecode(ParameterSet.get(77));
+			String customString = EcUtil.MobileDecode(ParameterSet.get(ParameterSet.ClearStopAutoPodName));
 			if (!EcUtil.isNullEmpty(customString))
 			{
 				String[] customArray = EcUtil.sSplit(customString, "=");
@@ -360,7 +360,7 @@ namespace com.almevan.mobile.data
 					stopCompleteButton.setText(jsItem.JobStopStatus.Equals("C")?"Delivered":"Picked Up");
 				}
 			}
-			else if (ParameterSet.getInt(50) > 0)
+			else if (ParameterSet.getInt(ParameterSet.MenuDepartLocation) > 0)
 			{
 				stopCompleteButton.setText("Depart Location");
 			}
@@ -379,7 +379,7 @@ namespace com.almevan.mobile.data
 				// disable Complete button if Ack button is enabled
 				stopCompleteButton.setEnabled(false);
 			}
-			else if (pieceInfoEnablePickup && ParameterSet.getInt(143) == 0)
+			else if (pieceInfoEnablePickup && ParameterSet.getInt(ParameterSet.ClearStopAutoPodIfPieces) == 0)
 			{
                 // disable Complete button if piece input is enabled
                 stopCompleteButton.setEnabled(false);
@@ -438,7 +438,7 @@ namespace com.almevan.mobile.data
 							}
 							// Parameter 5: 0 sends every time, and otherwise bit 2 asks for a send
 							// after a stop is cleared.
-							int sendOption = ParameterSet.getInt(5);
+							int sendOption = ParameterSet.getInt(ParameterSet.UpdateMode);
 							if (sendOption == 0)
 							{
 								appData.bSendData = true;
@@ -632,7 +632,7 @@ namespace com.almevan.mobile.data
 			// without regard to case.
 			String MULTIPLE_VALUES = "Multiple: see More/Jobs tabs";
 			
-			int stopInfoOption = ParameterSet.getInt(92);
+			int stopInfoOption = ParameterSet.getInt(ParameterSet.StopDetailInfoTabExtra);
 			if (stopInfoOption > 0)
 			{
 				int numJobs = 0;
@@ -939,7 +939,7 @@ namespace com.almevan.mobile.data
 						setLabelText(moreSee, ((JobStopItem) jsFirst).See);
 						// Parameter 97 controls whether phone numbers are shown; the same rule is
 						// used for the caller phone.
-						setLabelText(morePhone, ParameterSet.getInt(97) > 0 ? ((JobStopItem) jsFirst).Phone : "");
+						setLabelText(morePhone, ParameterSet.getInt(ParameterSet.DisplayPhone) > 0 ? ((JobStopItem) jsFirst).Phone : "");
 					}
 				}
 				else
@@ -957,7 +957,7 @@ namespace com.almevan.mobile.data
 						action = "Deliver and Pickup";
 					}
 					setLabelText(moreSee, jsItem.See);
-					setLabelText(morePhone, ParameterSet.getInt(97) > 0 ? jsItem.Phone : "");
+					setLabelText(morePhone, ParameterSet.getInt(ParameterSet.DisplayPhone) > 0 ? jsItem.Phone : "");
 				}
 				setLabelText(moreAction, action);
 				setJobColor(jsItem, moreAction);
@@ -1019,7 +1019,7 @@ namespace com.almevan.mobile.data
 
 				String driverPay = EcUtil.formatCurrency(jsItem.DriverPay1);
 				// The "$" sign is fixed, and the pay is shown only when parameter 11 is above 0.
-				setLabelText(moreDriverPay, ParameterSet.getInt(11) > 0 ? "$" + driverPay : "");
+				setLabelText(moreDriverPay, ParameterSet.getInt(ParameterSet.DisplayDriverPay) > 0 ? "$" + driverPay : "");
 			}
 		}
 
@@ -1027,7 +1027,7 @@ namespace com.almevan.mobile.data
 		{
 			if (jsItem != null)
 			{
-				if (ParameterSet.getInt(12) > 0)
+				if (ParameterSet.getInt(ParameterSet.DisplayAuth) > 0)
 				{
 					Dictionary dict = Dictionary.getInstance();
 					String label = dict.get(7, jsItem.CustomerID);
@@ -1046,9 +1046,9 @@ namespace com.almevan.mobile.data
 				}
 				setLabelText(notesCustomer, jsItem.CustomerName);
 				setLabelText(notesCaller, jsItem.Caller);
-				setLabelText(notesCallerPhone, ParameterSet.getInt(97) > 0 ? jsItem.CallerPhone : "");
+				setLabelText(notesCallerPhone, ParameterSet.getInt(ParameterSet.DisplayPhone) > 0 ? jsItem.CallerPhone : "");
 				
-				if (EcUtil.isBitSetAtPosition(1, ParameterSet.getInt(131)))
+				if (EcUtil.isBitSetAtPosition(1, ParameterSet.getInt(ParameterSet.StopDetailNotesTab)))
 				{
 					Dictionary dict = Dictionary.getInstance();
 					String label = dict.get(8, jsItem.CustomerID);
@@ -1121,7 +1121,7 @@ namespace com.almevan.mobile.data
 
 				// Parameter 39: 1 shows both order and customer notes, 2 shows only order notes, 3
 				// shows only customer notes.
-				int orderCustomerNotes = ParameterSet.getInt(39);
+				int orderCustomerNotes = ParameterSet.getInt(ParameterSet.DisplayNotes);
 				if (orderCustomerNotes == 1 ||orderCustomerNotes == 2)
 				{
 					if (!EcUtil.isNullEmpty(jsItem.OrderNotes))

@@ -1157,7 +1157,7 @@
 
                                 // When parameter 118 is 1, the stored display text is prefixed
                                 // with the job stop's name, address and room.
-                                if (ParameterSet.getInt(118) == 1)
+                                if (ParameterSet.getInt(ParameterSet.SupFormEventNote) == 1)
                                 {
                                     displayStr = jsItem.getName() + ", " + jsItem.getAddress() + ", ";
                                     if (!EcUtil.isNullEmpty(jsItem.Room))

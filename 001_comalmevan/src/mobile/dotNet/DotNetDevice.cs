@@ -282,7 +282,7 @@ namespace com.almevan.mobile.dotNet
         public override int checkNetworkStatus()
         {
             String signalReason = "";
-            return checkNetworkStatus(app.getData().getURL(), ParameterSet.getInt(68), true, ref signalReason);
+            return checkNetworkStatus(app.getData().getURL(), ParameterSet.getInt(ParameterSet.MinSignalStrength), true, ref signalReason);
         }
         /// <summary>
         /// Base behaviour skips signal checks and only asks establishConnection; subclasses may use
@@ -307,8 +307,8 @@ namespace com.almevan.mobile.dotNet
         {
             // Parameter 55 is the timeout in seconds and 68 the minimum signal strength, as
             // consumed by sendHttpSync.
-            int timeout = ParameterSet.getInt(55);
-            int minSignalStrength = ParameterSet.getInt(68);
+            int timeout = ParameterSet.getInt(ParameterSet.HttpTimeoutDefault);
+            int minSignalStrength = ParameterSet.getInt(ParameterSet.MinSignalStrength);
             return sendHttpSync(URL, oRequest, outputFile, true, timeout, minSignalStrength);
         }
 

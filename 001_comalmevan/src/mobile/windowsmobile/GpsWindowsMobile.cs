@@ -141,7 +141,7 @@ namespace com.almevan.mobile.windowsmobile
 		public void locationChanged(object sender, LocationChangedEventArgs args) {
 			if(args != null && args.Position != null) {
 				Date now = new Date(System.DateTime.UtcNow);
-				if(ParameterSet.getInt(109) > 0 && args.Position.TimeValid) {
+				if(ParameterSet.getInt(ParameterSet.SetClock) > 0 && args.Position.TimeValid) {
 					// The clock is set when the device asks for it, or when it has not been set
 					// yet or has drifted. Parameter 109 above 0 switches clock setting on.
 					if(device.bShouldSetClock == 1 || !bHaveSetClock) {
@@ -221,7 +221,7 @@ namespace com.almevan.mobile.windowsmobile
 
 		override public GPSFix getLastKnownLocation() {
 			GPSFix fix = null;
-			if(ParameterSet.getInt(1) > 0) {
+			if(ParameterSet.getInt(ParameterSet.UseGPS) > 0) {
 				// The wait is one update interval, or 60 s if that is not positive. For example,
 				// 90 s gives a TimeSpan of 0 h, 1 min, 30 s.
 				int secondsToTimeout = updateInterval;

@@ -395,7 +395,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
                 cameraCaptureDialog.VideoTypes = (Microsoft.WindowsMobile.Forms.CameraCaptureVideoTypes) WinCE.CAMERACAPTURE_VIDEOTYPES.CAMERACAPTURE_VIDEOTYPE_STANDARD;
                 // A non-positive multiplier falls back to 1. The base resolution is 320x240, so a
                 // multiplier of 2 requests 640x480.
-                int camImageSizeMultiplier = ParameterSet.getInt(103);
+                int camImageSizeMultiplier = ParameterSet.getInt(ParameterSet.PodPhotoSizeMultiplier);
                 if (camImageSizeMultiplier <= 0)
                 {
                     camImageSizeMultiplier = 1;
@@ -508,7 +508,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
     {
         bool rc = false;
         // A non-positive value for parameter 109 turns off every clock change through setClock.
-        if (ParameterSet.getInt(109) > 0)
+        if (ParameterSet.getInt(ParameterSet.SetClock) > 0)
         {
             // Interlocked.Exchange clears the flag and returns its old value in one step. Only the
             // first caller after the flag is armed gets 1 and may set the clock; any later or
@@ -533,7 +533,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
         bool rc = false;
         // The same parameter gates asking the server for the time. When it is off, false is
         // returned with no network traffic.
-        if (ParameterSet.getInt(109) > 0)
+        if (ParameterSet.getInt(ParameterSet.SetClock) > 0)
         {
             //Attempt to set the clock using a response from the server
             try 

@@ -109,7 +109,7 @@ namespace com.almevan.mobile.windowsmobile.ui
          }
 
          // When this parameter is 0, the date and time are locked to the current moment set below.
-         if (ParameterSet.getInt(40) == 0)
+         if (ParameterSet.getInt(ParameterSet.EditPodDateTime) == 0)
          {
             PodDate.Enabled = false;
             PodTime.Enabled = false;
@@ -127,7 +127,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 
          // Camera
-         if (2 == ParameterSet.getInt(134))
+         if (2 == ParameterSet.getInt(ParameterSet.RequirePodPhoto))
          {
             btnPhoto.Enabled = false;
             btnPhoto.Visible = false;
@@ -156,7 +156,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
          // When this parameter is 4, the signature tab is removed and no pad is created, so
          // signaturePad stays null and the tab handlers below are never attached.
-         if (ParameterSet.getInt(60) == 4)
+         if (ParameterSet.getInt(ParameterSet.RequireSign) == 4)
          {
             tabControl1.TabPages.RemoveAt(1);
             return;
@@ -256,13 +256,13 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 
             // Header
-            String header = EcUtil.MobileDecode(ParameterSet.get(69));
+            String header = EcUtil.MobileDecode(ParameterSet.get(ParameterSet.SigCaptureHeader));
             // Falls back to the designer's default label when the parameter is absent.
             Header.Text = (null != header) ? header : "Received by:";
 
             // Footer (for newer customers)
 
-            String footer = EcUtil.MobileDecode(ParameterSet.get(70));
+            String footer = EcUtil.MobileDecode(ParameterSet.get(ParameterSet.SigCaptureFooter));
             Footer.Text = (null != footer) ? footer : "";
          }
 

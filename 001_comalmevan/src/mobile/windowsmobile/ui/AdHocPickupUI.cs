@@ -150,7 +150,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
             // When parameter 134 equals 2 the photo button is hidden and no click handler is
             // attached.
-            if (ParameterSet.getInt(134) == 2)
+            if (ParameterSet.getInt(ParameterSet.RequirePodPhoto) == 2)
             {
                 this.btnPhoto.Enabled = false;
                 this.btnPhoto.Visible = false;

@@ -260,8 +260,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 				};
 
 			// Piece alias only displayed for create or scan
-			if (scanMode == 1 && ParameterSet.getInt(126) <= 0
-				|| scanMode == 0 && ParameterSet.getInt(127) <= 0)
+			if (scanMode == 1 && ParameterSet.getInt(ParameterSet.DisplayPieceAliasPickup) <= 0
+				|| scanMode == 0 && ParameterSet.getInt(ParameterSet.DisplayPieceAliasDelivery) <= 0)
 			{
 				PieceAlias.Enabled = false;
 				PieceAlias.Visible = false;

@@ -137,7 +137,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 			// The container list appears only when parameter 154 is positive and not in simple
 			// mode.
-			if (!inSimpleMode && ParameterSet.getInt(154) > 0)
+			if (!inSimpleMode && ParameterSet.getInt(ParameterSet.CreateEventSetContainerRef) > 0)
 			{
 				ComboBoxWithLabel vwlContainer = new ComboBoxWithLabel("Container");
 				dataHandler.cbContainer = vwlContainer;
@@ -281,7 +281,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			//
 			//Only pickup
 			//
-			if(ParameterSet.getInt(83) == 2 && !data.isStopSelected())
+			if(ParameterSet.getInt(ParameterSet.CreateEventValidate) == 2 && !data.isStopSelected())
 			{
 				vwlMissingRefs = new ComboBoxWithLabelAbove("Missing Refs");
 				dataHandler.cbMissingRefs = vwlMissingRefs;
@@ -297,7 +297,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// Lists are loaded after every control is handed to dataHandler; pieces and orders
 			// only when a stop is selected.
 			dataHandler.loadLocations();
-			dataHandler.loadEventTypes(ParameterSet.getInt(141) < 0, false);
+			dataHandler.loadEventTypes(ParameterSet.getInt(ParameterSet.CreateEventTypeDefault) < 0, false);
 			dataHandler.loadCreatedEvents();
 			dataHandler.loadEventReasons();
 			// Outside step mode the Remove button stays disabled.
@@ -332,7 +332,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			{
 				y = this.btnPhoto.Bounds.Bottom + 2 * padY;
 			}
-			else if (ParameterSet.getInt(83) == 2
+			else if (ParameterSet.getInt(ParameterSet.CreateEventValidate) == 2
 				&& !app.getData().isStopSelected())
 			{
 				y = vwlMissingRefs.Bounds.Bottom + padY;

@@ -228,7 +228,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 		{
 			// Parameter 31 equal to 1 enables this. Symbol devices are skipped since they have a
 			// hardware trigger.
-			if (com.almevan.mobile.data.ParameterSet.getInt(31) == 1)
+			if (com.almevan.mobile.data.ParameterSet.getInt(com.almevan.mobile.data.ParameterSet.Key) == 1)
 			{
 				IDevice device = EcMobileWindowsMobile.app.getDevice();
 				if (!(device is SymbolDevice))

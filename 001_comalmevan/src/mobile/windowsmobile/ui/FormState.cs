@@ -222,7 +222,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 
             app.getData().setDeferMessageAlert(this.stateID);
 
-            if(ParameterSet.getInt(31) == 1 && app.getDevice() is SymbolDevice)
+            if(ParameterSet.getInt(ParameterSet.Key) == 1 && app.getDevice() is SymbolDevice)
                 KeyUp += new KeyEventHandler(this.symbolDeviceKeyHandler);
 
             showUI(true);
@@ -241,7 +241,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 
             bActive = false;
 
-            if(ParameterSet.getInt(31) == 1 && app.getDevice() is SymbolDevice)
+            if(ParameterSet.getInt(ParameterSet.Key) == 1 && app.getDevice() is SymbolDevice)
                 KeyUp -= new KeyEventHandler(this.symbolDeviceKeyHandler);
 
             showUI(false);
@@ -324,7 +324,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
         /// </summary>
         protected void showInputPanelOnFocus(Control c) {
 
-            if(c != null && ParameterSet.getInt(32) == 1 && isMobileDevice()) {
+            if(c != null && ParameterSet.getInt(ParameterSet.Keyboard) == 1 && isMobileDevice()) {
                 c.GotFocus += new EventHandler(showInputPanelHandler);
                 c.LostFocus += new EventHandler(hideInputPanelHandler);
             }

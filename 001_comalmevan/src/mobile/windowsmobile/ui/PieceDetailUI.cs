@@ -448,7 +448,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 				// Setting 16 equal to 1 turns on the action-status toggle. Any other value leaves
 				// the right button without text.
-				if (ParameterSet.getInt(16) == 1)
+				if (ParameterSet.getInt(ParameterSet.MenuPieces) == 1)
 				{
 					this.setButtonText("Back", dataHandler.getToggleButtonText());
 				}
@@ -464,7 +464,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		{
 			// Checks setting 16 again on click, so a press while it is off does nothing even if
 			// the button was labelled earlier.
-			if (ParameterSet.getInt(16) == 1)
+			if (ParameterSet.getInt(ParameterSet.MenuPieces) == 1)
 			{
 				dataHandler.togglePieceActionStatus();
 				// Relabels the button after each toggle so its text follows the piece's new action

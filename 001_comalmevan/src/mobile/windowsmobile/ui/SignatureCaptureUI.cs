@@ -112,7 +112,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 
 			// Parameter 104 is a bit set. The Info tab only exists when the parameter is above
 			// zero, and showUI reads the same parameter before it touches tabInfo.
-			if(ParameterSet.getInt(104) > 0) {
+			if(ParameterSet.getInt(ParameterSet.SigCaptureTabInfo) > 0) {
 				tabInfo = new TabPage();
 				tabControl1.Controls.Add(tabInfo);
 
@@ -139,7 +139,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 				StopItem stop = (StopItem) appData.vStops.elementAt(appData.iStopIndex);
 				Text = stop.getName();
 
-				String deviceHeaderText = EcUtil.MobileDecode(ParameterSet.get(69));
+				String deviceHeaderText = EcUtil.MobileDecode(ParameterSet.get(ParameterSet.SigCaptureHeader));
 				Header.Text = deviceHeaderText == null ? "Received by:" : deviceHeaderText;
 				// Edited weight and piece counts come only from a string array of at least three
 				// entries; otherwise the fields keep their earlier values.
@@ -158,7 +158,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 					signaturePad.loadSignature(dataHandler.signatureData);
 				}
 				
-				String deviceFooterText = EcUtil.MobileDecode(ParameterSet.get(70));
+				String deviceFooterText = EcUtil.MobileDecode(ParameterSet.get(ParameterSet.SigCaptureFooter));
 				Footer.Text = deviceFooterText == null ? "" : deviceFooterText;
 
 				Vector vecItems;
@@ -251,7 +251,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 					}
 				}
 
-				int serviceTypesOption = ParameterSet.getInt(104);
+				int serviceTypesOption = ParameterSet.getInt(ParameterSet.SigCaptureTabInfo);
 				if(serviceTypesOption > 0) {
 					int labelBaseX = 10, labelBaseY = 10, sectionSpacingVertical = 10;
 					// The Info tab is rebuilt from scratch every time the screen is shown, so

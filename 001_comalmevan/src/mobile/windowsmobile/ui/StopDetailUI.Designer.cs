@@ -892,7 +892,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             //
             // Setup the Button Text...
             //
-            if (ParameterSet.getInt(51) == 1)
+            if (ParameterSet.getInt(ParameterSet.MenuStopDetail) == 1)
             {
                 setButtonText("Back", "");
             }
@@ -928,7 +928,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                 }
             }
 
-            int stopFieldAppearance = ParameterSet.getInt(92);
+            int stopFieldAppearance = ParameterSet.getInt(ParameterSet.StopDetailInfoTabExtra);
             if (EcUtil.isBitSetAtPosition(2, stopFieldAppearance)
                 || stopFieldAppearance == 1)
             {
@@ -1173,7 +1173,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                 dataHandler.setTabNotesValues(jobStop);
                 this.notesNote.Text = jobStop.Note;
                 this.notesNotes.Text = "";
-                int deliveryConsolidation = ParameterSet.getInt(39);
+                int deliveryConsolidation = ParameterSet.getInt(ParameterSet.DisplayNotes);
                 if (deliveryConsolidation == 1 || deliveryConsolidation == 2)
                 {
                     if (!EcUtil.isNullEmpty(jobStop.OrderNotes))
@@ -1296,7 +1296,7 @@ namespace com.almevan.mobile.windowsmobile.ui
         /// </summary>
         protected override void btnLeftClicked()
         {
-            if (ParameterSet.getInt(51) == 1)
+            if (ParameterSet.getInt(ParameterSet.MenuStopDetail) == 1)
             {
                 app.transitionState(StateMachine.MENU_STATE);
             }

@@ -60,7 +60,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 			// Row formatting in showUI reads this as its fallback, so it must be set before any
 			// rows are built.
 			defaultFormat = (overrideFormat != null? 
-				overrideFormat.intValue() : ParameterSet.getInt(33));
+				overrideFormat.intValue() : ParameterSet.getInt(ParameterSet.StopView));
 
 			// An unknown format adds no columns, so showUI puts no text into the rows.
 			switch(defaultFormat) {

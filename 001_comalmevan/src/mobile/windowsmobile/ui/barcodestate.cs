@@ -46,7 +46,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
         protected void treatCarriageReturnAsScan(TextBox textBox){
             // Enter counts as a scan only when parameter 31 is 1 and the device is not a
             // SymbolDevice.
-            if(com.almevan.mobile.data.ParameterSet.getInt(31)==1 && !(app.getDevice() is SymbolDevice)){
+            if(com.almevan.mobile.data.ParameterSet.getInt(com.almevan.mobile.data.ParameterSet.Key)==1 && !(app.getDevice() is SymbolDevice)){
                 textBox.KeyUp += new KeyEventHandler(triggerScanOnCR);
             }
         }
@@ -54,7 +54,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
         protected void treatCarriageReturnAsScan(ComboBox comboBox) {
             // Only editable combo boxes get the handler; a drop-down list has no typed text to
             // treat as a barcode.
-            if (com.almevan.mobile.data.ParameterSet.getInt(31) == 1 && !(app.getDevice() is SymbolDevice) && comboBox.DropDownStyle==ComboBoxStyle.DropDown) {
+            if (com.almevan.mobile.data.ParameterSet.getInt(com.almevan.mobile.data.ParameterSet.Key) == 1 && !(app.getDevice() is SymbolDevice) && comboBox.DropDownStyle==ComboBoxStyle.DropDown) {
                 comboBox.KeyUp += new KeyEventHandler(triggerScanOnCR);
             }
         }
