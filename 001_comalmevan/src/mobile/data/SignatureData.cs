@@ -64,7 +64,7 @@ namespace com.almevan.mobile.data
         bool b = false;
         // A stroke starts only when no stroke is already being collected and the point lies
         // strictly inside the pad. A touch on the edge or at zero is ignored.
-        if (!this.bCollectPoints && (float)0 < pt.X && pt.X < sigPadSize.Width && (float)0 < pt.Y && pt.Y < sigPadSize.Height) {
+        if (!this.bCollectPoints && 0 < pt.X && pt.X < sigPadSize.Width && 0 < pt.Y && pt.Y < sigPadSize.Height) {
         this.bCollectPoints = true;
         this.bPenDown = true;
         ListExtensions.clear(this.points);
@@ -86,15 +86,15 @@ namespace com.almevan.mobile.data
         bool b = false;
         // Points outside the pad are dropped, but the stroke stays open, so the next inside point
         // joins straight to the last kept one.
-        if (this.bCollectPoints && (float)0 < pt.X && pt.X < sigPadSize.Width && (float)0 < pt.Y && pt.Y < sigPadSize.Height) {
+        if (this.bCollectPoints && 0 < pt.X && pt.X < sigPadSize.Width && 0 < pt.Y && pt.Y < sigPadSize.Height) {
         ListExtensions.add(this.points, pt);
-        int @int = ListExtensions.size(this.points);
+        int count = ListExtensions.size(this.points);
         // A line segment needs two real points after the header, so drawing starts from the third
         // list entry.
-        if (sigPad != null && @int > 2) {
+        if (sigPad != null && count > 2) {
         try{
-        SignatureData.PointF pointf = ListExtensions.get(this.points, @int - 2);
-        sigPad.drawLine((float)pointf.X, (float)pointf.Y, (float)pt.X, (float)pt.Y);
+        SignatureData.PointF previous = ListExtensions.get(this.points, count - 2);
+        sigPad.drawLine(previous.X, previous.Y, pt.X, pt.Y);
         }
         catch (Exception) {
         }
@@ -119,21 +119,21 @@ namespace com.almevan.mobile.data
         public void drawSignature( ISignaturePad signaturePad){
         if (signaturePad != null) {
         for (int i = 0; i < ListExtensions.size(this.lines); i++) {
-        List<SignatureData.PointF> list = ListExtensions.get(this.lines, i);
-        if (ListExtensions.size(list) > 2) {
+        List<SignatureData.PointF> stroke = ListExtensions.get(this.lines, i);
+        if (ListExtensions.size(stroke) > 2) {
         // The scale is the current pad width over the capture width. For example, a stroke taken
         // on a 480-wide pad and drawn on 240 scales by 0.5.
-        float width = signaturePad.getWidth() / (float)ListExtensions.get(list, 0).X;
-        for (int j = 2; j < ListExtensions.size(list); j++) {
-        SignatureData.PointF pointf = ListExtensions.get(list, j - 1);
-        SignatureData.PointF pointf2 = ListExtensions.get(list, j);
-        float num = (float)Math.round(pointf.X * width);
-        float num2 = (float)Math.round(pointf.Y * width);
-        float num3 = (float)Math.round(pointf2.X * width);
-        float num4 = (float)Math.round(pointf2.Y * width);
+        float scale = signaturePad.getWidth() / ListExtensions.get(stroke, 0).X;
+        for (int j = 2; j < ListExtensions.size(stroke); j++) {
+        SignatureData.PointF from = ListExtensions.get(stroke, j - 1);
+        SignatureData.PointF to = ListExtensions.get(stroke, j);
+        float x1 = Math.round(from.X * scale);
+        float y1 = Math.round(from.Y * scale);
+        float x2 = Math.round(to.X * scale);
+        float y2 = Math.round(to.Y * scale);
         // Segments that round to a single pixel are skipped.
-        if ((double)num != num3 || (double)num2 != num4) {
-        signaturePad.drawLine(num, num2, num3, num4);
+        if (x1 != x2 || y1 != y2) {
+        signaturePad.drawLine(x1, y1, x2, y2);
         }
         }
         }
@@ -141,90 +141,90 @@ namespace com.almevan.mobile.data
         }
         }
         public string getEncodedSignatureData(){
-        int @int = 0;
+        int capacity = 0;
         for (int i = 0; i < ListExtensions.size(this.lines); i++) {
-        List<SignatureData.PointF> list = ListExtensions.get(this.lines, i);
+        List<SignatureData.PointF> stroke = ListExtensions.get(this.lines, i);
         // This is only a capacity hint. Each point after the header takes four hex characters, two
         // for X and two for Y.
-        @int += (ListExtensions.size(list) - 1) * 4;
+        capacity += (ListExtensions.size(stroke) - 1) * 4;
         }
-        StringBuilder sb = new StringBuilder(@int);
+        StringBuilder sb = new StringBuilder(capacity);
         for (int j = 0; j < ListExtensions.size(this.lines); j++) {
-        List<SignatureData.PointF> list2 = ListExtensions.get(this.lines, j);
-        if (ListExtensions.size(list2) > 2) {
+        List<SignatureData.PointF> stroke = ListExtensions.get(this.lines, j);
+        if (ListExtensions.size(stroke) > 2) {
         // Points are scaled down to a 240-wide frame only when the capture pad was wider. Smaller
         // pads keep their raw coordinates. For example, a 480 capture gives 0.5, so the point
         // (300,100) becomes (150,50).
-        float num = (float)240 / (float)ListExtensions.get(list2, 0).X;
-        for (int k = 1; k < ListExtensions.size(list2); k++) {
-        SignatureData.PointF pointf = ListExtensions.get(list2, k);
-        float num2 = (float)pointf.X;
-        float num3 = (float)pointf.Y;
-        if ((double)num < (double)(float)1) {
-        num2 = (float)Math.round(num2 * num);
-        num3 = (float)Math.round(num3 * num);
+        float scale = MAX_ENCODED_SIG_WIDTH / ListExtensions.get(stroke, 0).X;
+        for (int k = 1; k < ListExtensions.size(stroke); k++) {
+        SignatureData.PointF point = ListExtensions.get(stroke, k);
+        float x = point.X;
+        float y = point.Y;
+        if (scale < 1) {
+        x = Math.round(x * scale);
+        y = Math.round(y * scale);
         }
         // The first point of a stroke gets 128 added to Y to mark a stroke start. This means plain
         // Y values must stay below 128 to be decoded correctly.
         if (k == 1) {
-        num3 += 128;
+        y += 128;
         }
         // Each value must fit in one byte below 255, and a Y after the first point must stay below
         // 128. Points that do not fit are logged and left out, not clamped.
-        if ((double)num2 >= (double)(float)0 && (double)num2 < (double)(float)255 && (double)num3 >= (double)(float)0 && (double)num3 < (double)(float)(k == 1 ? 255 : 128)) {
-        sb.append(EcUtil.padHex((int)num2));
-        sb.append(EcUtil.padHex((int)num3));
+        if (x >= 0 && x < 255 && y >= 0 && y < (k == 1 ? 255 : 128)) {
+        sb.append(EcUtil.padHex((int)x));
+        sb.append(EcUtil.padHex((int)y));
         }
         else{
-        EcUtil.println("SignatureData.getEncodedSignatureData(): discarding point (" + pointf.X + "," + pointf.Y + ") scaled to (" + num2 + "," + num3 + ")");
+        EcUtil.println("SignatureData.getEncodedSignatureData(): discarding point (" + point.X + "," + point.Y + ") scaled to (" + x + "," + y + ")");
         }
         }
         }
         }
-        string text = sb.toString();
+        string encoded = sb.toString();
         // Fewer than eight characters means less than two points, which cannot draw a segment, so
         // the result is returned empty.
-        if (text.length() < 8) {
-        text = "";
+        if (encoded.length() < 8) {
+        encoded = "";
         }
-        return text.toUpperCase();
+        return encoded.toUpperCase();
         }
 
         public void loadEncodedSignatureData( string encodedSignatureData){
         try {
         this.clear();
         if (!EcUtil.isNullEmpty(encodedSignatureData)) {
-        bool flag = false;
+        bool valid = false;
         int x = 0;
         int y = 0;
-        List<SignatureData.PointF> list = null;
-        int num = encodedSignatureData.length();
+        List<SignatureData.PointF> stroke = null;
+        int length = encodedSignatureData.length();
         int i = 0;
         // The input is read four hex characters at a time. A trailing group shorter than four
         // characters is ignored.
-        while (i + 3 < num) {
+        while (i + 3 < length) {
         try {
-        string text = encodedSignatureData.substring(i, i + 2);
-        x = Integer.parseInt(text, 16);
-        text = encodedSignatureData.substring(i + 2, i + 4);
-        y = Integer.parseInt(text, 16);
+        string hex = encodedSignatureData.substring(i, i + 2);
+        x = Integer.parseInt(hex, 16);
+        hex = encodedSignatureData.substring(i + 2, i + 4);
+        y = Integer.parseInt(hex, 16);
         // Groups that fail to parse or fall outside 0 to 254 are skipped. Only that group is lost,
         // and decoding goes on.
-        flag = x >= 0 && x < 255 && y >= 0 && y < 255;
-        if (flag) {
+        valid = x >= 0 && x < 255 && y >= 0 && y < 255;
+        if (valid) {
         // A Y of 128 or more starts a new stroke. The previous stroke is stored, and a header of
         // width 240 is added because encoded points are in that frame.
         if (y >= 128) {
-        if (list != null && ListExtensions.size(list) > 0) {
-        ListExtensions.add(this.lines, list);
+        if (stroke != null && ListExtensions.size(stroke) > 0) {
+        ListExtensions.add(this.lines, stroke);
         }
-        list = new List<SignatureData.PointF>();
-        ListExtensions.add(list, new SignatureData.PointF((float)MAX_ENCODED_SIG_WIDTH, (float)0));
-        y = (int)((float)y - (float)128);
-        ListExtensions.add(list, new SignatureData.PointF(x, y));
+        stroke = new List<SignatureData.PointF>();
+        ListExtensions.add(stroke, new SignatureData.PointF(MAX_ENCODED_SIG_WIDTH, 0));
+        y -= 128;
+        ListExtensions.add(stroke, new SignatureData.PointF(x, y));
         }
-        else if (list != null) {
-        ListExtensions.add(list, new SignatureData.PointF(x, y));
+        else if (stroke != null) {
+        ListExtensions.add(stroke, new SignatureData.PointF(x, y));
         }
         }
         }
@@ -235,8 +235,8 @@ namespace com.almevan.mobile.data
         }
         // The last stroke is kept only if the final group was valid. If the data ends on a bad
         // group, the last stroke is lost.
-        if (flag && list != null && ListExtensions.size(list) > 0) {
-        ListExtensions.add(this.lines, list);
+        if (valid && stroke != null && ListExtensions.size(stroke) > 0) {
+        ListExtensions.add(this.lines, stroke);
         }
         }
         }
