@@ -160,7 +160,7 @@ public class AppSession : IDisposable
 			Application.DoEvents();
 			Thread.Sleep(20);
 		}
-		T reached = (T)(object)State;
+		T reached = (T)State;
 		Pump(100);
 		return reached;
 	}

@@ -62,7 +62,7 @@ public class ExchangeTests
 				s.Choose("Log Off");
 				s.WaitFor<HttpUI>();
 				s.WaitFor<LoginUI>();
-				Assert.Equal("Do you want to Log Off?", s.Dialogs[s.Dialogs.Count - 1]);
+				Assert.Equal("Do you want to Log Off?", s.LastDialog);
 				Assert.Empty(server.Records("session"));
 				s.Left();
 				s.WaitFor<ShutdownState>();

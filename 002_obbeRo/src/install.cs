@@ -32,7 +32,7 @@ namespace obbeRo
 			Dev_WinCE_65 = new DeviceItem("Windows Mobile 6.5 Device", LORRALOR_WM6, GPS_Support.YES);
 			Dev_WinCE_5 = new DeviceItem("Windows Mobile 5/6 Device", LORRALOR_WM5, GPS_Support.YES, ref CPU_ARMv4i_CE5);
 			
-			gtt = new System.Windows.Forms.ToolTip();
+			toolTip = new System.Windows.Forms.ToolTip();
 			
 			//This call is required by the Windows Form Designer.
 			InitializeComponent();
@@ -211,17 +211,17 @@ namespace obbeRo
 		{
 			string ActiveSyncInstallPath;
 			string appMgrPath;
-			RegistryKey key2;
+			RegistryKey appMgrKey;
 			DeviceItem thisDevice = cbDevice.SelectedItem as DeviceItem;
 			ProcessorItem Processor = null;
 			
-			key2 = Registry.LocalMachine.OpenSubKey(CEAPPMGR_PATH);
+			appMgrKey = Registry.LocalMachine.OpenSubKey(CEAPPMGR_PATH);
 			
 			if (thisDevice == null)
 			{
 				Interaction.MsgBox("Please Select a Device", MsgBoxStyle.OkOnly, null);
 			}
-			else if (key2 == null)
+			else if (appMgrKey == null)
 			{
 				SetMessage("This machine does not have ActiveSync installed.  Please install ActiveSync to install programs to the device. Microsoft ActiveSync can be optained from this url http://www.microsoft.com/downloads/xxx");
 				Interaction.MsgBox("This machine does not have ActiveSync installed.", MsgBoxStyle.Critical, null);
@@ -232,8 +232,8 @@ namespace obbeRo
 				
 				// An empty name reads the key's default value, which under App Paths holds the
 				// full path of the executable.
-				appMgrPath = System.Convert.ToString(key2.GetValue(""));
-				key2.Close();
+				appMgrPath = System.Convert.ToString(appMgrKey.GetValue(""));
+				appMgrKey.Close();
 				ActiveSyncInstallPath = GetAppInstallDirectory();
 				// GetAppInstallDirectory returns an empty string only when its registry key is
 				// absent.
@@ -356,11 +356,11 @@ namespace obbeRo
 		private string Instructions(string CabName)
 		{
 			bool RemovalEnabled;
-			string AppName, AppName2;
+			string AppName, ShortAppName;
 			string strAllDetails = "";
 			
 			AppName = null;
-			AppName2 = null;
+			ShortAppName = null;
 			RemovalEnabled = true;
 			strAllDetails = "Execute ActiveSync install program to install " + CabName + "" + "\r\n";
 			
@@ -368,15 +368,15 @@ namespace obbeRo
 			{
 				case NETCFv35_WM_ARMv4i_CAB:
 					AppName = "Microsoft .NET Compact Framework 3.5";
-					AppName2 = ".NET CF 3.5";
+					ShortAppName = ".NET CF 3.5";
 					break;
 				case SYMBOL_LIBS_CAB:
 					AppName = "Symbol Managed Class Libraries";
-					AppName2 = "Symbol Libraries";
+					ShortAppName = "Symbol Libraries";
 					break;
 				case NETCFv35_MESSAGES_CAB:
 					AppName = "Error Messages for Microsoft .NET Compact Framework 3.5";
-					AppName2 = ".NET CF 3.5 Error Messages";
+					ShortAppName = ".NET CF 3.5 Error Messages";
 					break;
 				default:
 					// StartsWith matches both the plain and the "_NoGPS" app cabs. Cabs not listed
@@ -384,7 +384,7 @@ namespace obbeRo
 					if (CabName.StartsWith(LORRALOR_WM5))
 					{
 						AppName = "almeVan Inc. lorraLor for Windows Mobile Devices";
-						AppName2 = "almeVan Inc. lorraLor";
+						ShortAppName = "almeVan Inc. lorraLor";
 						// For the app, the text advises reinstalling rather than pressing No.
 						RemovalEnabled = false;
 					}
@@ -403,7 +403,7 @@ namespace obbeRo
 				{
 					strAllDetails = strAllDetails + "Press Yes if you want to reinstall the program." + "\r\nThe .cab file will be download to the device." + "\r\n";
 				}
-				strAllDetails = strAllDetails + "The following screen will be displayed on the device:" + "\r\n{" + "\r\nChoose a location to install '" + AppName + "'" + "\r\n* Device [will be selected]" + "\r\n* \\Application" + "\r\n* \\Cache Disk" + "\r\nSpace Needed: 581 KB" + "\r\nSpace Available: 50563 KB [this value will vary]" + "\r\n[Install][Cancel]" + "\r\n}" + "\r\npress [Install]" + "\r\n\r\n'" + AppName2 + "' will be installed.\r\nthe following screen should be displayed:\r\n{\r\n" + AppName + " was successfully" + "\r\ninstalled on your device." + "\r\nIf you need more storage space, you" + "\r\ncan remove installed programs." + "\r\n}\r\npress the [OK] button in the upper right corner of the screen.";
+				strAllDetails = strAllDetails + "The following screen will be displayed on the device:" + "\r\n{" + "\r\nChoose a location to install '" + AppName + "'" + "\r\n* Device [will be selected]" + "\r\n* \\Application" + "\r\n* \\Cache Disk" + "\r\nSpace Needed: 581 KB" + "\r\nSpace Available: 50563 KB [this value will vary]" + "\r\n[Install][Cancel]" + "\r\n}" + "\r\npress [Install]" + "\r\n\r\n'" + ShortAppName + "' will be installed.\r\nthe following screen should be displayed:\r\n{\r\n" + AppName + " was successfully" + "\r\ninstalled on your device." + "\r\nIf you need more storage space, you" + "\r\ncan remove installed programs." + "\r\n}\r\npress the [OK] button in the upper right corner of the screen.";
 			}
 			
 			return strAllDetails;
@@ -429,13 +429,13 @@ namespace obbeRo
 			chkEcGPSTest.Checked = false;
 
 			// tooltips
-			gtt.SetToolTip(chkNetCompactFramework, "Installs Microsoft .NET Compact Framework version 3.5");
-			gtt.SetToolTip(chkSymbolLibraries, "Installs Symbol Managed Class Libraries (symbol.all.arm.cab)");
-			gtt.SetToolTip(chkErrorMessages, "Installs Microsoft String Resources for Error Messages (NETCFv35.Messages.EN.wm.cab)");
-			gtt.SetToolTip(chkLorraLor, "Installs almeVan Mobile Application for Microsoft .NET Compact Framework version 3.5 (lorraLorWindowsMobile.cab)");
-			gtt.SetToolTip(chkEcGPSTest, "Installs almeVan program to test GPS functionality (GpsSample.CAB)");
-			gtt.SetToolTip(btnInstall, "Installs the checked items to the cradled device");
-			gtt.SetToolTip(btnExit, "Exit program without installing");
+			toolTip.SetToolTip(chkNetCompactFramework, "Installs Microsoft .NET Compact Framework version 3.5");
+			toolTip.SetToolTip(chkSymbolLibraries, "Installs Symbol Managed Class Libraries (symbol.all.arm.cab)");
+			toolTip.SetToolTip(chkErrorMessages, "Installs Microsoft String Resources for Error Messages (NETCFv35.Messages.EN.wm.cab)");
+			toolTip.SetToolTip(chkLorraLor, "Installs almeVan Mobile Application for Microsoft .NET Compact Framework version 3.5 (lorraLorWindowsMobile.cab)");
+			toolTip.SetToolTip(chkEcGPSTest, "Installs almeVan program to test GPS functionality (GpsSample.CAB)");
+			toolTip.SetToolTip(btnInstall, "Installs the checked items to the cradled device");
+			toolTip.SetToolTip(btnExit, "Exit program without installing");
 		}
 	
 	
@@ -501,8 +501,7 @@ namespace obbeRo
 			
 			public override string ToString()
 			{
-				string s = text;
-				return s;
+				return text;
 			}
 		}
 		
@@ -596,8 +595,7 @@ namespace obbeRo
 			
 			public override string ToString()
 			{
-				string s = text;
-				return s;
+				return text;
 			}
 		}
 		
@@ -626,7 +624,7 @@ namespace obbeRo
 		private Install.DeviceItem Dev_Symbol;
 		private Install.DeviceItem Dev_WinCE_65;
 		private Install.DeviceItem Dev_WinCE_5;
-		private ToolTip gtt;
+		private ToolTip toolTip;
 
 	}
 

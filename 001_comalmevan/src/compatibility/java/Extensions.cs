@@ -44,8 +44,7 @@ namespace com.almevan.compatibility.java
         {
             // Encodes as UTF-16 little-endian, two bytes per char, so "AB" gives four bytes rather
             // than Java's platform-default encoding.
-            byte[] val = Encoding.Unicode.GetBytes(_str);
-            return val;
+            return Encoding.Unicode.GetBytes(_str);
         }
 
         /// <summary>

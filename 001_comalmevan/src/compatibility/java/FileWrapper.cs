@@ -21,14 +21,14 @@ namespace com.almevan.compatibility.java
 			}
 			else if (args is string[])
 			{
-				string[] args2 = (string[]) args;
-				switch (args2.Length)
+				string[] paths = (string[]) args;
+				switch (paths.Length)
 				{
 				case 1:
-					fileWrapper = new FileWrapper(args2[0]);
+					fileWrapper = new FileWrapper(paths[0]);
 					break;
 				case 2:
-					fileWrapper = new FileWrapper(args2[0], args2[1]);
+					fileWrapper = new FileWrapper(paths[0], paths[1]);
 					break;
 				default:
 					throw new IllegalArgumentException("args.Length is not 1 or 2");
@@ -188,8 +188,7 @@ namespace com.almevan.compatibility.java
 			if ((fileInfo != null) && fileInfo.Exists)
 			{
 				// Converted to Java-style milliseconds. A missing or unset file gives 0.
-				Date dtModified = new Date(fileInfo.LastWriteTime);
-				modTime = dtModified.getTime();
+				modTime = new Date(fileInfo.LastWriteTime).getTime();
 			}
 			return modTime;
 		}

@@ -69,11 +69,11 @@ namespace Microsoft.WindowsMobile.Samples.Location
 		{
 			//Assume all three values have the same sign
 			//Use the sign of Degrees to accumulte the total.
-			int sign = Math.Abs(degrees);
+			int absDegrees = Math.Abs(degrees);
 
 			// The total is built from the magnitude of degrees, and the sign of degrees is applied
 			// at the end. For example, -12, 30, 45 gives -12.5125.
-			double total = sign + 
+			double total = absDegrees + 
 				minutes / 60.0 +
 				seconds / 3600.0;
 
