@@ -288,7 +288,7 @@ namespace com.almevan.mobile.data
 		public String ManifestDate = "";
 		public String ManifestOutServiceDateTime = "";
 		public String ManifestEndMileage = "";
-		public int iStopIndex = -1;
+		public int iStopIndex = NO_STOP_SELECTED;
 		public String WebSite = "";
 		public String Server = "";
 		public String DriverCode = "";
@@ -955,7 +955,7 @@ namespace com.almevan.mobile.data
 
 				if (doJobStopSelection)
 				{
-					app.transitionState(ApplicationData.DIALOG_WEIGHT_NOT_NUMBER);
+					app.transitionState(StateMachine.CHOOSE_STOP_COMPLETE_STATE);
 				}
 				else if ((eventRequired == 0) && (ParameterSet.getInt(ParameterSet.RequirePickupComplete) > 0) && !stop.isPickupCompleted(app))
 				{
@@ -969,7 +969,7 @@ namespace com.almevan.mobile.data
 				}
 				else if (ParameterSet.getInt(ParameterSet.MenuDepartLocation) > 0)
 				{
-					app.transitionState(ApplicationData.DIALOG_ENTER_SERVER);
+					app.transitionState(StateMachine.DEPART_LOCATION_STATE);
 				}
 				else
 				{
@@ -1161,7 +1161,7 @@ namespace com.almevan.mobile.data
 
 						if (bLateExists)
 						{
-							app.transitionState(ApplicationData.DIALOG_ASK_REPLACE_PIECE, new Integer(0));
+							app.transitionState(StateMachine.LATE_REASON_STATE, new Integer(LateReasonHandler.TRIGGER_STOP_COMPLETE));
 						}
 						else
 						{
@@ -1241,7 +1241,7 @@ namespace com.almevan.mobile.data
 						{
 							String totalCODCollected = EcUtil.formatCurrency(driverCODCollected);
 							app.getCurrentState().setStateOutput(totalCODCollected);
-							app.transitionState(ApplicationData.DIALOG_PIECE_NOT_FOUND);
+							app.transitionState(StateMachine.COD_STATE);
 						}
 						else
 						{
@@ -1251,10 +1251,10 @@ namespace com.almevan.mobile.data
 					break;
 				case ApplicationData.STOP_COMPLETE_STEP_CHECK_SUP_FORMS:
 					{
-						Object error = SupplementalFormHandler.getConfig(1);
-						if (error != null)
+						Object supFormConfig = SupplementalFormHandler.getConfig(SupplementalForm.TRIGGER_STOP_COMPLETE);
+						if (supFormConfig != null)
 						{
-							app.transitionState(ApplicationData.DIALOG_PENDING_TRANSFERS, error);
+							app.transitionState(StateMachine.SUPPLEMENTAL_FORM_STATE, supFormConfig);
 						}
 						else
 						{
@@ -1298,17 +1298,17 @@ namespace com.almevan.mobile.data
 					}
 					if (js.PodRequired.equalsIgnoreCase("true"))
 					{
-				        requiredAction |= 0x01;
+				        requiredAction |= PodHandler.REQUIRE_POD;
 			        }
 			        if (ParameterSet.getInt(ParameterSet.EditPieces) == 2)
 			        {
 				        if ((js.Pieces.trim().length() == 0) || (js.Pieces.trim().Equals("0")))
 				        {
-					        requiredAction |= 0x08;
+					        requiredAction |= PodHandler.REQUIRE_PIECES;
 				        }
 				        else if (js.StopType.Equals("P"))
 				        {
-					        requiredAction |= 0x08;
+					        requiredAction |= PodHandler.REQUIRE_PIECES;
 				        }
 			        }
 				}
@@ -1360,7 +1360,7 @@ namespace com.almevan.mobile.data
 			else
 			{
 				Integer intAction = new Integer(requiredAction);
-				app.transitionState(ApplicationData.DIALOG_ASK_ADD_PIECE, intAction);
+				app.transitionState(StateMachine.POD_STATE, intAction);
 			}
 		}
 
@@ -1917,12 +1917,12 @@ namespace com.almevan.mobile.data
 					ps = ParameterSet.getParameterSet(js.customerParamSetID);
 					if (ps != null)
 					{
-						consolidationBits = ps.getIntValue(35);
-						consolidationMinutes = ps.getIntValue(59);
-						name_regexp = EcUtil.MobileDecode(ps.getValue(121));
-						addr_regexp = EcUtil.MobileDecode(ps.getValue(122));
-						name_regexp_flags = ps.getIntValue(128);
-						addr_regexp_flags = ps.getIntValue(129);
+						consolidationBits = ps.getIntValue(ParameterSet.StopConsolidation);
+						consolidationMinutes = ps.getIntValue(ParameterSet.StopConsolidationMinutes);
+						name_regexp = EcUtil.MobileDecode(ps.getValue(ParameterSet.ConsolidationNameRegExp));
+						addr_regexp = EcUtil.MobileDecode(ps.getValue(ParameterSet.ConsolidationAddrRegExp));
+						name_regexp_flags = ps.getIntValue(ParameterSet.StopConsolidationNameFlags);
+						addr_regexp_flags = ps.getIntValue(ParameterSet.StopConsolidationAddrFlags);
 					}
 				}
 
@@ -2265,7 +2265,7 @@ namespace com.almevan.mobile.data
 									int typeCheck = ParameterSet.getInt(ParameterSet.ConsolidationStopTypeOptions);
 									if (ps != null)
 									{
-										typeCheck = ps.getIntValue(160);
+										typeCheck = ps.getIntValue(ParameterSet.ConsolidationStopTypeOptions);
 									}
 									if (typeCheck != 0)
 									{
@@ -2302,7 +2302,7 @@ namespace com.almevan.mobile.data
 									int requireCustShip = ParameterSet.getInt(ParameterSet.ConsolidationShiptoOptions);
 									if (ps != null)
 									{
-										requireCustShip = ps.getIntValue(120);
+										requireCustShip = ps.getIntValue(ParameterSet.ConsolidationShiptoOptions);
 									}
 									if (js.CustomerShipToCode.trim().Equals(tmpStop.CustomerShipToCode.trim()))
 									{
@@ -2411,33 +2411,33 @@ namespace com.almevan.mobile.data
 				{
 					String customerKey = stopIndex + ":" + js.customerParamSetID;
 						
-					Integer x = (Integer)stopCount.get(customerKey);
+					Integer jobStopCount = (Integer)stopCount.get(customerKey);
 					
-					if (x == null)
+					if (jobStopCount == null)
 					{
-						x = new Integer(1);
+						jobStopCount = new Integer(1);
 					}
 					else
 					{
-						x = new Integer(x.intValue() + 1);
+						jobStopCount = new Integer(jobStopCount.intValue() + 1);
 					}
 					
-					stopCount.put(customerKey, x);
+					stopCount.put(customerKey, jobStopCount);
 					
 					StopItem stop = (StopItem)vStops.elementAt(stopIndex);
 					
-					// COLOR_DEFAULT serves here as the "no parameter set yet" sentinel, the same
+					// ParameterSet.INVALID_ID serves here as the "no parameter set yet" sentinel, the same
 					// value getAppState uses as its default.
-					if (stop.paramSetID == ApplicationData.COLOR_DEFAULT)
+					if (stop.paramSetID == ParameterSet.INVALID_ID)
 					{
 						stop.paramSetID = js.customerParamSetID;
 					}
 					else if (stop.paramSetID != js.customerParamSetID)
 					{
 						customerKey = stopIndex + ":" + stop.paramSetID;
-						Integer y = (Integer)stopCount.get(customerKey);
+						Integer currentSetCount = (Integer)stopCount.get(customerKey);
 						
-						if ((y == null) || (x.intValue() > y.intValue()))
+						if ((currentSetCount == null) || (jobStopCount.intValue() > currentSetCount.intValue()))
 						{
 							stop.paramSetID = js.customerParamSetID;
 						}
@@ -2534,7 +2534,7 @@ namespace com.almevan.mobile.data
 					dict.add(5, aParts[4]);
 					dict.add(6, aParts[5]);
 					
-					String[] aS = null, aPcsWts;
+					String[] aS = null, aParamSetVersion;
 					int arrayLen;
 					
 					if (EcUtil.arrayLength(stopSplit) > 8)
@@ -2695,15 +2695,15 @@ namespace com.almevan.mobile.data
 							{
 								continue;
 							}
-							aPcsWts = EcUtil.sSplit(aS[i], "|");
+							aParamSetVersion = EcUtil.sSplit(aS[i], "|");
 
 							try
 							{
-								int paramSetID = Integer.parseInt(aPcsWts[0]);
+								int paramSetID = Integer.parseInt(aParamSetVersion[0]);
 
 								// Only parameter sets whose version differs are requested again,
 								// in one batched call.
-								if (ParameterSet.isModified(paramSetID, aPcsWts[1]))
+								if (ParameterSet.isModified(paramSetID, aParamSetVersion[1]))
 								{
 									if (deltaParamSets.Length > 0)
 									{
@@ -3466,7 +3466,7 @@ namespace com.almevan.mobile.data
 			}
 			if (stopIndex < 0)
 			{
-				iStopIndex = -1;
+				iStopIndex = NO_STOP_SELECTED;
 			}
 			else
 			{
@@ -3526,16 +3526,16 @@ namespace com.almevan.mobile.data
 						{
 							if (curStop.StopType.Equals("P"))
 							{
-								gpsCheckProceed = EcUtil.isBitSetAtPosition(3, gpsSetting);
+								gpsCheckProceed = EcUtil.isBitSetAtPosition(ArriveLocationHandler.GPS_EVENT_PICKUP, gpsSetting);
 							}
 							else if (curStop.StopType.Equals("D"))
 							{
-								gpsCheckProceed = EcUtil.isBitSetAtPosition(4, gpsSetting);
+								gpsCheckProceed = EcUtil.isBitSetAtPosition(ArriveLocationHandler.GPS_EVENT_DELIVERY, gpsSetting);
 							}
 							else if (curStop.StopType.Equals("B"))
 							{
-								gpsCheckProceed = (EcUtil.isBitSetAtPosition(3, gpsSetting) ||
-									EcUtil.isBitSetAtPosition(4, gpsSetting));
+								gpsCheckProceed = (EcUtil.isBitSetAtPosition(ArriveLocationHandler.GPS_EVENT_PICKUP, gpsSetting) ||
+									EcUtil.isBitSetAtPosition(ArriveLocationHandler.GPS_EVENT_DELIVERY, gpsSetting));
 							}
 						}
 						if (gpsCheckProceed)
@@ -3544,19 +3544,19 @@ namespace com.almevan.mobile.data
 						}
 					}
 					
-					bool bShowPromptToUpdateDialog = false;
+					bool bLateJobFound = false;
 
 					if (ParameterSet.getInt(ParameterSet.MenuStopDetail) != 0)
 					{
-						for (int i = 0; !bShowPromptToUpdateDialog && i < curStop.vJobStops.size(); i++)
+						for (int i = 0; !bLateJobFound && i < curStop.vJobStops.size(); i++)
 						{
 							JobStopItem jsItem = (JobStopItem)curStop.vJobStops.elementAt(i);
-							bShowPromptToUpdateDialog = jsItem.isLate(LateReasonHandler.TRIGGER_STOP_SELECTED);
+							bLateJobFound = jsItem.isLate(LateReasonHandler.TRIGGER_STOP_SELECTED);
 						}
 					}
-					if (bShowPromptToUpdateDialog)
+					if (bLateJobFound)
 					{
-						app.transitionState(ApplicationData.DIALOG_ASK_REPLACE_PIECE, new Integer(2));
+						app.transitionState(StateMachine.LATE_REASON_STATE, new Integer(LateReasonHandler.TRIGGER_STOP_SELECTED));
 					}
 					else
 					{
@@ -3568,15 +3568,15 @@ namespace com.almevan.mobile.data
 		}
 		
 		/// <summary>
-		/// Returns 5 unless a new stop has just been selected with parameter 51 off. On MIDP a
+		/// Returns MENU_STATE unless a new stop has just been selected with parameter 51 off. On MIDP a
 		/// multi-job stop picks a different state.
 		/// </summary>
 		public int getStateForNewlySelectedStop()
 		{
-			int stateID = 5;
+			int stateID = StateMachine.MENU_STATE;
 			if (bNewStopSelected && (-1 < iStopIndex) && (iStopIndex < vStops.size()) && (ParameterSet.getInt(ParameterSet.MenuStopDetail) == 0))
 			{
-				stateID = ApplicationData.DIALOG_CONFIRM_LOGOFF;
+				stateID = StateMachine.STOP_DETAIL_STATE;
 				if (app.getPlatform() == ApplicationData.MIDP)
 				{
 					StopItem stop = getSelectedStop();
@@ -3584,7 +3584,7 @@ namespace com.almevan.mobile.data
 					{
 						if (stop.numJobStops > 1)
 						{
-							stateID = ApplicationData.DIALOG_LOSE_MANIFEST;
+							stateID = StateMachine.LIST_STOP_DETAIL_STATE;
 						}
 					}
 				}
@@ -3698,27 +3698,27 @@ namespace com.almevan.mobile.data
 						JobStopInfo jsInfoDL = onDemandJob.getLastJobStop(this);
 						if ((jsInfoPU is JobStopItem) && !jsInfoPU.JobStopStatus.Equals("C") && !EcUtil.isNullEmpty(((JobStopItem)jsInfoPU).Note))
 						{
-							String temp = "Pickup Notes:\n";
+							String header = "Pickup Notes:\n";
 							
-							sb.ensureCapacity(sb.capacity() + temp.Length + ((JobStopItem)jsInfoPU).Note.Length + 2);
+							sb.ensureCapacity(sb.capacity() + header.Length + ((JobStopItem)jsInfoPU).Note.Length + 2);
 							if (sb.Length > 0)
 							{
 								sb.append("\n\n");
 							}
-							sb.append(temp);
+							sb.append(header);
 							sb.append(((JobStopItem)jsInfoPU).Note);
 							notesExists = true;
 						}
 						if ((jsInfoDL is JobStopItem) && !jsInfoDL.JobStopStatus.Equals("C") && !EcUtil.isNullEmpty(((JobStopItem)jsInfoDL).Note))
 						{
-							String temp = "Delivery Notes:\n";
+							String header = "Delivery Notes:\n";
 							
-							sb.ensureCapacity(sb.capacity() + temp.Length + ((JobStopItem)jsInfoDL).Note.Length + 2);
+							sb.ensureCapacity(sb.capacity() + header.Length + ((JobStopItem)jsInfoDL).Note.Length + 2);
 							if (sb.Length > 0)
 							{
 								sb.append("\n\n");
 							}
-							sb.append(temp);
+							sb.append(header);
 							sb.append(((JobStopItem)jsInfoDL).Note);
 							notesExists = true;
 						}
@@ -3812,7 +3812,7 @@ namespace com.almevan.mobile.data
 				WebSite = ps.readStringRecord("WebSite", "");
 				ecVersionPrevious = ps.readStringRecord("EC_VERSION", "");
 				LastDateTimeGetStopsByManifest = ps.readStringRecord("LastDateTimeGetStopsByManifest", "");
-				ParameterSet.driverParamSetID = ps.readIntRecord("DriverParamSetID", ApplicationData.COLOR_DEFAULT);
+				ParameterSet.driverParamSetID = ps.readIntRecord("DriverParamSetID", ParameterSet.INVALID_ID);
 				this.Server = ps.readStringRecord("Server", "");
 				String s_ForceLogoutStart = ps.readStringRecord("ForceLogoutStart", "0");
 				String s_ScanditExpirationDate = ps.readStringRecord("ScanditExpirationDate", "0");
@@ -4958,17 +4958,17 @@ namespace com.almevan.mobile.data
 		{
 			if (stop != null)
 			{
-				mapAddress(stop.getAddress(), stop.getCity(), stop.getState(), stop.getZip(), stop.getLatitude(), stop.getLongitude(), mapType, -1);
+				mapAddress(stop.getAddress(), stop.getCity(), stop.getState(), stop.getZip(), stop.getLatitude(), stop.getLongitude(), mapType, StateMachine.UNKNOWN_STATE);
 			}
 		}
 		public void mapAddress(String street, String city, String state, String zip, int mapType)
 		{
-			mapAddress(street, city, state, zip, double.NaN, double.NaN, mapType, NO_STOP_SELECTED);
+			mapAddress(street, city, state, zip, double.NaN, double.NaN, mapType, StateMachine.UNKNOWN_STATE);
 		}
 		
 		public void mapAddress(String street, String city, String state, String zip, double latitude, double longitude, int mapType)
 		{
-			mapAddress(street, city, state, zip, latitude, longitude, mapType, NO_STOP_SELECTED);
+			mapAddress(street, city, state, zip, latitude, longitude, mapType, StateMachine.UNKNOWN_STATE);
 		}
 
 		public void mapAddress(String street, String city, String state, String zip, double latitude, double longitude, int mapType, int transitionToState)
@@ -4989,7 +4989,7 @@ namespace com.almevan.mobile.data
 					case ApplicationData.MAP_TYPE_MAP:
 						{
 							String mapUrl = protocol + "maps.google.com/maps?q=" + EcUtil.escapeURI(s) + "&hl=en&t=m";
-							app.transitionState(ApplicationData.DIALOG_CONFIRM_CLEAR_STOP_DEPART, new Object[] {mapUrl, new Integer(transitionToState)}); 
+							app.transitionState(StateMachine.WEB_STATE, new Object[] {mapUrl, new Integer(transitionToState)}); 
 						}
 						break;
 					case ApplicationData.MAP_TYPE_DIRECTIONS:
@@ -5039,7 +5039,7 @@ namespace com.almevan.mobile.data
 							}
 							s = EcUtil.escapeURI(s);
 							String directionsUrl = protocol + "maps.google.com/maps?saddr=" + saddrCoordinates + "&daddr=" + ((useLatLong) ? latitude + "," + longitude : s) + zoomParams + centerCoordinates + "&hl=en&t=m&layer=t&title=" + s;
-							app.transitionState(ApplicationData.DIALOG_CONFIRM_CLEAR_STOP_DEPART, new Object[] {directionsUrl, new Integer(transitionToState)});
+							app.transitionState(StateMachine.WEB_STATE, new Object[] {directionsUrl, new Integer(transitionToState)});
 						}
 						break;
 				}
@@ -5193,7 +5193,7 @@ namespace com.almevan.mobile.data
 				int asyncGetNew = ParameterSet.getInt(ParameterSet.UpdateMode);
 				if ((asyncGetNew == 0) || EcUtil.isBitSetAtPosition(3, asyncGetNew))
 				{
-					bGetNew = app.getCurrentState().getStateID() == 5 && !isStopSelected();
+					bGetNew = app.getCurrentState().getStateID() == StateMachine.MENU_STATE && !isStopSelected();
 				}
 			}
 			
@@ -5676,7 +5676,7 @@ namespace com.almevan.mobile.data
 			UserGUID = "";
 			ManifestID = "";
 			bManifestOptimizationPending = false;
-			iStopIndex = -1;
+			iStopIndex = NO_STOP_SELECTED;
 			ParameterSet.setCurrent(ParameterSet.driverParamSetID);
 			hPendingTransfers.clear();
 

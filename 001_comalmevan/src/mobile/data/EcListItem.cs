@@ -239,7 +239,7 @@ namespace com.almevan.mobile.data
 
                     if ((s1 != null) && (s2 != null))
                     {
-                        iRet = (int)s1.compareTo(s2);
+                        iRet = s1.compareTo(s2);
                     }
                 }
                     // Double check
@@ -258,7 +258,7 @@ namespace com.almevan.mobile.data
                 String s1 = getCompareString(this);
                 if (s1 != null)
                 {
-                    iRet = (int)s1.compareTo((String)obj);
+                    iRet = s1.compareTo((String)obj);
                 }
             }
             else if (EcUtil.isInstanceOf(Types.Double_t, obj))
@@ -298,7 +298,7 @@ namespace com.almevan.mobile.data
                 baRet = new bool[vEcListItems.size()];
                 for (int i = 0; i < vEcListItems.size(); i++)
                 {
-                    Object ob = (Object)vEcListItems.elementAt(i);
+                    Object ob = vEcListItems.elementAt(i);
                     // if EcListItem, set the checked state
                     if (EcUtil.isInstanceOf(EcListItem.type, ob))
                     {
@@ -327,7 +327,7 @@ namespace com.almevan.mobile.data
                 int len = com.almevan.compatibility.java.Math.min(vEcListItems.size(), EcUtil.arrayLength(aInitialCheckStates));
                 for (int i = 0; i < len; i++)
                 {
-                    Object ob = (Object)vEcListItems.elementAt(i);
+                    Object ob = vEcListItems.elementAt(i);
                     if (EcUtil.isInstanceOf(EcListItem.type, ob))
                     {
                         ((EcListItem)ob).bChecked = aInitialCheckStates[i];

@@ -37,7 +37,7 @@ namespace com.almevan.mobile.data
 		{
 			// Converts milliseconds to seconds rounded half up, e.g. 1499 gives 1 and 1500 gives
 			// 2.
-			sessionDuration = (int)(duration / 1000 + (duration % 1000 < 500 ? 0 : 1));
+			sessionDuration = duration / 1000 + (duration % 1000 < 500 ? 0 : 1);
 		}
 
 		////////////////////////////////////////////////////////////////////////////////
@@ -91,8 +91,8 @@ namespace com.almevan.mobile.data
 		{
 			// Special cases are reported with their own message alone, without the HTTP status or
 			// exception details added.
-			return (statusCode == -1
-				|| statusCode == -2
+			return (statusCode == RESULT_NO_NETWORK
+				|| statusCode == RESULT_WEAK_SIGNAL
 				|| isSessionExpiredError()
 				|| isConcurrentLoginsExceededError()
 				|| isMinimumVersionError()

@@ -13,7 +13,7 @@ namespace com.almevan.mobile.data
 		/// Sort mode for getManifestList: SORT_MANIFEST keeps the stored order and SORT_DATE
 		/// inserts by parsed ship date. Static, so it is shared by every instance.
 		/// </summary>
-		public static int sortOrder = 0;
+		public static int sortOrder = SORT_MANIFEST;
 
 		public IUI ui;
 		int manifestsFor;
@@ -24,7 +24,7 @@ namespace com.almevan.mobile.data
 			: base(app)
 		{
 			this.ui = ui;
-			this.manifestsFor = 0;
+			this.manifestsFor = ApplicationData.MANIFESTS_FOR_DRIVER_ID;
 			this.driverOrRoute = appData.DriverID;
 
 		} // ManifestListHandler() [constructor]
@@ -36,7 +36,7 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		public virtual void loadStateInput(object stateInput)
 		{
-			manifestsFor = 0;
+			manifestsFor = ApplicationData.MANIFESTS_FOR_DRIVER_ID;
 			driverOrRoute = appData.DriverID;
 
 			if (EcUtil.isInstanceOf(Types.ObjectArray_t, stateInput))

@@ -25,16 +25,16 @@ namespace com.almevan.mobile.data
         public const System.String MENUITEM_ARRIVE_LOCATION = "Arrive Location";
         public const System.String MENUITEM_CHOOSE_MANIFEST = "Choose Manifest";
         public const System.String MENUITEM_CLOSE_MANIFEST = "Close Manifest";
-        public static readonly EcListItem MENUITEM_DELIVER_PIECES = new EcListItem(new String[]{"Deliver Pieces", "", "", "", }, - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_GPS = new EcListItem(new String[]{"GPS", "", "", }, - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_MESSAGES = new EcListItem(new String[]{"Messages", "", }, - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_NEXT_STOP = new EcListItem(new String[]{"Next Stop:", "", "", "", "", "", }, - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_PICKUP_PIECES = new EcListItem(new String[]{"Pickup Pieces", "", "", "", }, - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_PIECES = new EcListItem(new String[]{"Pieces", "", "", }, - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_PIECES_MISSING = new EcListItem(new String[]{"Pieces Missing", "", "", }, - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_STOPS = new EcListItem(new String[]{"Stops", "", "", "", }, - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_STOP_COMPLETE = new EcListItem("Stop Complete/Enter POD", - 1, (System.Object)null);
-        public static readonly EcListItem MENUITEM_UPDATE = new EcListItem(new String[]{"Update", "", "", "", }, - 1, (System.Object)null);
+        public static readonly EcListItem MENUITEM_DELIVER_PIECES = new EcListItem(new String[]{"Deliver Pieces", "", "", "", }, - 1, null);
+        public static readonly EcListItem MENUITEM_GPS = new EcListItem(new String[]{"GPS", "", "", }, - 1, null);
+        public static readonly EcListItem MENUITEM_MESSAGES = new EcListItem(new String[]{"Messages", "", }, - 1, null);
+        public static readonly EcListItem MENUITEM_NEXT_STOP = new EcListItem(new String[]{"Next Stop:", "", "", "", "", "", }, - 1, null);
+        public static readonly EcListItem MENUITEM_PICKUP_PIECES = new EcListItem(new String[]{"Pickup Pieces", "", "", "", }, - 1, null);
+        public static readonly EcListItem MENUITEM_PIECES = new EcListItem(new String[]{"Pieces", "", "", }, - 1, null);
+        public static readonly EcListItem MENUITEM_PIECES_MISSING = new EcListItem(new String[]{"Pieces Missing", "", "", }, - 1, null);
+        public static readonly EcListItem MENUITEM_STOPS = new EcListItem(new String[]{"Stops", "", "", "", }, - 1, null);
+        public static readonly EcListItem MENUITEM_STOP_COMPLETE = new EcListItem("Stop Complete/Enter POD", - 1, null);
+        public static readonly EcListItem MENUITEM_UPDATE = new EcListItem(new String[]{"Update", "", "", "", }, - 1, null);
 		public const System.String MENUITEM_CREATE_EVENT = "Create Event";
 		public const System.String MENUITEM_CREATE_PIECES = "Create Pieces";
 		public const System.String MENUITEM_DISABLE_BARCODE = "Disable Barcode";
@@ -85,12 +85,12 @@ namespace com.almevan.mobile.data
 		/// </summary>
 		public virtual bool enterState(IState state)
 		{
-			bool flag = true;
+			bool bStayInMenu = true;
 			if (appData.checkForceLogout())
 			{
 				state.setStateOutput(new com.almevan.compatibility.java.Integer(- 2));
 				app.transitionState(state, StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(1000006));
-				flag = false;
+				bStayInMenu = false;
 			}
 			else
 			{
@@ -100,7 +100,7 @@ namespace com.almevan.mobile.data
 				if (appData.shouldGetNewJobs())
 				{
 					app.transitionState(StateMachine.CHECK_SEND_DATA_STATE);
-					flag = false;
+					bStayInMenu = false;
 				}
 				else
 				{
@@ -111,7 +111,7 @@ namespace com.almevan.mobile.data
 				}
 			}
 	 
-			return flag;
+			return bStayInMenu;
 		}
 		
 		/// <summary>
@@ -197,7 +197,7 @@ namespace com.almevan.mobile.data
                         setUpdateMenuItem();
                         vMenuItems.addElement(MENUITEM_UPDATE);
 
-                        if (appData.iStopIndex == - 1)
+                        if (appData.iStopIndex == ApplicationData.NO_STOP_SELECTED)
                         {
                             stopNotSelectedMenu(vMenuItems);
                         }
@@ -602,12 +602,12 @@ namespace com.almevan.mobile.data
 					if (item != null)
 					{
 						// A non-bool value is treated as completed.
-						bool b = item is bool ? ((bool) item) == true : true;
+						bool bContainerDone = item is bool ? (bool) item : true;
 					
 						if (key.startsWith("P:["))
 						{
 							puContainers++;
-							if (b)
+							if (bContainerDone)
 							{
 								puContainersDone++;
 								// A completed container adds one to itemsDone, matching the single
@@ -619,13 +619,13 @@ namespace com.almevan.mobile.data
 						else if (key.startsWith("D:["))
 						{
 							dlContainers++;
-							if (b)
+							if (bContainerDone)
 							{
 								dlContainersDone++;
 								dlItemsDone++;
 							}
 						}
-						if (!b)
+						if (!bContainerDone)
 						{
 							itemsNotDone++;
 						}
@@ -1234,7 +1234,7 @@ namespace com.almevan.mobile.data
             {
                 // Leaving a manifest with no stop selected abandons it, but only after unsent
                 // updates have been offered for sending.
-                if (appData.iStopIndex == - 1)
+                if (appData.iStopIndex == ApplicationData.NO_STOP_SELECTED)
                 {
                     if (appData.updateNeeded())
                     {
@@ -1472,7 +1472,7 @@ namespace com.almevan.mobile.data
 			}
 			else if (bIsFakeLocation)
 			{
-                app.showOkDialog(49, "Fake GPS detected", gps.getFakeLocationMessage());
+                app.showOkDialog(ApplicationData.DIALOG_ENABLE_GPS, "Fake GPS detected", gps.getFakeLocationMessage());
 			}
 			else if (menuItem == MENUITEM_LOGOFF)
 			{
@@ -1518,7 +1518,7 @@ namespace com.almevan.mobile.data
 					}
 					else
 					{
-						app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(6));
+						app.transitionState(StateMachine.HTTP_STATE, new com.almevan.compatibility.java.Integer(StateMachine.LIST_MANIFESTS_STATE));
 					}
 				}
 			}
@@ -1611,7 +1611,7 @@ namespace com.almevan.mobile.data
 					if (ParameterSet.getInt(ParameterSet.RequirePickupComplete) > 0 && !selectedStop.isPickupCompleted(app))
 					{
 						System.String errMsg = "The corresponding pickup stop has not been completed yet.  You cannot do " + MENUITEM_DELIVER_PIECES.text[0] + " until you complete the pickup.";
-						app.showOkDialog(46, "Pickup not done", errMsg);
+						app.showOkDialog(ApplicationData.DIALOG_PICKUP_NOT_DONE, "Pickup not done", errMsg);
 					}
 					else
 					{
@@ -1642,7 +1642,7 @@ namespace com.almevan.mobile.data
 					if (ParameterSet.getInt(ParameterSet.RequirePickupComplete) > 0 && !selectedStop.isPickupCompleted(app))
 					{
 						System.String errMsg = "The corresponding pickup stop has not been completed yet.  You cannot do Scan Off Add until you complete the pickup.";
-						app.showOkDialog(46, "Pickup not done", errMsg);
+						app.showOkDialog(ApplicationData.DIALOG_PICKUP_NOT_DONE, "Pickup not done", errMsg);
 					}
 					else
 					{
@@ -1724,7 +1724,7 @@ namespace com.almevan.mobile.data
                 if (ParameterSet.getInt(ParameterSet.RequirePickupComplete) == 2 && selectedStop != null && !selectedStop.isPickupCompleted(app))
                 {
                     System.String errMsg = "The corresponding pickup stop has not been completed yet.  You cannot arrive at this stop until you complete the pickup stop.";
-					app.showOkDialog(46, "Pickup not done", errMsg);
+					app.showOkDialog(ApplicationData.DIALOG_PICKUP_NOT_DONE, "Pickup not done", errMsg);
                 }
                 else
                 {
@@ -1784,7 +1784,7 @@ namespace com.almevan.mobile.data
 							processRejectJob();
 						};
 						ButtonListener noButtonListener = app.getPlatform() == ApplicationData.WIN32 ? transitionToMenuState : null;
-						app.showDialog(6, null, "Reject Job?", new ButtonSpec.Yes(yesButtonListener), new ButtonSpec.No(noButtonListener));
+						app.showDialog(ApplicationData.DIALOG_REJECT_JOB, null, "Reject Job?", new ButtonSpec.Yes(yesButtonListener), new ButtonSpec.No(noButtonListener));
 					}
 					else
 					{

@@ -837,8 +837,8 @@ namespace com.almevan.mobile.data
 					IPersistenceStore store = null;
 					try
 					{
-						string psnum = "paramSet" + Integer.toString(paramSetID);
-						store = app.openPersistenceStore(psnum, 0, false);
+						string storeName = "paramSet" + Integer.toString(paramSetID);
+						store = app.openPersistenceStore(storeName, ApplicationData.PERSISTENCE_STORE_READ, false);
 						string ps = store.readStringRecord(null, "");
 						if ((ps != null) && (ps.length() > 0))
 						{
@@ -881,7 +881,7 @@ namespace com.almevan.mobile.data
 							else if (Integer.parseInt(firstData[1]) != paramSetID)
 							{
 								EcUtil.println("loadParamSet(): Param set ID mismatch: requested: " + paramSetID + 
-										", ID in store " + psnum + ": " + firstData[1]);
+										", ID in store " + storeName + ": " + firstData[1]);
 							}
 							else
 							{
@@ -1039,8 +1039,8 @@ namespace com.almevan.mobile.data
 			IPersistenceStore store = null;
 			try
 			{
-				string psnum = "paramSet" + Integer.toString(ret);
-				store = app.openPersistenceStore(psnum, 1, false);
+				string storeName = "paramSet" + Integer.toString(ret);
+				store = app.openPersistenceStore(storeName, ApplicationData.PERSISTENCE_STORE_WRITE, false);
 				store.writeStringRecord(null, data);
 			}
 			catch (Exception e)
@@ -1123,8 +1123,8 @@ namespace com.almevan.mobile.data
 				IPersistenceStore store = null;
 				try
 				{
-					string psnum = "paramSet" + Integer.toString(paramSetID);
-					store = app.openPersistenceStore(psnum, 0, false);
+					string storeName = "paramSet" + Integer.toString(paramSetID);
+					store = app.openPersistenceStore(storeName, ApplicationData.PERSISTENCE_STORE_READ, false);
 					string sps = store.readStringRecord(null, "");
 					if ((sps != null) && (sps.length() > 0))
 					{
@@ -1141,7 +1141,7 @@ namespace com.almevan.mobile.data
 						else if (Integer.parseInt(firstData[1]) != paramSetID)
 						{
 							EcUtil.println("getVersion(): Param set ID mismatch: requested: " + paramSetID + 
-									", ID in store " + psnum + ": " + firstData[1]);
+									", ID in store " + storeName + ": " + firstData[1]);
 						}
 						else if (EcUtil.arrayLength(firstData) > 3)
 						{
@@ -1169,8 +1169,7 @@ namespace com.almevan.mobile.data
 		public static bool isModified(int paramSetID, string serverVersion)
 		{
 		   string clientVersion = getVersion(paramSetID);
-		   bool ret = !(clientVersion.trim().equals(serverVersion.trim()));
-		   return ret;
+		   return !(clientVersion.trim().equals(serverVersion.trim()));
 		}
 
 		// Remove cached param sets
@@ -1187,13 +1186,13 @@ namespace com.almevan.mobile.data
 			{
 				key = Integer.toString(keepCachedID);
 			}
-			int f = keepCachedID;
-			while (f != INVALID_ID)
+			int setID = keepCachedID;
+			while (setID != INVALID_ID)
 			{
 				ParameterSet ps = (ParameterSet)hParamSets.get(key);
 				if (ps == null)
 				{
-					f = INVALID_ID;
+					setID = INVALID_ID;
 				}
 				else
 				{
@@ -1201,8 +1200,8 @@ namespace com.almevan.mobile.data
 					{
 						ps.cacheMode = KEEP_CACHED;
 					}
-					f = ps.parentParamSetID;
-					key = Integer.toString(f);
+					setID = ps.parentParamSetID;
+					key = Integer.toString(setID);
 				}
 			}
 			// Second pass: KEEP_CACHED goes back to TEMP_CACHED and survives; every other
@@ -1691,10 +1690,10 @@ namespace com.almevan.mobile.data
 		public Vector getEventTypes()
 		{
 			object v = null;
-			string sep = get(EventTypeGroupID);
-			if (!EcUtil.isNullEmpty(sep))
+			string groupID = get(EventTypeGroupID);
+			if (!EcUtil.isNullEmpty(groupID))
 			{
-				v = hEventType.get("group" + sep);
+				v = hEventType.get("group" + groupID);
 			}
 			if ((v == null) || !EcUtil.isInstanceOf(Types.Vector_t, v))
 			{
@@ -2061,7 +2060,7 @@ namespace com.almevan.mobile.data
 				IPersistenceStore store = null;
 				try
 				{
-					store = app.openPersistenceStore(storeName, 0, false);
+					store = app.openPersistenceStore(storeName, ApplicationData.PERSISTENCE_STORE_READ, false);
 					ret = store.readStringRecord(null, "");
 					if ((ret != null) && (ret.length() > 0))
 					{

@@ -176,7 +176,7 @@ namespace com.almevan.mobile.data
 
 		protected virtual EcListItem createRow(PieceItem piece, bool addPunctuation)
 		{
-			string _ = addPunctuation ? " " : "";
+			string space = addPunctuation ? " " : "";
 			string pieceType = EcUtil.convertNull(piece.PieceTypeID);
 			PieceTypeItem pieceTypeItem = ParameterSet.getPieceType(piece.PieceTypeID);
 			if (pieceTypeItem != null)
@@ -185,9 +185,9 @@ namespace com.almevan.mobile.data
 			}
 
 			string[] text = new string[] {
-				EcUtil.convertNull(piece.Reference) + _,
-				EcUtil.convertNull(piece.Pieces) + _,
-				pieceType + _,
+				EcUtil.convertNull(piece.Reference) + space,
+				EcUtil.convertNull(piece.Pieces) + space,
+				pieceType + space,
 				EcUtil.convertNull(piece.PieceAction)
 			};
 			return new EcListItem(text, 0, piece);

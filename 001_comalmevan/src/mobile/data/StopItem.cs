@@ -15,10 +15,10 @@ namespace com.almevan.mobile.data
 		public int numJobStops = 0;
 
 		/// <summary>
-		/// The customer parameter set most of its job stops use. ApplicationData.COLOR_DEFAULT
+		/// The customer parameter set most of its job stops use. ParameterSet.INVALID_ID
 		/// stands for "none yet" until consolidateStops sets it.
 		/// </summary>
-		public int paramSetID = ApplicationData.COLOR_DEFAULT;
+		public int paramSetID = ParameterSet.INVALID_ID;
 		public bool bAllowConsolidation = true;
 		/// <summary>Keys used by fuzzy consolidation (parameter 35 low bits 6); null otherwise.</summary>
 		public System.String consolidationName;

@@ -267,36 +267,36 @@ namespace com.almevan.mobile.data {
 			bool bHasOrderPriority = false;
 
 			// data strings
-			string _  = addPunctuation ? " " : "";
-			string __ = addPunctuation ? ", " : "";
-			string __comma = __;
-			string c = "";
+			string space = addPunctuation ? " " : "";
+			string commaSpace = addPunctuation ? ", " : "";
+			string timeSeparator = commaSpace;
+			string lineBreak = "";
 
 			// The separators depend on the platform. On some platforms the comma after the time is
-			// dropped, and on others c starts a new line so the row wraps into several lines.
+			// dropped, and on others lineBreak starts a new line so the row wraps into several lines.
 			if (addPunctuation) {
 				switch (app.getPlatform ()) {
-					case 1:
-					case 4:
-						__comma = "";
+					case ApplicationData.ANDROID:
+					case ApplicationData.WINDOWS_PHONE:
+						timeSeparator = "";
 						break;
-					case 3:
-						__comma = "";
-						c = "\n";
+					case ApplicationData.IOS:
+						timeSeparator = "";
+						lineBreak = "\n";
 						break;
-					case 0:
-						c = "\n";
+					case ApplicationData.MIDP:
+						lineBreak = "\n";
 						break;
 					default:
 						break;
 				}
 			}
 
-			string a = EcUtil.convertNull (ajsi.stopType)
+			string typeAndStatus = EcUtil.convertNull (ajsi.stopType)
 					+ EcUtil.convertNull (ajsi.getJobStopStatus ());
 			// The job count is shown only when more than one job is merged, for example "PC(3)".
 			if (ajsi.numJobStops > 1) {
-				a += "(" + ajsi.numJobStops + ")";
+				typeAndStatus += "(" + ajsi.numJobStops + ")";
 			}
 
 			JobInfo job = appData.getOnDemandJob (stopIndex);
@@ -313,7 +313,7 @@ namespace com.almevan.mobile.data {
 				if (jsiTo.JobStopID.equals (
 						ajsi.jobStopID)) {
 
-					int showAnyway = 0;
+					int proximityFrom = 0;
 
 					JobStopInfo jsiFrom
 							= job.getFirstJobStop (appData);
@@ -321,13 +321,13 @@ namespace com.almevan.mobile.data {
 					if (jsiFrom is JobStopItem) {
 
 						// In proximity order an on-demand job is measured from its pickup until
-						// the pickup is completed, and from its delivery after that. showAnyway
+						// the pickup is completed, and from its delivery after that. proximityFrom
 						// records which of the two was used (1 for pickup, 2 for delivery), so the
 						// distance text is shown next to that address only.
 						if (sortOrder == SORT_PROXIMITY
 								&& (!((JobStopItem) jsiFrom)
 								.isPickupCompleted ())) {
-							showAnyway = 1;
+							proximityFrom = 1;
 							proximity = ((JobStopItem) jsiFrom)
 									.proximityTo (lastFix);
 						}
@@ -341,8 +341,8 @@ namespace com.almevan.mobile.data {
 
 					if (jsiTo is JobStopItem) {
 
-						if (sortOrder == SORT_PROXIMITY && showAnyway == 0) {
-							showAnyway = 2;
+						if (sortOrder == SORT_PROXIMITY && proximityFrom == 0) {
+							proximityFrom = 2;
 							proximity = ((JobStopItem) jsiTo)
 									.proximityTo (lastFix);
 						}
@@ -354,7 +354,7 @@ namespace com.almevan.mobile.data {
 
 					}
 
-					if (showAnyway > 0) {
+					if (proximityFrom > 0) {
 						proximitySuffix
 								= "(Unable to determine distance)";
 						if (!Double.isNaN (proximity)) {
@@ -362,10 +362,10 @@ namespace com.almevan.mobile.data {
 							// turns metres into miles, and adding 0.005 before truncating makes
 							// the cut round to nearest. Example: 1609 gives 0.99978 + 0.005 =
 							// 1.00478, then 100.478 truncates to 100, so 1.0.
-							double t = proximity * 0.00062137 + 0.005;
-							t = ((int) (t * 100)) / 100.0;
+							double miles = proximity * 0.00062137 + 0.005;
+							miles = ((int) (miles * 100)) / 100.0;
 							proximitySuffix = "("
-									+ EcUtil.valueOf (t)
+									+ EcUtil.valueOf (miles)
 									+ " miles away)";
 						}
 					}
@@ -373,8 +373,8 @@ namespace com.almevan.mobile.data {
 					bool showLabels = false;
 					// Only the platforms that wrap rows onto several lines get the field labels.
 					switch (app.getPlatform ()) {
-						case 0:
-						case 3:
+						case ApplicationData.MIDP:
+						case ApplicationData.IOS:
 							showLabels = true;
 							break;
 						default:
@@ -382,26 +382,26 @@ namespace com.almevan.mobile.data {
 					}
 
 					text = new string [] {
-							EcUtil.convertNull (job.JobNumber) + _,
+							EcUtil.convertNull (job.JobNumber) + space,
 							appData.getOnDemandJobStatus (
-								stopIndex) + _,
+								stopIndex) + space,
 							showLabels ? "RDY: " : "",
 							EcUtil.convertNull (
-								jsiFrom.ScheduledTime) + _,
+								jsiFrom.ScheduledTime) + space,
 							showLabels ? "DUE: " : "",
 							EcUtil.convertNull (
-								jsiTo.ScheduledTime) + _,
-							c + (showLabels ? "PU: " : ""),
-							jsiFrom.getStreetNumber (app) + _,
-							jsiFrom.getStreetName (app) + __,
-							jsiFrom.getDispatchZone () + _,
-							showAnyway == 1
+								jsiTo.ScheduledTime) + space,
+							lineBreak + (showLabels ? "PU: " : ""),
+							jsiFrom.getStreetNumber (app) + space,
+							jsiFrom.getStreetName (app) + commaSpace,
+							jsiFrom.getDispatchZone () + space,
+							proximityFrom == 1
 								? proximitySuffix : "",
-							c + (showLabels ? "DL: " : ""),
-							jsiTo.getStreetNumber (app) + _,
-							jsiTo.getStreetName (app) + __,
-							jsiTo.getDispatchZone () + _,
-							showAnyway == 2
+							lineBreak + (showLabels ? "DL: " : ""),
+							jsiTo.getStreetNumber (app) + space,
+							jsiTo.getStreetName (app) + commaSpace,
+							jsiTo.getDispatchZone () + space,
+							proximityFrom == 2
 								? proximitySuffix : "" };
 
 					if (sortOrder == SORT_ALPHABETICAL) {
@@ -437,12 +437,12 @@ namespace com.almevan.mobile.data {
 
 				if (sortOrder == SORT_PROXIMITY) {
 					proximitySuffix
-							= c + "Unable to determine distance";
+							= lineBreak + "Unable to determine distance";
 					proximity = si.proximityTo (lastFix);
 					if (!Double.isNaN (proximity)) {
-						double t = proximity * 0.00062137 + 0.005;
-						t = ((int) (t * 100)) / 100.0;
-						proximitySuffix = c + EcUtil.valueOf (t)
+						double miles = proximity * 0.00062137 + 0.005;
+						miles = ((int) (miles * 100)) / 100.0;
+						proximitySuffix = lineBreak + EcUtil.valueOf (miles)
 								+ " miles away";
 					}
 				}
@@ -452,7 +452,7 @@ namespace com.almevan.mobile.data {
 				// The override format, when set, takes precedence over parameter 33. A value with
 				// no matching case leaves text null, and then no row is made for the stop.
 				switch (overrideFormat == null
-						?  ParameterSet.getInt (33)
+						?  ParameterSet.getInt (ParameterSet.StopView)
 						: overrideFormat.intValue ()) {
 
 				case -2: {
@@ -474,20 +474,20 @@ namespace com.almevan.mobile.data {
 							"", // placeholder
 							EcUtil.convertNull (
 									ajsi.stopType)
-									+ ajsi.getJobStopStatus () + _,
-							EcUtil.MMDD (date) + _,
-							time + __comma + c,
+									+ ajsi.getJobStopStatus () + space,
+							EcUtil.MMDD (date) + space,
+							time + timeSeparator + lineBreak,
 							(jsitem != null ? jsitem.getName ()
-									: si.getName ()) + __,
+									: si.getName ()) + commaSpace,
 							(jsitem != null ? jsitem.getStreetNumber (app)
-									: si.getStreetNumber (app)) + _,
+									: si.getStreetNumber (app)) + space,
 							(jsitem != null ? jsitem.getStreetName (app)
 									: si.getStreetName (app))
 									+ (room.length () > 0 ? ", " : ""),
-							room + __,
+							room + commaSpace,
 							(jsitem != null
-									? jsitem.getCity () : si.getCity ()) + __,
-							zip + _,
+									? jsitem.getCity () : si.getCity ()) + commaSpace,
+							zip + space,
 							"(" + EcUtil.convertNull (ajsi.customer) + ")"
 					};
 
@@ -499,7 +499,7 @@ namespace com.almevan.mobile.data {
 
 					// Slot 0 is filled in after the array is built and keeps its placeholder value
 					// when numJobStops is 0. The trailing separator is added in every case.
-					text [0] += _;
+					text [0] += space;
 
 					if (sortOrder == SORT_ALPHABETICAL) {
 						compareValue = new int []
@@ -515,14 +515,14 @@ namespace com.almevan.mobile.data {
 					text = new string [] {
 							EcUtil.convertNull (
 									ajsi.stopType)
-									+ ajsi.getJobStopStatus () + _,
-							EcUtil.MMDD (date) + _,
-							time + _ + c,
-							si.getStreetNumber (app) + _,
-							si.getStreetName (app) + __,
+									+ ajsi.getJobStopStatus () + space,
+							EcUtil.MMDD (date) + space,
+							time + space + lineBreak,
+							si.getStreetNumber (app) + space,
+							si.getStreetName (app) + commaSpace,
 							EcUtil.isNullEmpty (si.Room) ? ""
-									: si.Room + __,
-							si.getDispatchZone () + _,
+									: si.Room + commaSpace,
+							si.getDispatchZone () + space,
 							"",
 							proximitySuffix
 					};
@@ -549,14 +549,14 @@ namespace com.almevan.mobile.data {
 					format = FORMAT_1;
 
 					text = new string [] {
-							a + _,
-							time + __comma + c,
+							typeAndStatus + space,
+							time + timeSeparator + lineBreak,
 							EcUtil.isNullEmpty (si.Room) ? ""
-									: si.Room + __,
-							si.getStreetNumber (app) + _,
+									: si.Room + commaSpace,
+							si.getStreetNumber (app) + space,
 							si.getStreetName (app) +
 									(zip.length () > 0 ? ", " : ""),
-							zip + __,
+							zip + commaSpace,
 							EcUtil.MMDD (date),
 							proximitySuffix
 					};
@@ -575,14 +575,14 @@ namespace com.almevan.mobile.data {
 					text = new string [] {
 							"",
 							EcUtil.convertNull (ajsi.stopType)
-									+ ajsi.getJobStopStatus () + _,
-							time + __comma + c,
+									+ ajsi.getJobStopStatus () + space,
+							time + timeSeparator + lineBreak,
 							EcUtil.isNullEmpty (si.Room) ? ""
-									: si.Room + __,
-							si.getStreetNumber (app) + _,
+									: si.Room + commaSpace,
+							si.getStreetNumber (app) + space,
 							si.getStreetName (app) +
 									(zip.length () > 0 ? ", " : ""),
-							zip + __,
+							zip + commaSpace,
 							EcUtil.MMDD (date),
 							proximitySuffix
 					};
@@ -595,7 +595,7 @@ namespace com.almevan.mobile.data {
 						text [0] = EcUtil.convertNull (ajsi.orderNumber);
 					}
 
-					text [0] += _;
+					text [0] += space;
 
 					if (sortOrder == SORT_ALPHABETICAL) {
 						compareValue = new int []
@@ -609,13 +609,13 @@ namespace com.almevan.mobile.data {
 					format = FORMAT_3;
 
 					text = new string [] {
-							a + _,
-							EcUtil.MMDD (date) + _,
-							time + __comma + c,
-							si.getName () + __,
+							typeAndStatus + space,
+							EcUtil.MMDD (date) + space,
+							time + timeSeparator + lineBreak,
+							si.getName () + commaSpace,
 							EcUtil.isNullEmpty (si.Room) ? ""
-									: si.Room + __,
-							si.getStreetNumber (app) + _,
+									: si.Room + commaSpace,
+							si.getStreetNumber (app) + space,
 							si.getStreetName (app) +
 									(zip.length () > 0 ? ", " : ""),
 							zip,
@@ -636,12 +636,12 @@ namespace com.almevan.mobile.data {
 					text = new string [] {
 							"",
 							EcUtil.convertNull (ajsi.stopType) +
-									ajsi.getJobStopStatus () + _,
-							EcUtil.MMDD (date) + _,
-							time + _,
-							EcUtil.convertNull (ajsi.service) + _ + c,
-							si.getName () + __,
-							si.getStreetNumber (app) + _,
+									ajsi.getJobStopStatus () + space,
+							EcUtil.MMDD (date) + space,
+							time + space,
+							EcUtil.convertNull (ajsi.service) + space + lineBreak,
+							si.getName () + commaSpace,
+							si.getStreetNumber (app) + space,
 							si.getStreetName (app) +
 									(zip.length () > 0 ? ", " : ""),
 							zip,
@@ -656,7 +656,7 @@ namespace com.almevan.mobile.data {
 						text [0] = EcUtil.convertNull (ajsi.orderNumber);
 					}
 
-					text [0] += _;
+					text [0] += space;
 
 					if (sortOrder == SORT_ALPHABETICAL) {
 						compareValue = new int []
@@ -672,16 +672,16 @@ namespace com.almevan.mobile.data {
 					text = new string [] {
 							"",
 							EcUtil.convertNull (ajsi.stopType)
-									+ ajsi.getJobStopStatus () + _,
-							time + __comma + c,
-							si.getName () + __,
-							si.getStreetNumber (app) + _,
+									+ ajsi.getJobStopStatus () + space,
+							time + timeSeparator + lineBreak,
+							si.getName () + commaSpace,
+							si.getStreetNumber (app) + space,
 							si.getStreetName (app) +
 									(si.Room.length () > 0 ? ", " : ""),
-							EcUtil.convertNull (si.Room) + __,
+							EcUtil.convertNull (si.Room) + commaSpace,
 							si.getCity () + (EcUtil.isNullEmpty (
-									si.getState ()) ? __ : ", " +
-									si.getState () + __),
+									si.getState ()) ? commaSpace : ", " +
+									si.getState () + commaSpace),
 							si.getDispatchZone (),
 							proximitySuffix
 					};
@@ -694,7 +694,7 @@ namespace com.almevan.mobile.data {
 						text [0] = EcUtil.convertNull (ajsi.orderNumber);
 					}
 
-					text [0] += _;
+					text [0] += space;
 
 					if (sortOrder == SORT_ALPHABETICAL) {
 						compareValue = new int []
@@ -710,14 +710,14 @@ namespace com.almevan.mobile.data {
 					text = new string [] {
 							"",
 							EcUtil.convertNull (ajsi.stopType)
-									+ ajsi.getJobStopStatus () + _,
+									+ ajsi.getJobStopStatus () + space,
 							(!EcUtil.isNullEmpty (ajsi.projectedTime)
 									? "(" + ajsi.projectedTime + ")" : "")
-									+ _,
-							time + _,
-							EcUtil.convertNull (ajsi.service) + _ + c,
-							si.getName () + __,
-							si.getStreetNumber (app) + _,
+									+ space,
+							time + space,
+							EcUtil.convertNull (ajsi.service) + space + lineBreak,
+							si.getName () + commaSpace,
+							si.getStreetNumber (app) + space,
 							si.getStreetName (app) +
 									(zip.length () > 0 ? ", " : ""),
 							zip,
@@ -732,7 +732,7 @@ namespace com.almevan.mobile.data {
 						text [0] = EcUtil.convertNull (ajsi.orderNumber);
 					}
 
-					text [0] += _;
+					text [0] += space;
 
 					if (sortOrder == SORT_ALPHABETICAL) {
 						compareValue = new int []
@@ -748,15 +748,15 @@ namespace com.almevan.mobile.data {
 					text = new string [] {
 							"",
 							EcUtil.convertNull (ajsi.stopType)
-									+ ajsi.getJobStopStatus () + _,
-							EcUtil.MMDD (date) + _,
-							time + _,
-							EcUtil.convertNull (ajsi.service) + _ + c,
-							si.getName () + __,
-							si.getStreetNumber (app) + _,
+									+ ajsi.getJobStopStatus () + space,
+							EcUtil.MMDD (date) + space,
+							time + space,
+							EcUtil.convertNull (ajsi.service) + space + lineBreak,
+							si.getName () + commaSpace,
+							si.getStreetNumber (app) + space,
 							si.getStreetName (app) +
 									(zip.length () > 0 ? ", " : ""),
-							zip + (si.Room.length () > 0 ? __ : ""),
+							zip + (si.Room.length () > 0 ? commaSpace : ""),
 							EcUtil.convertNull (si.Room),
 							proximitySuffix
 					};
@@ -769,7 +769,7 @@ namespace com.almevan.mobile.data {
 						text [0] = EcUtil.convertNull (ajsi.orderNumber);
 					}
 
-					text [0] += _;
+					text [0] += space;
 
 					if (sortOrder == SORT_ALPHABETICAL) {
 						compareValue = new int []
