@@ -81,9 +81,9 @@ namespace com.almevan.mobile.data {
 				cbPieceType != null ? (object) new Integer(cbPieceType.getSelectedIndex()) : (object) null,
 				cbPackageType != null ? (object) new Integer(cbPackageType.getSelectedIndex()) : (object) null,
 				cbContainer != null ? (object) new Integer(cbContainer.getSelectedIndex()) : (object) null,
-				tfPieceAlias != null ? tfPieceAlias.getText() : (String)"",
-				tfPieceReference != null ? tfPieceReference.getText() : (String)"",
-				tfPieceQuantity != null ? tfPieceQuantity.getText() : (String)"",
+				tfPieceAlias != null ? tfPieceAlias.getText() : "",
+				tfPieceReference != null ? tfPieceReference.getText() : "",
+				tfPieceQuantity != null ? tfPieceQuantity.getText() : "",
 				cbEventType != null ? (object) new Integer(cbEventType.getSelectedIndex()) : (object) null,
 				cbScanned != null ? (object) new Integer(cbScanned.getSelectedIndex()) : (object) null,
 				cbMissingPieces != null ? (object) new Integer(cbMissingPieces.getSelectedIndex()) : (object) null
@@ -99,7 +99,7 @@ namespace com.almevan.mobile.data {
 			int iPieceTypeConfig = getPieceTypeConfig();
 			if(iPieceTypeConfig > 0) {
 				int pieceTypeGroupID = Int32.MinValue;
-				if(scanMode == 1) {
+				if(scanMode == MODE_SCAN_ON) {
 					for(int i = 0; i < this.appData.vJobStops.size(); ++i) {
 						JobStopItem item = (JobStopItem) this.appData.vJobStops.elementAt(i);
 						if(item.vStopIndex == this.appData.iStopIndex && item.pieceTypeGroupID > 0) {
@@ -147,7 +147,7 @@ namespace com.almevan.mobile.data {
 		/// </summary>
 		public virtual void loadPackageType() {
 			cbPackageType.deleteAll();
-            if((ParameterSet.getInt(ParameterSet.DisplayPackageTypePU) == 1 && scanMode == 1) || (ParameterSet.getInt(ParameterSet.DisplayPackageTypeDL) == 1 && scanMode == 0)) {
+            if((ParameterSet.getInt(ParameterSet.DisplayPackageTypePU) == 1 && scanMode == MODE_SCAN_ON) || (ParameterSet.getInt(ParameterSet.DisplayPackageTypeDL) == 1 && scanMode == MODE_SCAN_OFF)) {
 				String defaultPackageTypeID = ParameterSet.get(ParameterSet.PackageType);
 				Vector packageTypes = ParameterSet.getCurrent().getPackageTypes();
 				for(int i = 0; i < packageTypes.size(); ++i) {
@@ -169,10 +169,10 @@ namespace com.almevan.mobile.data {
 			cbContainer.append("--None--");
 			int requireContainer = 0;
             switch(scanMode) {
-                case 1:
+                case MODE_SCAN_ON:
     				requireContainer = ParameterSet.getInt(ParameterSet.DisplayContainerPickup);
                     break;
-                case 0:
+                case MODE_SCAN_OFF:
                     requireContainer = ParameterSet.getInt(ParameterSet.DisplayContainerDelivery);
                     break;
             }
@@ -204,11 +204,11 @@ namespace com.almevan.mobile.data {
 		/// </summary>
 		public override bool showContainer() {
 			bool bShowContainer = false;
-            if((ParameterSet.getInt(ParameterSet.DisplayContainerPickup) > 0 && scanMode == 1) || (ParameterSet.getInt(ParameterSet.DisplayContainerDelivery) > 0 && scanMode == 0)) {
+            if((ParameterSet.getInt(ParameterSet.DisplayContainerPickup) > 0 && scanMode == MODE_SCAN_ON) || (ParameterSet.getInt(ParameterSet.DisplayContainerDelivery) > 0 && scanMode == MODE_SCAN_OFF)) {
     			switch(promptMode) {
-    				case 2:
-    				case 3:
-    				case 4:
+    				case PROMPT_MODE_MATCH_ASK_ADD:
+    				case PROMPT_MODE_MATCH_AUTO_ADD:
+    				case PROMPT_MODE_MATCH_ALWAYS_ADD:
     					bShowContainer = true;
     					break;
     				default:
@@ -253,7 +253,7 @@ namespace com.almevan.mobile.data {
                 bBarcodeScanIsNewContainer = true;
                 if(scanPressed == null) {
 				    app.showDialog(
-                        29,
+                        ApplicationData.DIALOG_EDIT,
                         null,
                         "Enter New Container",
                         new ButtonSpec.Ok(okListener),
@@ -261,15 +261,15 @@ namespace com.almevan.mobile.data {
                     );
                 } else {
                     app.showDialog(
-                        29,
+                        ApplicationData.DIALOG_EDIT,
                         null,
                         "Enter New Container",
                         new ButtonSpec.Ok(okListener),
                         new ButtonSpec.Cancel(cancelListener),
                         new ButtonSpec("Scan", scanPressed),
-                        (Object) "",
+                        "",
                         null,
-                        -1,
+                        ApplicationData.ALERT_NONE,
                         -1
                     );
                 }
@@ -315,8 +315,8 @@ namespace com.almevan.mobile.data {
                                 if(StringExtensions.equals(containerName, validationEntry)) {
                                     idx = cbContainer.append(containerName, null);
                                 } else {
-                                    app.showOkDialog(53, "Container NOT added",
-                                                 "Container values do not match", "", 2, -1);
+                                    app.showOkDialog(ApplicationData.DIALOG_INVALID_CONTAINER, "Container NOT added",
+                                                 "Container values do not match", "", ApplicationData.ALERT_WARNING, -1);
                                 }
                             }
                             cbContainer.setSelectedIndex(idx);
@@ -326,12 +326,12 @@ namespace com.almevan.mobile.data {
                         ) {
                             cbContainer.setSelectedIndex(previousContainerIndex);
                         });
-                        app.showDialog(54, "Validate Container",
+                        app.showDialog(ApplicationData.DIALOG_EDIT2, "Validate Container",
                                        "Re-enter Container", new ButtonSpec.Ok(okListener),
-                                       new ButtonSpec.Cancel(cancelListener), (object) "");
+                                       new ButtonSpec.Cancel(cancelListener), "");
                     }
                 } else {
-                    app.showOkDialog(53, "Invalid Container",
+                    app.showOkDialog(ApplicationData.DIALOG_INVALID_CONTAINER, "Invalid Container",
                                  containerName + " is not a valid container value");
                     cbContainer.setSelectedIndex(previousContainerIndex);
                 }
@@ -339,7 +339,7 @@ namespace com.almevan.mobile.data {
         }
 		
 		public virtual void loadJobStopPUAndDL() {
-			if(scanMode == 1) {
+			if(scanMode == MODE_SCAN_ON) {
 				loadJobStopPUAndDL_ScanOn();
 			} else {
 				loadJobStopPUAndDL_ScanOff();
@@ -390,9 +390,9 @@ namespace com.almevan.mobile.data {
                                 };
                                 if(jobStopItem.Room.length() > 0) {
                                     switch(app.getPlatform()) {
-                                        case 0:
-                                        case 2:
-                                            // On platforms 0 and 2 the name is cut to 12
+                                        case ApplicationData.MIDP:
+                                        case ApplicationData.WINDOWS_MOBILE:
+                                            // On MIDP and WINDOWS_MOBILE the name is cut to 12
                                             // characters before the room is added; "Warehouse
                                             // Receiving" becomes "Warehouse Re,".
                                             dlText[0] = dlText[0].substring(0, com.almevan.compatibility.java.Math.min(dlText[0].length(), 12));
@@ -466,7 +466,7 @@ namespace com.almevan.mobile.data {
 			this.bDlWasAutomaticallySelected = false;
 			String sPieceReference = this.tfPieceReference.getText();
             IRegularExpression shiptoRegExp = ParameterSet.getCurrent().getShiptoRegExp();
-			if(scanMode == 1 && sPieceReference.startsWith("./")) {
+			if(scanMode == MODE_SCAN_ON && sPieceReference.startsWith("./")) {
 				sCustomerShipToCode = sPieceReference.substring(2);
 			} else if(shiptoRegExp != null) {
 				IRegularExpressionMatch match = shiptoRegExp.match(sPieceReference);
@@ -507,19 +507,19 @@ namespace com.almevan.mobile.data {
 						clearReference();
 						if(currentIndex != index_DL) {
 							String sMsg = "A different delivery stop has been automatically selected.";
-                            app.showOkDialog(27, null, sMsg);
+                            app.showOkDialog(ApplicationData.DIALOG_DIFF_DL_STOP_SELECTED, null, sMsg);
 						}
 						bContinue = false;
 					}
 				} else if(!StringExtensions.equals(sPieceReference, this.previousPieceReference)) {
 				    if(ParameterSet.getInt(ParameterSet.RequireShiptoMatch) == 1) {
 						String sMsg = "No matching ShipTo code found.  Piece will NOT be added.";
-                        app.showOkDialog(28, null, sMsg);
+                        app.showOkDialog(ApplicationData.DIALOG_NO_MATCHING_SHIPTO, null, sMsg);
 						clearReference();
 						bContinue = false;
 					} else if(ParameterSet.getInt(ParameterSet.AddPickupPieceToAllDeliveryStops) != 1) { 
 						String sMsg = "No matching ShipTo code found.  Please select the correct delivery stop.";
-                        app.showOkDialog(28, null, sMsg);
+                        app.showOkDialog(ApplicationData.DIALOG_NO_MATCHING_SHIPTO, null, sMsg);
 						Integer index_PU = (Integer)this.cbJobStopPU.getSelectedObject();
 						// Assumes the pickup list holds Integer indexes into vJobStops.
 						JobStopItem currentJobStop = index_PU != null ? (JobStopItem)this.appData.vJobStops.elementAt(index_PU.intValue()) : null;
@@ -561,7 +561,7 @@ namespace com.almevan.mobile.data {
 				if(current != index) {
 					this.bAutoAdd = false;
 				}
-				if(this.scanMode == 1) {
+				if(this.scanMode == MODE_SCAN_ON) {
 					setSelectedPU();
 				}
 			}
@@ -622,7 +622,7 @@ namespace com.almevan.mobile.data {
             GPSFix gpsLocation = this.app.getDevice().getGPS() != null ? this.app.getDevice().getGPS().getLastKnownLocation() : null;
             // Stops before any validation so nothing is recorded at a fake location.
             if(gpsLocation != null && gpsLocation.bIsFakeLocation && !this.app.getDevice().getGPS().allowFakeLocations()) {
-                this.app.showOkDialog(49, "Fake GPS detected", this.app.getDevice().getGPS().getFakeLocationMessage());
+                this.app.showOkDialog(ApplicationData.DIALOG_ENABLE_GPS, "Fake GPS detected", this.app.getDevice().getGPS().getFakeLocationMessage());
 				return;
 			}
 
@@ -636,10 +636,10 @@ namespace com.almevan.mobile.data {
                 // placeholder or empty choice counts as no container.
                 if(showContainer()) {
                     switch(scanMode) {
-                        case 1:
+                        case MODE_SCAN_ON:
                             bCheckContainer = ParameterSet.getInt(ParameterSet.RequireContainerPickup) > 0;
                             break;
-                        case 0:
+                        case MODE_SCAN_OFF:
                             bCheckContainer = ParameterSet.getInt(ParameterSet.RequireContainerDelivery) > 0;
                             break;
                     }
@@ -654,7 +654,7 @@ namespace com.almevan.mobile.data {
 					}
 				}
 				if(bCheckContainer) {
-                    app.showOkDialog(55,
+                    app.showOkDialog(ApplicationData.DIALOG_CONTAINER_REQUIRED,
                         "Container Required", "You must select a container");
                     return;
                 }
@@ -678,7 +678,7 @@ namespace com.almevan.mobile.data {
 						bDlWasAutomaticallySelected = false;
 						object args;
 						switch(this.promptMode) {
-							case 0:
+							case PROMPT_MODE_MATCH:
 								this.addPiece(false, bFromBarcodeScanner);
 								if(bFromBarcodeScanner) {
 									args = new int[]{scanMode, promptMode};
@@ -687,14 +687,14 @@ namespace com.almevan.mobile.data {
 									this.app.transitionState(StateMachine.MENU_STATE);
 								}
 								break;
-							case 1:
-                            case 6:
+							case PROMPT_MODE_ADD:
+                            case PROMPT_MODE_CREATE:
                                 processScanOnOff(bFromBarcodeScanner);
 								/* break out, waiting for button press */
 								break;
-							case 2:
-							case 3:
-							case 4:
+							case PROMPT_MODE_MATCH_ASK_ADD:
+							case PROMPT_MODE_MATCH_AUTO_ADD:
+							case PROMPT_MODE_MATCH_ALWAYS_ADD:
 								this.interpretPieceReference(bFromBarcodeScanner);
 								break;
 							default:
@@ -717,21 +717,21 @@ namespace com.almevan.mobile.data {
 			int numberOfPieces = 0;
 			String sCurrentReference = this.tfPieceReference.getText();
 			if(ParameterSet.getInt(ParameterSet.AutoGeneratePieces) > 0) {
-				int ici = 0;
+				int typedCount = 0;
 				// Only strings under four characters are parsed, which keeps counts under 1000 and
 				// treats longer barcodes as references.
 				if(sCurrentReference.trim().length() < 4) {
 					try {
-						ici = Integer.parseInt(sCurrentReference);
+						typedCount = Integer.parseInt(sCurrentReference);
 					} catch(NumberFormatException) {
-						ici = 0;
+						typedCount = 0;
 					}
 				}
-				if(1 <= ici && ici < 1000) {
+				if(1 <= typedCount && typedCount < 1000) {
 					switch(ParameterSet.getInt(ParameterSet.AutoGeneratePieces)) {
 						case 1:
 							/* Match exactly piece count of 1 to 999 */
-							numberOfPieces = ici;
+							numberOfPieces = typedCount;
 							break;
 						case 2:
 							/* Treat as simple piece count */
@@ -743,12 +743,12 @@ namespace com.almevan.mobile.data {
 				}
 			}
 			if(numberOfPieces > 0) {
-				if(this.scanMode == 1) {
+				if(this.scanMode == MODE_SCAN_ON) {
 					/* Add pieces on stop */
 					for(int i = 0; i < numberOfPieces; ++i) {
 						this.addPiece(true, false);
 					}
-				} else if(this.scanMode == 0) {
+				} else if(this.scanMode == MODE_SCAN_OFF) {
 					/* Get pieces off airbill */
 					for(int i = 0, countFound = 0; i < this.appData.vJobStops.size() && countFound < numberOfPieces; ++i) {
 						JobStopItem item = (JobStopItem) this.appData.vJobStops.elementAt(i);
@@ -786,15 +786,15 @@ namespace com.almevan.mobile.data {
 		/// </summary>
 		protected override void processPieceNotFound(String sPieceReference, bool bFromBarcodeScanner) {
 			switch(this.promptMode) {
-				case 1:
-				case 4:
-				case 6:
+				case PROMPT_MODE_ADD:
+				case PROMPT_MODE_MATCH_ALWAYS_ADD:
+				case PROMPT_MODE_CREATE:
                     addPiece(false, bFromBarcodeScanner, tfPieceReference);
 					break;
-				case 2:
+				case PROMPT_MODE_MATCH_ASK_ADD:
 					this.askAddPiece(bFromBarcodeScanner);
 					break;
-				case 3:
+				case PROMPT_MODE_MATCH_AUTO_ADD:
 					if(this.bAutoAdd) {
                         addPiece(false, bFromBarcodeScanner, tfPieceReference);
 					} else {
@@ -830,8 +830,8 @@ namespace com.almevan.mobile.data {
             ButtonListener noListener = new ButtonListener(delegate(
                 Object data
             ) {
-                String sSoundFile = "MobileNvcfgSoundScan" + (this.scanMode == 1 ? "On" : "Off") + "PieceNotFound";
-                this.app.showOkDialog(21, null, "Piece Not Found", sSoundFile, 2, -1);
+                String sSoundFile = "MobileNvcfgSoundScan" + (this.scanMode == MODE_SCAN_ON ? "On" : "Off") + "PieceNotFound";
+                this.app.showOkDialog(ApplicationData.DIALOG_PIECE_NOT_FOUND, null, "Piece Not Found", sSoundFile, ApplicationData.ALERT_WARNING, -1);
 				this.clearReference();
 				this.bDisplayingDialog = false;
 				if(this.tfPieceReference != null) {
@@ -839,25 +839,25 @@ namespace com.almevan.mobile.data {
 				}
             });
 			String sMsg = "Do you want to add piece '" + this.tfPieceReference.getText() + "' to this stop?";
-			if(this.promptMode == 3) {
+			if(this.promptMode == PROMPT_MODE_MATCH_AUTO_ADD) {
 				sMsg = "Do you want to add pieces to this stop?";
 			}
 			this.app.showDialog(
-				19,
+				ApplicationData.DIALOG_ASK_ADD_PIECE,
 				"Piece Not Found",
 				sMsg,
 				new ButtonSpec.Yes(yesListener),
 				new ButtonSpec.No(noListener),
 				null,
 				(object) bFromBarcodeScanner,
-				"MobileNvcfgSoundScan" + (scanMode == 1 ? "On" : "Off") + "AskAddPiece", /* Sound file key */
-				1,
+				"MobileNvcfgSoundScan" + (scanMode == MODE_SCAN_ON ? "On" : "Off") + "AskAddPiece", /* Sound file key */
+				ApplicationData.ALERT_CONFIRMATION,
 				-1
 			);
 		}
 		
 		protected virtual void askAddPieceReplyYes(bool bFromBarcodeScanner) {
-			if(this.promptMode == 3) {
+			if(this.promptMode == PROMPT_MODE_MATCH_AUTO_ADD) {
 				this.bAutoAdd = true;
 			}
             addPiece(false, bFromBarcodeScanner, tfPieceReference);
@@ -905,7 +905,7 @@ namespace com.almevan.mobile.data {
 			setContainerReference(item);
 			// Mode 6 records the piece as not scanned with its own status values instead of
 			// marking it scanned.
-			if(promptMode == 6) {
+			if(promptMode == PROMPT_MODE_CREATE) {
                 item.PieceActionStatus = "N";
                 item.PieceSendStatus = "C";
                 item.PieceFormatID = "";
@@ -920,8 +920,8 @@ namespace com.almevan.mobile.data {
 					PieceTypeItem pieceTypeItem = (PieceTypeItem)selectedObject;
 					item.PieceTypeID = pieceTypeItem.PieceTypeID;
 					// Warns only when scanning off before the last stop; the piece is still added.
-					if(scanMode == 0 && StringExtensions.equals(pieceTypeItem.RequireReturn, "1") && this.appData.iStopIndex != (this.appData.vStops.size()-1)) {
-                        app.showOkDialog(22, null,
+					if(scanMode == MODE_SCAN_OFF && StringExtensions.equals(pieceTypeItem.RequireReturn, "1") && this.appData.iStopIndex != (this.appData.vStops.size()-1)) {
+                        app.showOkDialog(ApplicationData.DIALOG_REQUIRES_RETURN, null,
 							"Requires Return"
 						);
 					}
@@ -943,7 +943,7 @@ namespace com.almevan.mobile.data {
 			if(EcUtil.isNullEmpty(item.PackageTypeID)) {
 				item.PackageTypeID = ParameterSet.get(ParameterSet.PackageType);
 			}
-			IChoiceBox cb = scanMode == 1 ? cbJobStopPU : cbJobStopDL;
+			IChoiceBox cb = scanMode == MODE_SCAN_ON ? cbJobStopPU : cbJobStopDL;
 			int intData = -1;
 			selectedObject = null;
 			if(cb != null) {
@@ -968,7 +968,7 @@ namespace com.almevan.mobile.data {
             // When one stop serves several jobs, a piece whose reference exists on another stop of
             // one of those jobs goes to that job's job stop here. The selected job wins if it is
             // among them.
-            if(scanMode == 0 && currentStop != null && currentStop.numJobStops > 1) {
+            if(scanMode == MODE_SCAN_OFF && currentStop != null && currentStop.numJobStops > 1) {
                 Hashtable jobIDs = new Hashtable();
                 for(int i = 0; i < this.appData.vJobStops.size(); ++i) {
                     JobStopItem jobStopItem = (JobStopItem)this.appData.vJobStops.elementAt(i);
@@ -1007,7 +1007,7 @@ namespace com.almevan.mobile.data {
                 jobIDs.clear();
             }
 
-            if(scanMode == 1) {
+            if(scanMode == MODE_SCAN_ON) {
 				if(cbJobStopDL != null) {
                     // With auto-select, the piece links to every listed delivery job stop, colon
                     // separated; otherwise only the selected one.
@@ -1045,9 +1045,9 @@ namespace com.almevan.mobile.data {
 					}
 					if(ParameterSet.getInt(ParameterSet.AutoGeneratePieces) == 2) {
 						try {
-							int ici = Integer.parseInt(this.tfPieceReference.getText());
-							if(0 < ici && ici < 1000) {
-								item.Pieces = Integer.toString(ici);
+							int typedCount = Integer.parseInt(this.tfPieceReference.getText());
+							if(0 < typedCount && typedCount < 1000) {
+								item.Pieces = Integer.toString(typedCount);
                             }
                         } catch(NumberFormatException) {
                         }
@@ -1055,8 +1055,8 @@ namespace com.almevan.mobile.data {
 				}
 			}
 			if(this.tfPieceAlias != null && !EcUtil.isNullEmpty(this.tfPieceAlias.getText())) {
-				if((scanMode == 1 && ParameterSet.getInt(ParameterSet.DisplayPieceAliasPickup) > 0) ||
-				   (scanMode == 0 && ParameterSet.getInt(ParameterSet.DisplayPieceAliasDelivery) > 0)) {
+				if((scanMode == MODE_SCAN_ON && ParameterSet.getInt(ParameterSet.DisplayPieceAliasPickup) > 0) ||
+				   (scanMode == MODE_SCAN_OFF && ParameterSet.getInt(ParameterSet.DisplayPieceAliasDelivery) > 0)) {
 					item.PieceAlias = this.tfPieceAlias.getText();
 				}
 			}

@@ -59,7 +59,7 @@ namespace com.almevan.mobile.data
 			{
 				// The current stop is deselected before matching, so a failed match leaves no stop
 				// selected.
-				appData.setSelectedStop(-1);
+				appData.setSelectedStop(ApplicationData.NO_STOP_SELECTED);
 			}
 
 			// A null locationCode throws here.
@@ -255,7 +255,7 @@ namespace com.almevan.mobile.data
 		////////////////////////////////////////////////////////////////////////////////
 		public virtual void processArriveLocation(int stopIndex, int matchIndicator, Date arriveDateTime, bool bFromScanner, bool bSetNewStopSelected)
 		{
-			if (stopIndex != -1)
+			if (stopIndex != ApplicationData.NO_STOP_SELECTED)
 			{
 				// The arrival is applied only in okListener, after checkProximity accepts.
 				// Cancelling just clears the field.

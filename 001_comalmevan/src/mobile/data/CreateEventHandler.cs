@@ -301,13 +301,13 @@ namespace com.almevan.mobile.data
                                 }
                                 if (innerSize > 1)
                                 {
-                                    System.String[] innerInnerData2 = EcUtil.sSplit(innerInnerData[1], "+");
-                                    int innerSize2 = EcUtil.arrayLength(innerInnerData2);
-                                    for (int k = 0; k < innerSize2; k++)
+                                    System.String[] eventTypeIDs = EcUtil.sSplit(innerInnerData[1], "+");
+                                    int eventTypeCount = EcUtil.arrayLength(eventTypeIDs);
+                                    for (int k = 0; k < eventTypeCount; k++)
                                     {
-                                        if (!EcUtil.isNullEmpty(innerInnerData2[k]))
+                                        if (!EcUtil.isNullEmpty(eventTypeIDs[k]))
                                         {
-                                            pieceList.addElement(innerInnerData2[k]);
+                                            pieceList.addElement(eventTypeIDs[k]);
                                         }
                                     }
                                 }
@@ -318,24 +318,21 @@ namespace com.almevan.mobile.data
                                         // A "+" in routes, manifests and drivers is turned into
                                         // "," before decoding. Manifests also turn ":" into "-".
                                         // For example, "R1+R2" is shown as "R1,R2".
-                                        System.String decodedStuff = EcUtil.MobileDecode(StringExtensions.replace(innerInnerData[2], '+', ','));
-                                        piece.routes = decodedStuff;
+                                        piece.routes = EcUtil.MobileDecode(StringExtensions.replace(innerInnerData[2], '+', ','));
                                     }
                                 }
                                 if (innerSize > 3)
                                 {
                                     if (!EcUtil.isNullEmpty(innerInnerData[3]))
                                     {
-                                        System.String decodedStuff = EcUtil.MobileDecode(StringExtensions.replace(StringExtensions.replace(innerInnerData[3], '+', ','), ':', '-'));
-                                        piece.manifests = decodedStuff;
+                                        piece.manifests = EcUtil.MobileDecode(StringExtensions.replace(StringExtensions.replace(innerInnerData[3], '+', ','), ':', '-'));
                                     }
                                 }
                                 if (innerSize > 4)
                                 {
                                     if (!EcUtil.isNullEmpty(innerInnerData[4]))
                                     {
-                                        System.String decodedStuff = EcUtil.MobileDecode(StringExtensions.replace(innerInnerData[4], '+', ','));
-                                        piece.drivers = decodedStuff;
+                                        piece.drivers = EcUtil.MobileDecode(StringExtensions.replace(innerInnerData[4], '+', ','));
                                     }
                                 } 
                             }
@@ -769,11 +766,11 @@ namespace com.almevan.mobile.data
 			{
 				if (inStepMode())
 				{
-					loadCreatedEvents(appData.vEvents, 1);
+					loadCreatedEvents(appData.vEvents, STEP_MODE);
 				}
 				else
 				{
-					loadCreatedEvents(appData.vEvents, 0);
+					loadCreatedEvents(appData.vEvents, NORMAL_MODE);
 				}
 			}
 		}
@@ -988,7 +985,7 @@ namespace com.almevan.mobile.data
 					
 					if (!bValidateReferences)
 					{
-						app.showOkDialog(21, "Invalid Reference", "No matching reference found", "MobileNvcfgSoundScanOnPieceNotFound", 2, - 1);
+						app.showOkDialog(ApplicationData.DIALOG_PIECE_NOT_FOUND, "Invalid Reference", "No matching reference found", "MobileNvcfgSoundScanOnPieceNotFound", ApplicationData.ALERT_WARNING, - 1);
 					}
 					else
 					{
@@ -1563,11 +1560,11 @@ namespace com.almevan.mobile.data
 				bBarcodeScanIsNewContainer = true;
 				if (scanPressed == null)
 				{
-					app.showDialog(29, null, "Enter New Container", new ButtonSpec.Ok(okListener), new ButtonSpec.Cancel(cancelListener));
+					app.showDialog(ApplicationData.DIALOG_EDIT, null, "Enter New Container", new ButtonSpec.Ok(okListener), new ButtonSpec.Cancel(cancelListener));
 				}
 				else
 				{
-					app.showDialog(29, null, "Enter New Container", new ButtonSpec.Ok(okListener), new ButtonSpec.Cancel(cancelListener), new ButtonSpec("Scan", scanPressed), "", null);
+					app.showDialog(ApplicationData.DIALOG_EDIT, null, "Enter New Container", new ButtonSpec.Ok(okListener), new ButtonSpec.Cancel(cancelListener), new ButtonSpec("Scan", scanPressed), "", null);
 				}
 			}
 		}
@@ -1614,7 +1611,7 @@ namespace com.almevan.mobile.data
 							}
 							else
 							{
-								app.showOkDialog(53, "Container NOT added", "Container values do not match", "", 2, - 1);
+								app.showOkDialog(ApplicationData.DIALOG_INVALID_CONTAINER, "Container NOT added", "Container values do not match", "", ApplicationData.ALERT_WARNING, - 1);
 							}
 						}
 						cbContainer.setSelectedIndex(index);
@@ -1625,12 +1622,12 @@ namespace com.almevan.mobile.data
 						cbContainer.setSelectedIndex(this.previousContainerIndex);
 					});
 					
-					app.showDialog(54, "Validate Container", "Re-enter Container", new ButtonSpec.Ok(okListener), new ButtonSpec.Cancel(cancelListener), "");
+					app.showDialog(ApplicationData.DIALOG_EDIT2, "Validate Container", "Re-enter Container", new ButtonSpec.Ok(okListener), new ButtonSpec.Cancel(cancelListener), "");
 				}
 			}
 			else
 			{
-				app.showOkDialog(53, "Invalid Container", containerName + " is not a valid container value");
+				app.showOkDialog(ApplicationData.DIALOG_INVALID_CONTAINER, "Invalid Container", containerName + " is not a valid container value");
 				cbContainer.setSelectedIndex(this.previousContainerIndex);
 			}
 		}
@@ -1653,17 +1650,17 @@ namespace com.almevan.mobile.data
 			GPSFix fix = device != null?device.getLastKnownLocation():null;
 			if (fix != null && fix.bIsFakeLocation && !device.allowFakeLocations())
 			{
-				this.app.showOkDialog(49, "Fake GPS detected", device.getFakeLocationMessage());
+				this.app.showOkDialog(ApplicationData.DIALOG_ENABLE_GPS, "Fake GPS detected", device.getFakeLocationMessage());
 			}
 			else if (StringExtensions.equals("--Please Select--", cbEventType.getSelectedString()) || cbEventType.getSelectedString() == null)
 			{
-				this.app.showOkDialog(42, null, "Please select an event");
+				this.app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, null, "Please select an event");
 				cbEventType.requestFocus();
 				bValidInput = false;
 			}
 			else if (createEventRegExp != null && createEventRegExp.match(tfReference.getText()) == null)
 			{
-				this.app.showOkDialog(35, null, "Invalid Reference", "MobileNvcfgSoundBarcodeScannerError", 3, - 1);
+				this.app.showOkDialog(ApplicationData.DIALOG_BARCODE_ERROR, null, "Invalid Reference", "MobileNvcfgSoundBarcodeScannerError", ApplicationData.ALERT_ERROR, - 1);
 				tfReference.setText("");
 			}
 			else if (appData.isStopSelected())
@@ -1672,7 +1669,7 @@ namespace com.almevan.mobile.data
 				// selection in both boxes blocks the event.
 				if ((StringExtensions.equals("--None--", cbPiece.getSelectedString()) || cbPiece.getSelectedString() == null) && (StringExtensions.equals("--None--", cbOrderNumber.getSelectedString()) || cbOrderNumber.getSelectedString() == null))
 				{
-					this.app.showOkDialog(2, null, "Please select the job that this event applies to");
+					this.app.showOkDialog(ApplicationData.DIALOG_SELECT_JOB, null, "Please select the job that this event applies to");
 					cbOrderNumber.requestFocus();
 					bValidInput = false;
 				}
@@ -1794,7 +1791,7 @@ namespace com.almevan.mobile.data
 			{
 				if (StringExtensions.equals("--Please Select--", cbEventType.getSelectedString()) || cbEventType.getSelectedString() == null)
 				{
-					app.showOkDialog(42, null, "Please select an event");
+					app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, null, "Please select an event");
 					cbEventType.requestFocus();
 				}
 				else
@@ -1811,7 +1808,7 @@ namespace com.almevan.mobile.data
 			}
 			else if (StringExtensions.equals("--Please Select--", cbEventType.getSelectedString()) || cbEventType.getSelectedString() == null)
 			{
-				app.showOkDialog(42, null, "Please select an event");
+				app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, null, "Please select an event");
 				cbEventType.requestFocus();
 			}
 			else

@@ -226,7 +226,7 @@ namespace com.almevan.mobile.data
 		public virtual System.String getDisplayString(int mode)
 		{
 			System.String displayString = "";
-			if (mode == 1)
+			if (mode == CreateEventHandler.STEP_MODE)
 				displayString = newPiece + " - " + eventType + " - " + note;
 			else
 				displayString = eventType + " - " + getUpdateReference() + " - " + getUpdateNote();

@@ -43,7 +43,7 @@ namespace com.almevan.mobile.data
 				if (ParameterSet.getInt(ParameterSet.MenuDepartLocation) == 2)
 				{
 					string sMessage = "You must enter a Location";
-					app.showOkDialog(32, "No Location Entered", sMessage);
+					app.showOkDialog(ApplicationData.DIALOG_CONFIRM_CLEAR_STOP_DEPART, "No Location Entered", sMessage);
 				}
 				else
 				{
@@ -57,7 +57,7 @@ namespace com.almevan.mobile.data
                         return;
                     };
                     string message = "No Location entered; Do you want to clear this stop anyway?";
-					app.showDialog(32, "Clear Stop?", message, new ButtonSpec.Yes(bl), new ButtonSpec.No(delegate(object data)
+					app.showDialog(ApplicationData.DIALOG_CONFIRM_CLEAR_STOP_DEPART, "Clear Stop?", message, new ButtonSpec.Yes(bl), new ButtonSpec.No(delegate(object data)
 					{
 						MenuHandler.transitionToMenuState(data);
 					}));
@@ -95,8 +95,8 @@ namespace com.almevan.mobile.data
 				}
 				else
 				{
-					app.getDevice().playSound((string)appData.hNvConfig.get("MobileNvcfgSoundDepartLocationLocationNotFound"), 2);
-					app.showOkDialog(0, (string)null, "Location Code '" + locationCode + "' not found");
+					app.getDevice().playSound((string)appData.hNvConfig.get("MobileNvcfgSoundDepartLocationLocationNotFound"), ApplicationData.ALERT_WARNING);
+					app.showOkDialog(ApplicationData.DIALOG_LOCATION_NOT_FOUND, null, "Location Code '" + locationCode + "' not found");
 					// Blanking the code skips the stop comparison below, so only one not-found
 					// notice is shown.
 					locationCode = "";
@@ -113,8 +113,8 @@ namespace com.almevan.mobile.data
 				}
 				else
 				{
-					app.getDevice().playSound((string)appData.hNvConfig.get("MobileNvcfgSoundDepartLocationLocationNotFound"), 2);
-					app.showOkDialog(0, (string)null, "Location Code '" + locationCode + "' not found");
+					app.getDevice().playSound((string)appData.hNvConfig.get("MobileNvcfgSoundDepartLocationLocationNotFound"), ApplicationData.ALERT_WARNING);
+					app.showOkDialog(ApplicationData.DIALOG_LOCATION_NOT_FOUND, null, "Location Code '" + locationCode + "' not found");
 				}
 			}
 			return result;

@@ -57,7 +57,7 @@ namespace com.almevan.mobile.data
 			{
 				string text = "Please contact the courier company you are using this app for to get the setup information"
 					+ " needed to log in, and for all other support and training issues.";
-				app.showOkDialog(45, null, text);
+				app.showOkDialog(ApplicationData.DIALOG_HELP, null, text);
 			}
 			else if ((app.getPlatform() == ApplicationData.ANDROID))
 			{
@@ -73,7 +73,7 @@ namespace com.almevan.mobile.data
 						{
 							string text = "Please note that the dialog buttons may be reversed compared to older versions."
 								+ "  This is due to upgrading lorraLor to a newer version of the Android SDK";
-							app.showOkDialog(45, "Compatibility Note", text);
+							app.showOkDialog(ApplicationData.DIALOG_HELP, "Compatibility Note", text);
 						}
 					}
 					catch (Exception ex)

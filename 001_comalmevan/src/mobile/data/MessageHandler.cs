@@ -91,7 +91,7 @@ namespace com.almevan.mobile.data
                 int nNewJobs = 0;
                 bool bNewOptimization = false;
                 int nTotalUnread = 0;
-                bool bIos = (app.getPlatform() == 3);
+                bool bIos = (app.getPlatform() == ApplicationData.IOS);
                 bool bAlwayPolling = (ParameterSet.getInt(ParameterSet.PushMessaging) > 0);
                 bool fPolled = false;
                 if (bFirstPoll)
@@ -101,7 +101,7 @@ namespace com.almevan.mobile.data
                         IDevice iDevice = app.getDevice();
                         // When always-polling is on, the first poll waits up to 12 × 5 s = 60 s
                         // for the network while checkNetworkStatus reports -1.
-                        for (int retryCount = 0; iDevice.checkNetworkStatus() == -1 && retryCount < 12; retryCount++)
+                        for (int retryCount = 0; iDevice.checkNetworkStatus() == HttpResult.RESULT_NO_NETWORK && retryCount < 12; retryCount++)
                         {
                             EcUtil.sleep(5000);
                         }
@@ -459,11 +459,11 @@ namespace com.almevan.mobile.data
                             int maxColLen = 20;
                             switch (app.getPlatform())
                             {
-                                case 1:
+                                case ApplicationData.ANDROID:
                                     maxColLen = 40;
                                     break;
 
-                                case 0:
+                                case ApplicationData.MIDP:
                                     maxColLen = 20;
                                     break;
 

@@ -76,7 +76,7 @@ namespace com.almevan.mobile.data
 				}
 				else if (EcUtil.isInstanceOf(Types.Vector_t, photoURIs))
 				{
-					((Vector) photoURIs).removeElement((System.Uri) photoURI);
+					((Vector) photoURIs).removeElement(photoURI);
 				}
 				// The file is deleted even when the Uri was not found in photoURIs.
 				if (bDeleteFile)
@@ -131,7 +131,7 @@ namespace com.almevan.mobile.data
 		{
 			// When ids is empty or there are no photos, nothing is queued, but photoURIs is still
 			// cleared below if bClearPhotoURIs is set.
-			if (!EcUtil.isNullEmpty(ids) && (System.Object) photoURIs != null)
+			if (!EcUtil.isNullEmpty(ids) && photoURIs != null)
 			{
 				if (EcUtil.isInstanceOf(Types.URI_t, photoURIs))
 				{
@@ -141,7 +141,7 @@ namespace com.almevan.mobile.data
 					// writers of vPhotosToSend need to take the same lock.
 					lock (appData.vPhotosLock)
 					{
-						PhotoDataHandler.vPhotosToSend.addElement((PhotoInfo) pInfo);
+						PhotoDataHandler.vPhotosToSend.addElement(pInfo);
 					}
 				}
 				else if (EcUtil.isInstanceOf(Types.Vector_t, photoURIs))
@@ -158,7 +158,7 @@ namespace com.almevan.mobile.data
 								// entries that are not Uri leave gaps. For [Uri, x, Uri] the
 								// numbers are 1 and 3.
 								PhotoInfo pInfo = new PhotoInfo(photoType, ids, i + 1, (System.Uri) element, bHaveSignature);
-								PhotoDataHandler.vPhotosToSend.addElement((PhotoInfo) pInfo);
+								PhotoDataHandler.vPhotosToSend.addElement(pInfo);
 							}
 						}
 						// Clearing inside the lock keeps the list unchanged until every entry is
@@ -193,7 +193,7 @@ namespace com.almevan.mobile.data
 								if (bGetURIsOnly)
 									vRV.addElement(pInfo.photoURI);
 								else
-									vRV.addElement((PhotoInfo) pInfo);
+									vRV.addElement(pInfo);
 								// The break adds each queued photo at most once, even if its ID
 								// list repeats the searched ID.
 								break;
@@ -240,7 +240,7 @@ namespace com.almevan.mobile.data
 									if (bGetURIsOnly)
 										vRV.addElement(pInfo.photoURI);
 									else
-										vRV.addElement((PhotoInfo) pInfo);
+										vRV.addElement(pInfo);
 									break;
 								}
 						}

@@ -227,14 +227,14 @@ namespace com.almevan.mobile.data
 					
 					if (bMatch)
 					{
-						app.getDevice().playSound((System.String) appData.hNvConfig.get("MobileNvcfgSoundAddPieceToContainer"), 4);
+						app.getDevice().playSound((System.String) appData.hNvConfig.get("MobileNvcfgSoundAddPieceToContainer"), ApplicationData.ALERT_ALARM);
 						pieceitem.ContainerReference = container;
 					}
 					else
 					{
-						app.getDevice().playSound((System.String) appData.hNvConfig.get("MobileNvcfgSoundCannotOverrideContainer"), 2);
+						app.getDevice().playSound((System.String) appData.hNvConfig.get("MobileNvcfgSoundCannotOverrideContainer"), ApplicationData.ALERT_WARNING);
 						System.String message = "Piece '" + pieceitem.Reference + "' belongs in container '" + pieceitem.ContainerReference + "'";
-						app.showOkDialog(30, "Cannot Override Container", message);
+						app.showOkDialog(ApplicationData.DIALOG_CANNOT_OVERRIDE_CONTAINER, "Cannot Override Container", message);
 					}
 				}
 			}
@@ -408,7 +408,7 @@ namespace com.almevan.mobile.data
 					// still loaded.
 					try
 					{
-						System.String strRegExpPattern = (System.String) ((System.String) stopItem.vRegExPieceFormatID4.elementAt(i));
+						System.String strRegExpPattern = (System.String) stopItem.vRegExPieceFormatID4.elementAt(i);
 						if (!hRegExPieceFormatID4.containsKey(strRegExpPattern))
 						{
 							IRegularExpression regex = (IRegularExpression) Factory.getInstance(app.getPlatform(), Types.IRegularExpression_t);
@@ -513,7 +513,7 @@ namespace com.almevan.mobile.data
 						{
 							// The parameter value 1 lets a repeated piece scan pass silently as
 							// not found. Any other value reports it as already processed.
-							int nDuplicates = ParameterSet.getInt((scanMode == MODE_SCAN_ON)?146:147);
+							int nDuplicates = ParameterSet.getInt((scanMode == MODE_SCAN_ON)?ParameterSet.DuplicatePiecesPickup:ParameterSet.DuplicatePiecesDelivery);
 							if (nDuplicates != 1)
 							{
 								nMatchResult = PIECE_ALREADY_PROCESSED;
@@ -618,7 +618,7 @@ namespace com.almevan.mobile.data
 						if (scanMode == MODE_SCAN_OFF && nMatchResult == PROCESSED_PIECE && nRequiringReturn > 0)
 						{
 							System.String sReturn = (nRequiringReturn==1)?"Piece Requires Return":EcUtil.valueOf(nRequiringReturn) + " Pieces Require Return";
-							app.showOkDialog(22, "Requires Return", sReturn);
+							app.showOkDialog(ApplicationData.DIALOG_REQUIRES_RETURN, "Requires Return", sReturn);
 						}
 					}
 				}
@@ -768,7 +768,7 @@ namespace com.almevan.mobile.data
 										// stops that carry the old reference are renamed too, so
 										// the delivery side follows the scanned value.
 										System.String[] ids = EcUtil.sSplit(pieceitem.linkedJobStopIDs, ":");
-										for (int x = EcUtil.arrayLength((System.Object[]) ids), ix = 0; ix < x; ix++)
+										for (int idCount = EcUtil.arrayLength((System.Object[]) ids), ix = 0; ix < idCount; ix++)
 										{
 											for (int k = 0; k < appData.vJobStops.size(); k++)
 											{
@@ -948,7 +948,7 @@ namespace com.almevan.mobile.data
 			if (scanMode == MODE_SCAN_OFF && nMatchResult == PROCESSED_PIECE && nRequiringReturn > 0)
 			{
 				System.String sReturn = (nRequiringReturn==1)?"Piece Requires Return":EcUtil.valueOf(nRequiringReturn) + " Pieces Require Return";
-				app.showOkDialog(22, "Requires Return", sReturn);
+				app.showOkDialog(ApplicationData.DIALOG_REQUIRES_RETURN, "Requires Return", sReturn);
 			}
 			return nMatchResult;
 		}
@@ -1001,7 +1001,7 @@ namespace com.almevan.mobile.data
 			
 			// also replace corresponding delivery pieces
 			System.String[] ids = EcUtil.sSplit(pieceitem.linkedJobStopIDs, ":");
-			for (int x = EcUtil.arrayLength((System.Object[]) ids), ix = 0; ix < x; ix++)
+			for (int idCount = EcUtil.arrayLength((System.Object[]) ids), ix = 0; ix < idCount; ix++)
 			{
 				for (int k = 0; k < appData.vJobStops.size(); k++)
 				{
@@ -1093,7 +1093,7 @@ namespace com.almevan.mobile.data
                                    processMatch(matchResult, bFromBarcodeScanner);
                                    return;
                                });
-                                app.showDialog(20, "Replace Piece?", sMessage, new ButtonSpec.Yes(clickOk), new ButtonSpec.No(clickNo));
+                                app.showDialog(ApplicationData.DIALOG_ASK_REPLACE_PIECE, "Replace Piece?", sMessage, new ButtonSpec.Yes(clickOk), new ButtonSpec.No(clickNo));
                             }
                             else
                             {
@@ -1118,8 +1118,7 @@ namespace com.almevan.mobile.data
                            ui.setStateOutput(new System.String[]{sPieceReference, EcUtil.valueOf(bFromBarcodeScanner)});
                            // The scan and prompt modes are passed on with the state change, so the
                            // add screen knows which side it serves.
-                           System.Object q1 = new int[]{scanMode, promptMode};
-                           app.transitionState(StateMachine.ADD_PIECE_STATE, q1);
+                           app.transitionState(StateMachine.ADD_PIECE_STATE, new int[]{scanMode, promptMode});
                            return;
                        });
                         ButtonListener clickNo = new ButtonListener(delegate (System.Object data)
@@ -1130,7 +1129,7 @@ namespace com.almevan.mobile.data
                                app.transitionState(StateMachine.MENU_STATE);
                            return;
                        });
-                        app.showDialog(21, "Piece Not Found", "Do you want to add piece '" + sPieceReference + "' to this stop?", new ButtonSpec.Yes(clickOk), new ButtonSpec.No(clickNo), null, null, "MobileNvcfgSoundScan" + ((scanMode == MODE_SCAN_ON) ? "On" : "Off") + "PieceNotFound", 2, - 1);
+                        app.showDialog(ApplicationData.DIALOG_PIECE_NOT_FOUND, "Piece Not Found", "Do you want to add piece '" + sPieceReference + "' to this stop?", new ButtonSpec.Yes(clickOk), new ButtonSpec.No(clickNo), null, null, "MobileNvcfgSoundScan" + ((scanMode == MODE_SCAN_ON) ? "On" : "Off") + "PieceNotFound", ApplicationData.ALERT_WARNING, - 1);
                     }
 					break;
 					
@@ -1144,8 +1143,8 @@ namespace com.almevan.mobile.data
 					
 				case PROMPT_MODE_MATCH_NEVER_ADD: 
 					System.String snd_pc_pcNotFound = "MobileNvcfgSoundScan" + ((scanMode == MODE_SCAN_ON)?"On":"Off") + "PieceNotFound";
-					app.getDevice().playSound((System.String) appData.hNvConfig.get(snd_pc_pcNotFound), 2);
-					app.showOkDialog(21, null, "Piece Not Found: '" + sPieceReference + "'");
+					app.getDevice().playSound((System.String) appData.hNvConfig.get(snd_pc_pcNotFound), ApplicationData.ALERT_WARNING);
+					app.showOkDialog(ApplicationData.DIALOG_PIECE_NOT_FOUND, null, "Piece Not Found: '" + sPieceReference + "'");
 					clearReference();
 					break;
 			}
@@ -1171,8 +1170,8 @@ namespace com.almevan.mobile.data
 				
 				case PIECE_ALREADY_PROCESSED: 
 					System.String snd_pc_alreadyProcessed = "MobileNvcfgSoundScan" + ((scanMode == MODE_SCAN_ON)?"On":"Off") + "PieceAlreadyProcessed";
-					app.getDevice().playSound((System.String) appData.hNvConfig.get(snd_pc_alreadyProcessed), 0);
-					app.showOkDialog(23, null, "Piece already processed: '" + sPieceReference + "'", pieceRefFocusListener);
+					app.getDevice().playSound((System.String) appData.hNvConfig.get(snd_pc_alreadyProcessed), ApplicationData.ALERT_INFO);
+					app.showOkDialog(ApplicationData.DIALOG_PIECE_ALREADY_PROCESSED, null, "Piece already processed: '" + sPieceReference + "'", pieceRefFocusListener);
 					clearReference();
 					break;
 
@@ -1181,13 +1180,13 @@ namespace com.almevan.mobile.data
 					// the field is not cleared.
 					if (scanMode == MODE_SCAN_ON)
 					{
-						app.showOkDialog(25, null, "Piece already exists.  No duplicates are allowed" + sDebug, pieceRefFocusListener);
+						app.showOkDialog(ApplicationData.DIALOG_PIECE_NO_DUPLICATES, null, "Piece already exists.  No duplicates are allowed" + sDebug, pieceRefFocusListener);
 						clearReference();
 					}
 					break;
 
 				case PIECE_FORMAT_INVALID:
-					app.showOkDialog(24, null, "Invalid piece format for selected piece type" + sDebug);
+					app.showOkDialog(ApplicationData.DIALOG_PIECE_FORMAT_INVALID, null, "Invalid piece format for selected piece type" + sDebug);
 					clearReference();
 					break;				
 			}
@@ -1232,12 +1231,12 @@ namespace com.almevan.mobile.data
 				float fpcs = EcUtil.parseNumber(spcs);
 				if (!EcUtil.isNullEmpty(spcs) && Float.isNaN(fpcs))
 				{
-					app.showOkDialog(42, "Invalid Piece Quantity", "Piece quantity is not a number");
+					app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, "Invalid Piece Quantity", "Piece quantity is not a number");
 					bCheckPass = false;
 				}
 				else if (fpcs < 0)
 				{
-					app.showOkDialog(42, "Invalid Piece Quantity", "Piece quantity cannot be negative");
+					app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, "Invalid Piece Quantity", "Piece quantity cannot be negative");
 					bCheckPass = false;
 				}
 				else if (nPieceConfig == 2)
@@ -1246,7 +1245,7 @@ namespace com.almevan.mobile.data
 					// rejected.
 					if (Float.isNaN(fpcs) || ((int)fpcs) < 1)
 					{
-						app.showOkDialog(42, "Piece Quantity Required", "You must enter a piece quantity >= 1");
+						app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, "Piece Quantity Required", "You must enter a piece quantity >= 1");
 						bCheckPass = false;
 					}
 				}
@@ -1299,7 +1298,7 @@ namespace com.almevan.mobile.data
 			if (cbPieceType != null && StringExtensions.equals("--Please Select--", cbPieceType.getSelectedString()))
 			{
 				System.String sTitle = (getPieceTypeConfig() == 2)?"Piece Type Required":null;
-				app.showOkDialog(42, sTitle, "Please select a piece type");
+				app.showOkDialog(ApplicationData.DIALOG_INPUT_REQUIRED, sTitle, "Please select a piece type");
 				bCheckPass = false;
 				cbPieceType.requestFocus();
 			}
@@ -1349,7 +1348,7 @@ namespace com.almevan.mobile.data
             if (cbMissingPieces != null)
             {
                 cbMissingPieces.deleteAll();
-                PieceListHandler pieceListHandler = new PieceListHandler(app, 2);
+                PieceListHandler pieceListHandler = new PieceListHandler(app, PieceListHandler.FILTER_NOT_COMPLETED);
                 Vector vecPieces = pieceListHandler.getPieceList(false);
                 for (int i = 0; i < vecPieces.size(); i++)
                 {
@@ -1500,7 +1499,7 @@ namespace com.almevan.mobile.data
                    });
                 System.String msg = "Not all pieces are scanned " + ((scanMode == MODE_SCAN_ON) ? "on" : "off");
                 System.String title = (scanMode == MODE_SCAN_ON) ? "Scan On" : "Scan Off";
-                app.showDialog(26, title, msg, new ButtonSpec.Ok(listener), ButtonSpec.Cancel.NoOp);
+                app.showDialog(ApplicationData.DIALOG_NOT_ALL_PIECES_SCANNED, title, msg, new ButtonSpec.Ok(listener), ButtonSpec.Cancel.NoOp);
             }
 		}
 	}

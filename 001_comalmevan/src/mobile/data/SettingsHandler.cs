@@ -66,7 +66,7 @@ namespace com.almevan.mobile.data
 			if (cbScanApp != null)
 			{
 				// items
-				if (app.getPlatform() == 3)
+				if (app.getPlatform() == ApplicationData.IOS)
 				{
 					cbScanApp.append(SCAN_APP_ZXING);
 					cbScanApp.append(SCAN_APP_ZXING_AVCAPTUREENGINE);
@@ -105,8 +105,8 @@ namespace com.almevan.mobile.data
 				// set default theme
 				switch (app.getPlatform()) 
 				{
-				case 1:
-				case 4:
+				case ApplicationData.ANDROID:
+				case ApplicationData.WINDOWS_PHONE:
 					cbTheme.setSelectedIndex(SettingsHandler.THEME_LIGHT.Equals(appData.UserPrefTheme)?0:1);
 					break;
 				default:
@@ -128,8 +128,7 @@ namespace com.almevan.mobile.data
 
 		public static String getDefaultScanApp()
 		{
-			String ret = SettingsHandler.SCAN_APP_ZXING;
-			return ret;
+			return SettingsHandler.SCAN_APP_ZXING;
 		}
 
 		/** some defaults based on device **/
@@ -138,8 +137,8 @@ namespace com.almevan.mobile.data
 			String ret = "";
 			switch (platform)
 			{
-				case 1:
-				case 4:
+				case ApplicationData.ANDROID:
+				case ApplicationData.WINDOWS_PHONE:
 					ret = SettingsHandler.THEME_DARK;
 					break;
 				default:
@@ -155,8 +154,8 @@ namespace com.almevan.mobile.data
 			String ret = SettingsHandler.MENU_TERSE;
 			switch (platform)
 			{
-				case 1:
-				case 3:
+				case ApplicationData.ANDROID:
+				case ApplicationData.IOS:
 					ret = SettingsHandler.MENU_DETAILS;
 					break;
 				case ApplicationData.WINDOWS_MOBILE:

@@ -396,7 +396,7 @@ namespace com.almevan.mobile.data
                 {
                     // Any failure opening or reading the store is treated as "no downloaded
                     // documents", so pending documents are still collected below.
-                    ps = app.openPersistenceStore("orderDocs", 0, true);
+                    ps = app.openPersistenceStore(ApplicationData.PERSISTENCE_STORE_ORDER_DOCS, ApplicationData.PERSISTENCE_STORE_READ, true);
                     s = ps.readStringRecord("DownloadedOrderDocs", "");
                 }
                 catch (Exception ex)
@@ -522,8 +522,8 @@ namespace com.almevan.mobile.data
             // A null delimiter becomes empty so the string joins below do not add the word "null".
             if (delimiter == null)
                 delimiter = "";
-            var iter = new CreateEventHandler(app);
-            var events = iter.getEventsForStop();
+            var eventHandler = new CreateEventHandler(app);
+            var events = eventHandler.getEventsForStop();
             for (int i = 0; i < events.size(); ++i)
             {
                 var evt = (CreateEventItem)events.elementAt(i);
@@ -545,7 +545,7 @@ namespace com.almevan.mobile.data
             // pad are cleared.
             if (signaturePad != null && signaturePad.hasData())
             {
-                app.showDialog(38, null, "Clear Signature?",
+                app.showDialog(ApplicationData.DIALOG_CONFIRM_CLEAR_SIG, null, "Clear Signature?",
                     new ButtonSpec.Yes(delegate(object data) { signatureData = ""; signaturePad.clear(); return; }),
                     ButtonSpec.No.NoOp);
             }
@@ -553,7 +553,7 @@ namespace com.almevan.mobile.data
 
         public void declineToSign(object stateConfig, object stateOutput, ITabController tabController, ISignaturePad signaturePad)
         {
-            app.showDialog(38, null, "Do you decline to sign for this shipment?", new ButtonSpec.Yes(delegate(object data)
+            app.showDialog(ApplicationData.DIALOG_CONFIRM_CLEAR_SIG, null, "Do you decline to sign for this shipment?", new ButtonSpec.Yes(delegate(object data)
             {
                 // Declining still goes through transition, so the document checks apply, with a
                 // fixed image taking the place of a signature.
@@ -596,9 +596,9 @@ tabController);
             {
                 // notviewed is superfluous on pc, so only check it on a device
                 int platform = app.getPlatform();
-                // && binds tighter than ||: platform 1 always qualifies, and platform 3 only from
+                // && binds tighter than ||: ANDROID always qualifies, and IOS only from
                 // OS major version 11.
-                if (platform == 1 || platform == 3 && app.getDevice().getOSMajorVersion() >= 11)
+                if (platform == ApplicationData.ANDROID || platform == ApplicationData.IOS && app.getDevice().getOSMajorVersion() >= 11)
                 {
                     var itemStopData = app.getData().getSelectedStop();
                     if (itemStopData != null)
@@ -652,7 +652,7 @@ tabController);
             {
                 // unedited is superfluous on pc, so only check it on a device
                 int platform = app.getPlatform();
-                if (platform == 1 || platform == 3 && app.getDevice().getOSMajorVersion() >= 11)
+                if (platform == ApplicationData.ANDROID || platform == ApplicationData.IOS && app.getDevice().getOSMajorVersion() >= 11)
                 {
                     IFile editPDF = null;
                     for (int i = 0; i < vDocs.size(); i++)
@@ -731,16 +731,16 @@ tabController);
             if (notViewed > 0)
             {
                 var message = EcUtil.valueOf(notViewed) + ((notViewed == 1) ? " document has" : " documents have") + " not been viewed";
-                app.showOkDialog(50, null, message);
+                app.showOkDialog(ApplicationData.DIALOG_UNVIEWED_DOCS, null, message);
                 tabController.selectTab(4);
             }
             else
             {
-                int ue = checkUneditedDocuments();
-                if (ue > 0)
+                int uneditedCount = checkUneditedDocuments();
+                if (uneditedCount > 0)
                 {
-                    var emessage = EcUtil.valueOf(ue) + ((ue == 1) ? " document has" : " documents have") + " not been edited";
-                    app.showOkDialog(50, null, emessage);
+                    var emessage = EcUtil.valueOf(uneditedCount) + ((uneditedCount == 1) ? " document has" : " documents have") + " not been edited";
+                    app.showOkDialog(ApplicationData.DIALOG_UNVIEWED_DOCS, null, emessage);
                     tabController.selectTab(4);
                 }
                 else

@@ -184,7 +184,7 @@ namespace com.almevan.mobile.data
 				// state change happens.
 				if (fix != null && fix.bIsFakeLocation && !gps.allowFakeLocations())
 				{
-					app.showOkDialog(49, "Fake GPS detected", gps.getFakeLocationMessage());
+					app.showOkDialog(ApplicationData.DIALOG_ENABLE_GPS, "Fake GPS detected", gps.getFakeLocationMessage());
 					return;
 				}
 				// stop is dereferenced below without a null check, so a stop must be selected
@@ -202,26 +202,26 @@ namespace com.almevan.mobile.data
 						// set. Any other stop type leaves sendArrive false.
 						if ("P".Equals(stop.StopType))
 						{
-							sendArrive = EcUtil.isBitSetAtPosition(3, arriveOption);
+							sendArrive = EcUtil.isBitSetAtPosition(ArriveLocationHandler.GPS_EVENT_PICKUP, arriveOption);
 						}
 						else if ("D".Equals(stop.StopType))
 						{
-							sendArrive = EcUtil.isBitSetAtPosition(4, arriveOption);
+							sendArrive = EcUtil.isBitSetAtPosition(ArriveLocationHandler.GPS_EVENT_DELIVERY, arriveOption);
 						}
 						else if ("B".Equals(stop.StopType))
 						{
-							sendArrive = EcUtil.isBitSetAtPosition(3, arriveOption) || EcUtil.isBitSetAtPosition(4, arriveOption);
+							sendArrive = EcUtil.isBitSetAtPosition(ArriveLocationHandler.GPS_EVENT_PICKUP, arriveOption) || EcUtil.isBitSetAtPosition(ArriveLocationHandler.GPS_EVENT_DELIVERY, arriveOption);
 						}
 					}
 					if (sendArrive)
 					{
-						appData.sendGPSEvent(stop, "GPSArriveLocation", (string) null, true, "StopSelected", false);
+						appData.sendGPSEvent(stop, "GPSArriveLocation", null, true, "StopSelected", false);
 					}
 				}
 				// check late stop status
 				bool lateAlert = false;
-				// Stops at the first late job; isLate(2) decides whether the late-alert state (20)
-				// is entered instead of the normal state (5).
+				// Stops at the first late job; isLate(LateReasonHandler.TRIGGER_STOP_SELECTED) decides
+				// whether LATE_REASON_STATE is entered instead of MENU_STATE.
 				for (int i = 0; !lateAlert && i < stop.vJobStops.size(); i++)
 				{
 					JobStopItem jsItem = (JobStopItem) stop.vJobStops.elementAt(i);
@@ -403,7 +403,7 @@ namespace com.almevan.mobile.data
 							});
 							// The complete choice runs only after the arrive-location check passes
 							// and then through the proximity check.
-							appData.checkProximity(4, appData.getSelectedStop(), chooseCompleteListener, null);
+							appData.checkProximity(ApplicationData.PROXIMITY_STOP_COMPLETE, appData.getSelectedStop(), chooseCompleteListener, null);
 						}
 					}
 					else
@@ -416,7 +416,7 @@ namespace com.almevan.mobile.data
 							// position may have changed since the stop was selected.
 							if (fix != null && fix.bIsFakeLocation && !gps.allowFakeLocations())
 							{
-								app.showOkDialog(49, "Fake GPS detected", gps.getFakeLocationMessage());
+								app.showOkDialog(ApplicationData.DIALOG_ENABLE_GPS, "Fake GPS detected", gps.getFakeLocationMessage());
 								return;
 							}
 							// One timestamp is shared so every job at the stop gets the same POD
@@ -449,7 +449,7 @@ namespace com.almevan.mobile.data
 							}
 							app.transitionState(StateMachine.CHECK_SEND_DATA_STATE, true);
 						});
-						app.showDialog(31, (string) null, "Clear Stop?", new ButtonSpec.Yes(clearStopListener), ButtonSpec.No.NoOp);
+						app.showDialog(ApplicationData.DIALOG_CONFIRM_CLEAR_STOP, null, "Clear Stop?", new ButtonSpec.Yes(clearStopListener), ButtonSpec.No.NoOp);
 					}
 				});
                 // Data is set before the listener is attached, so the first press already sees the

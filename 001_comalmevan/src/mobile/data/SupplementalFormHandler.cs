@@ -1039,8 +1039,7 @@
                     {
                         msgStr = msgStr.Substring(0, msgStr.Length - 1);
                     }
-                    int handle = ApplicationData.DIALOG_INPUT_REQUIRED;
-                    app.showDialog(handle, title, msgStr, new ButtonSpec.Ok(result, listener), null, result);
+                    app.showDialog(ApplicationData.DIALOG_INPUT_REQUIRED, title, msgStr, new ButtonSpec.Ok(result, listener), null, result);
                 }
             }
 
