@@ -676,15 +676,15 @@ namespace com.almevan.mobile {
 				String day = "";
 				// The input is expected to be month first, such as "3/7/2019", which gives
 				// "03/07". Without a '/', the result is "/".
-				int ip = dt.IndexOf("/");
-				if (ip > 0) {
-					month = dt.Substring(0, ip);
+				int firstSlash = dt.IndexOf("/");
+				if (firstSlash > 0) {
+					month = dt.Substring(0, firstSlash);
 					if (month.length() == 1) {
 						month = "0" + month;
 					}
-					int ip1 = dt.IndexOf("/", ip + 1);
-					if (ip1 > 0) {
-						day = dt.substring(ip + 1, ip1);
+					int secondSlash = dt.IndexOf("/", firstSlash + 1);
+					if (secondSlash > 0) {
+						day = dt.substring(firstSlash + 1, secondSlash);
 						if (day.length() == 1) {
 							day = "0" + day;
 						}
@@ -705,30 +705,30 @@ namespace com.almevan.mobile {
 			String day = "";
 			String hr = "";
 			String min = "";
-			int ip = dt.IndexOf("/");
-			if (ip > 0) {
-				month = dt.Substring(0, ip);
+			int firstSlash = dt.IndexOf("/");
+			if (firstSlash > 0) {
+				month = dt.Substring(0, firstSlash);
 				if (month.length() == 1) {
 					month = "0" + month;
 				}
-				int ip1 = dt.IndexOf("/", ip + 1);
-				if (ip1 > 0) {
-					day = dt.substring(ip + 1, ip1);
+				int secondSlash = dt.IndexOf("/", firstSlash + 1);
+				if (secondSlash > 0) {
+					day = dt.substring(firstSlash + 1, secondSlash);
 					if (day.length() == 1) {
 						day = "0" + day;
 					}
 				}
-				int ip2 = dt.IndexOf(" ", ip1 + 1);
-				if (ip2 > 0) {
-					int ip3 = dt.IndexOf(":", ip2 + 1);
-					if (ip3 > 0) {
-						hr = dt.substring(ip2 + 1, ip3);
+				int space = dt.IndexOf(" ", secondSlash + 1);
+				if (space > 0) {
+					int colon = dt.IndexOf(":", space + 1);
+					if (colon > 0) {
+						hr = dt.substring(space + 1, colon);
 						if (hr.length() == 1) {
 							hr = "0" + hr;
 						}
 						// Everything after the ':' is taken as minutes, so "1:20:34" yields
 						// minutes "20:34".
-						min = dt.Substring(ip3 + 1);
+						min = dt.Substring(colon + 1);
 						if (min.length() == 1) {
 							min = "0" + min;
 						}
@@ -1080,18 +1080,18 @@ namespace com.almevan.mobile {
 		/// A <see cref="System.Byte[]"/>
 		/// </returns>
 		public static byte[] getHashBytes(InputStream inputStream, String hashAlgorithm) {
-			byte[] hmac = null;
+			byte[] hash = null;
 			// Hashing reads the stream from its current position to its end, and the stream is
 			// left at the end.
 			if (inputStream.CanRead) {
 				if (HASH_MD5.equalsIgnoreCase(hashAlgorithm)) {
 					using (MD5 md5 = MD5.Create()) {
-						hmac = md5.ComputeHash(inputStream);
+						hash = md5.ComputeHash(inputStream);
 					}
 				} else if (HASH_SHA1.equalsIgnoreCase(hashAlgorithm)) {
 					using (SHA1Managed sha1 = new SHA1Managed()) {
 						sha1.Initialize();
-						hmac = sha1.ComputeHash(inputStream);
+						hash = sha1.ComputeHash(inputStream);
 					}
 				} else if (HASH_SHA256.equalsIgnoreCase(hashAlgorithm)) {
 					// SHA-256 always throws here; the string, file and stream helpers catch the
@@ -1100,7 +1100,7 @@ namespace com.almevan.mobile {
 				}
 			}
 			// An unrecognised algorithm name or an unreadable stream gives null.
-			return hmac;
+			return hash;
 		}
 
 		public static String stringToAscii(String s) {
@@ -1157,16 +1157,16 @@ namespace com.almevan.mobile {
 		public static String stripAsciiControlChars(String input) {
 			StringBuilder sb = null;
 			if (input != null) {
-				char[] ccc = new char[input.length()];
-				input.getChars(0, input.length(), ref ccc, 0);
-				int n = ccc.Length;
+				char[] chars = new char[input.length()];
+				input.getChars(0, input.length(), ref chars, 0);
+				int n = chars.Length;
 				sb = new StringBuilder(n);
 				for (int i = 0; i < n; i++) {
 					// strip control chars from the packet
-					if (31 < ccc[i] && ccc[i] < 127) {
-						sb.append(ccc[i]);
-					} else if (127 < ccc[i]) {
-						sb.append(ccc[i]);
+					if (31 < chars[i] && chars[i] < 127) {
+						sb.append(chars[i]);
+					} else if (127 < chars[i]) {
+						sb.append(chars[i]);
 					} 
 				} // end for
 			} // end if
@@ -1304,11 +1304,11 @@ namespace com.almevan.mobile {
 			// Builds a one-bit mask; position 1 is the lowest bit, and 0 or less gives a mask of
 			// 0, so the result is false. For example, position 3 gives mask 4, and 5 (binary 101)
 			// has that bit set.
-			int pos = bitPosition <= 0 ? 0 : 1;
+			int mask = bitPosition <= 0 ? 0 : 1;
 			if (bitPosition > 1) {
-				pos = pos << (bitPosition - 1);
+				mask = mask << (bitPosition - 1);
 			}
-			return (inFlag & pos) != 0;
+			return (inFlag & mask) != 0;
 		}
 		
 		public static int intValue(String s) {
@@ -1361,10 +1361,10 @@ namespace com.almevan.mobile {
 			// number.
 			double rV = double.NaN;
 			if (gpsFix != null) {
-				IGPS GPS = Device.getDevice().getGPS();
+				IGPS gps = Device.getDevice().getGPS();
 				// A fix flagged as fake is used only when the device GPS allows fake locations;
 				// otherwise the result stays NaN.
-				if (!gpsFix.bIsFakeLocation || (GPS != null && GPS.allowFakeLocations())) {
+				if (!gpsFix.bIsFakeLocation || (gps != null && gps.allowFakeLocations())) {
 					rV = getProximity(gpsFix.getLatitude(), gpsFix.getLongitude(), latitude, longitude);
 				}
 			}
@@ -1388,50 +1388,50 @@ namespace com.almevan.mobile {
 				// Check if the provided latitudes and longitudes are defined real numbers. If we got stupid
 				// values (out of range) or undefined values (e.g., NaN) then don't set
 				// the bogus result to rV (so it stays default at NaN).
-				bool bAreSparksDefined = true;	// Default to true
+				bool bCoordinatesValid = true;	// Default to true
 	
 				//
 				// Check latitude1
 				//
 				if (Java.Double.isNaN(latitude1) || Java.Double.isInfinite(latitude1) || latitude1 < -90 || latitude1 > 90) {
-					bAreSparksDefined = false;
+					bCoordinatesValid = false;
 				}
 				
 				//
 				// Check longitude1
 				//
 				if (Java.Double.isNaN(longitude1) || Java.Double.isInfinite(longitude1) || longitude1 < -180 || longitude1 > 180) {
-					bAreSparksDefined = false;
+					bCoordinatesValid = false;
 				}
 	
 				//
 				// Check latitude2
 				//
 				if (Java.Double.isNaN(latitude2) || Java.Double.isInfinite(latitude2) || latitude2 < -90 || latitude2 > 90) {
-					bAreSparksDefined = false;
+					bCoordinatesValid = false;
 				}
 				
 				//
 				// Check longitude2
 				//
 				if (Java.Double.isNaN(longitude2) || Java.Double.isInfinite(longitude2) || longitude2 < -180 || longitude2 > 180) {
-					bAreSparksDefined = false;
+					bCoordinatesValid = false;
 				}
 				
 				//
 				// Compute the coordinates for the proximity (lat/long differences)
 				//
-				if (bAreSparksDefined) {
+				if (bCoordinatesValid) {
 					// Both latitudes and longitudes are sane and well-defined.
 					// Convert latitudes from degrees to radians:
 					//
-					double LatitudeWithLargerAbsValue =  Java.Math.min(Java.Math.abs(latitude2), Java.Math.abs(latitude1));
-					double LatitudeWithLargerAbsValueInRadians = LatitudeWithLargerAbsValue * (System.Math.PI / 180);
+					double latitudeWithSmallerAbsValue =  Java.Math.min(Java.Math.abs(latitude2), Java.Math.abs(latitude1));
+					double latitudeWithSmallerAbsValueInRadians = latitudeWithSmallerAbsValue * (System.Math.PI / 180);
 					
 					//
 					// Compute the scalar
 					//
-					double Scalar = 111194.927 * Java.Math.cos(LatitudeWithLargerAbsValueInRadians);
+					double Scalar = 111194.927 * Java.Math.cos(latitudeWithSmallerAbsValueInRadians);
 					if (!Java.Double.isNaN(Scalar)) {
 						//
 						// Compute the delta at the scale value

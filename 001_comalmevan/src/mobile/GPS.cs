@@ -144,8 +144,8 @@ namespace com.almevan.mobile
 				string subject = "Location Services";
 				int platform = app.getPlatform();
 				switch(platform) {
-					case 1:
-						// On platform 1, when the status cannot be resolved, OK becomes a plain
+					case EcPlatform.ANDROID:
+						// On Android, when the status cannot be resolved, OK becomes a plain
 						// dismiss and Cancel is removed, because enabling cannot help.
 						if(getEnabledStatus() == LOCATION_DISABLED_UNRESOLVABLE) {
 							ok.setListener(null);
@@ -155,9 +155,9 @@ namespace com.almevan.mobile
 							ok = new ButtonSpec("Next", toggleGps);
 						}
 						break;
-					case 0:
-					case 2:
-						// Platforms 0 and 2 offer no Cancel, so the user can only go on through
+					case EcPlatform.MIDP:
+					case EcPlatform.WINDOWS_MOBILE:
+						// MIDP and Windows Mobile offer no Cancel, so the user can only go on through
 						// OK, which calls enable().
 						cancel = null;
 						subject = "GPS";
@@ -170,7 +170,7 @@ namespace com.almevan.mobile
 				if(!EcUtil.isNullEmpty(instructions)) {
 					msg += "\n\n" + instructions;
 				}
-				app.showDialog(49, "Location Required", msg, ok, cancel);
+				app.showDialog(ApplicationData.DIALOG_ENABLE_GPS, "Location Required", msg, ok, cancel);
 			}
 		}
 
@@ -196,7 +196,7 @@ namespace com.almevan.mobile
 				+ "\n\nIf you have already turned off all fake GPS apps, it may take "
 				+ offSecondsStr + " for the change to take effect.";
 			int platform = app.getPlatform();
-			if(platform == 3) {
+			if(platform == EcPlatform.IOS) {
 				msg += "\n\nIf no fake GPS apps are currently running, please move a few feet back an forth, and try again."; 
 			}
 			return msg;

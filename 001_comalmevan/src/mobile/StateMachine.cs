@@ -114,12 +114,12 @@ namespace com.almevan.mobile {
 				
 				// Going to shutdown always deinitialises the calling state right away, even when
 				// deinit is deferred.
-				bool bTransition2Init = (newStateID == SHUTDOWN_STATE);
+				bool bTransitionToShutdown = (newStateID == SHUTDOWN_STATE);
 				
 				if(callingState != null) {
 					output = callingState.exitState();
 					EcUtil.println("StateMachine.doTransition(): output=" + output);
-					if(!bDeferDeinitState || bTransition2Init) {
+					if(!bDeferDeinitState || bTransitionToShutdown) {
 						callingState.deinitState();
 					}
 				}
@@ -143,7 +143,7 @@ namespace com.almevan.mobile {
 				}
 				
 				// With deferral on, the old screen is torn down only after the new one is live.
-				if(callingState != null && bDeferDeinitState && !bTransition2Init) {
+				if(callingState != null && bDeferDeinitState && !bTransitionToShutdown) {
 					callingState.deinitState();
 				}
 			

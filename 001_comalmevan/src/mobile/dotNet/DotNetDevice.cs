@@ -295,7 +295,7 @@ namespace com.almevan.mobile.dotNet
 
         protected virtual int establishConnection(String URL)
         {
-            return 1;
+            return HttpResult.RESULT_CONNECTED;
         }
 
         public override HttpResult sendHttp(String URL, String sRequest)
@@ -338,7 +338,7 @@ namespace com.almevan.mobile.dotNet
 
             int networkStatus = checkNetworkStatus(URL, minSignalStrength, bSilent, ref signalReason);
             // No request is made; the non-1 network status doubles as the result status code.
-            if (networkStatus != 1)
+            if (networkStatus != HttpResult.RESULT_CONNECTED)
             {
                 httpResult.statusCode = networkStatus;
                 return httpResult;

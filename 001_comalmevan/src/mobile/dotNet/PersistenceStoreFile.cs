@@ -86,10 +86,10 @@ namespace com.almevan.mobile.dotNet
                 {
                     if (filePath != null && filePath.Trim().Length > 0)
                     {
-                        System.IO.FileInfo abpxFile = new System.IO.FileInfo(filePath);
+                        System.IO.FileInfo storeFile = new System.IO.FileInfo(filePath);
                         // OpenOrCreate means reading a missing store yields an empty file rather
                         // than failing.
-                        System.IO.FileStream fs = abpxFile.Open(System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Read);
+                        System.IO.FileStream fs = storeFile.Open(System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Read);
                         if (fs != null)
                         {
                             reader = new System.IO.StreamReader(fs);
@@ -116,10 +116,10 @@ namespace com.almevan.mobile.dotNet
                 {
                     if (filePath != null && filePath.Trim().Length > 0)
                     {
-                        System.IO.FileInfo abpxFile = new System.IO.FileInfo(filePath);
+                        System.IO.FileInfo storeFile = new System.IO.FileInfo(filePath);
                         // FileMode.Create truncates, so opening for writing throws away every
                         // existing record.
-                        System.IO.FileStream fs = abpxFile.Open(System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                        System.IO.FileStream fs = storeFile.Open(System.IO.FileMode.Create, System.IO.FileAccess.Write);
                         if (fs != null)
                         {
                             writer = new System.IO.StreamWriter(fs);
@@ -206,10 +206,10 @@ namespace com.almevan.mobile.dotNet
                     owner = System.Threading.Thread.CurrentThread;
                     switch (mode)
                     {
-                        case 0: // reader
+                        case ApplicationData.PERSISTENCE_STORE_READ: // reader
                             retVal = openReader();
                             break;
-                        case 1: // writer
+                        case ApplicationData.PERSISTENCE_STORE_WRITE: // writer
                             retVal = openWriter();
                             break;
                     }
@@ -515,10 +515,10 @@ namespace com.almevan.mobile.dotNet
                 {
                     if (filePath != null && filePath.Trim().Length > 0)
                     {
-                        System.IO.FileInfo abpxFile = new System.IO.FileInfo(filePath);
-                        if (abpxFile.Exists)
+                        System.IO.FileInfo storeFile = new System.IO.FileInfo(filePath);
+                        if (storeFile.Exists)
                         {
-                            abpxFile.Delete();
+                            storeFile.Delete();
                         }
                         retVal = true;
                     }

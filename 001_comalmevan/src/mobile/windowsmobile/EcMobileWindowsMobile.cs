@@ -140,7 +140,7 @@ namespace com.almevan.mobile.windowsmobile
 
 		public void showOkDialog(int dialogID, String title, String message, ButtonListener listener)
 		{
-			showDialog(dialogID, title, message, new ButtonSpec.Ok(listener), null, null, null, null, -1, -1);
+			showDialog(dialogID, title, message, new ButtonSpec.Ok(listener), null, null, null, null, ApplicationData.ALERT_NONE, -1);
 		}
 
 		public void showOkDialog(int dialogID, String title, String message, String soundKey, int fallback, int soundTimeout)
@@ -150,17 +150,17 @@ namespace com.almevan.mobile.windowsmobile
 
 		public void showDialog(int dialogID, String title, String message, ButtonSpec buttonOneSpec, ButtonSpec buttonTwoSpec)
 		{
-			showDialog(dialogID, title, message, buttonOneSpec, buttonTwoSpec, null, null, null, -1, -1);
+			showDialog(dialogID, title, message, buttonOneSpec, buttonTwoSpec, null, null, null, ApplicationData.ALERT_NONE, -1);
 		}
 
 		public void showDialog(int dialogID, String title, String message, ButtonSpec buttonOneSpec, ButtonSpec buttonTwoSpec, Object data)
 		{
-			showDialog(dialogID, title, message, buttonOneSpec, buttonTwoSpec, null, data, null, -1, -1);
+			showDialog(dialogID, title, message, buttonOneSpec, buttonTwoSpec, null, data, null, ApplicationData.ALERT_NONE, -1);
 		}
 
 		public void showDialog(int dialogID, String title, String message, ButtonSpec buttonOneSpec, ButtonSpec buttonTwoSpec, ButtonSpec buttonThreeSpec, Object data, String soundKey)
 		{
-			showDialog(dialogID, title, message, buttonOneSpec, buttonTwoSpec, buttonThreeSpec, data, soundKey, -1, -1);
+			showDialog(dialogID, title, message, buttonOneSpec, buttonTwoSpec, buttonThreeSpec, data, soundKey, ApplicationData.ALERT_NONE, -1);
 		}
 
 		/// <summary>

@@ -123,9 +123,9 @@ public class WindowsMobileDevice : DotNetDevice
         // A weak signal is reported only when the connection succeeded and every active connection
         // is cellular. If Wi-Fi or any other non-cellular link is up, a low radio signal does not
         // turn success into -2.
-        if ((connectRC == 1) && !signalIsGood && (Microsoft.WindowsMobile.Status.SystemState.ConnectionsCellularCount > 0) && (Microsoft.WindowsMobile.Status.SystemState.ConnectionsCellularCount == Microsoft.WindowsMobile.Status.SystemState.ConnectionsCount))
+        if ((connectRC == HttpResult.RESULT_CONNECTED) && !signalIsGood && (Microsoft.WindowsMobile.Status.SystemState.ConnectionsCellularCount > 0) && (Microsoft.WindowsMobile.Status.SystemState.ConnectionsCellularCount == Microsoft.WindowsMobile.Status.SystemState.ConnectionsCount))
         {
-            connectRC = -2; //Weak Signal
+            connectRC = HttpResult.RESULT_WEAK_SIGNAL; //Weak Signal
         }
 
         return connectRC;
@@ -177,11 +177,11 @@ public class WindowsMobileDevice : DotNetDevice
         // Returns 1 only when the final status is Connected. Every other status returns -1.
         if (Status == WinCE.ConnMgrStatus.Connected)
         {
-            return 1;
+            return HttpResult.RESULT_CONNECTED;
         }
         else
         {
-            return -1;
+            return HttpResult.RESULT_NO_NETWORK;
         }
     }
 
@@ -227,7 +227,7 @@ public class WindowsMobileDevice : DotNetDevice
 
     public override int getPlatform()
     {
-        return(2);
+        return(EcPlatform.WINDOWS_MOBILE);
     }
 
     public int getScreenWidth()
@@ -278,15 +278,14 @@ public class WindowsMobileDevice : DotNetDevice
 
         int lineRC = 0;
 
-        int LINEINITIALIZEEXOPTION_USEEVENT = 0x00000002;
         int LINE_FUNCTION = 0x00020000;
 
         WinCE.LINEINITIALIZEEXPARAMS lcLineInitializeExParams = new WinCE.LINEINITIALIZEEXPARAMS();
         // dwTotalSize and dwNeededSize are set to the marshalled size of the parameter block, so
         // the API sees a complete structure.
-        lcLineInitializeExParams.dwTotalSize = Convert.ToInt32(System.Runtime.InteropServices.Marshal.SizeOf(lcLineInitializeExParams));
+        lcLineInitializeExParams.dwTotalSize = System.Runtime.InteropServices.Marshal.SizeOf(lcLineInitializeExParams);
         lcLineInitializeExParams.dwNeededSize = lcLineInitializeExParams.dwTotalSize;
-        lcLineInitializeExParams.dwOptions = LINEINITIALIZEEXOPTION_USEEVENT;
+        lcLineInitializeExParams.dwOptions = WinCE.LINEINITIALIZEEXPARAMS.LINEINITIALIZEEXOPTION_USEEVENT;
         lcLineInitializeExParams.hEvent = IntPtr.Zero;
         lcLineInitializeExParams.hCompletionPort = IntPtr.Zero;
         int DeviceCount = 0;
@@ -577,7 +576,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
             if (s.Length > 0)
             {
                 DateTime systemDateTime = DateTime.Now.ToUniversalTime();
-                DateTime currentDateTime = DateTime.Now.ToUniversalTime();
+                DateTime serverDateTime = DateTime.Now.ToUniversalTime();
                 String[] tokens = EcUtil.sSplit(s, MobileWebGatewayHandler.DELIM);
                 // Fewer than three tokens means there is no server time, and the clock is not
                 // touched.
@@ -588,7 +587,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
                         // The parsed server time is converted to UTC so it can be compared with
                         // systemDateTime. Only a FormatException is caught here; any other
                         // exception from parsing or setting goes to the caller.
-                        currentDateTime = DateTime.Parse(tokens[2]).ToUniversalTime();
+                        serverDateTime = DateTime.Parse(tokens[2]).ToUniversalTime();
 
                         bool shouldSetClock = false;
 
@@ -610,7 +609,7 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
                         // in UTC. For example, device 12:00:00 and server 12:00:30 give 30. With a
                         // threshold of 20, the clock is set; with a threshold of 40, it is left
                         // alone.
-                        long lngOffsetInSeconds = VisualBasic.DateAndTime.DateDiff(VisualBasic.DateInterval.Second, systemDateTime, currentDateTime, VisualBasic.FirstDayOfWeek.Sunday, VisualBasic.FirstWeekOfYear.Jan1);
+                        long lngOffsetInSeconds = VisualBasic.DateAndTime.DateDiff(VisualBasic.DateInterval.Second, systemDateTime, serverDateTime, VisualBasic.FirstDayOfWeek.Sunday, VisualBasic.FirstWeekOfYear.Jan1);
                         //Only set the time if it is off by more than some defined threshold
                         if (shouldSetClock && (System.Math.Abs(lngOffsetInSeconds) > threshold))  //threshold represents how long ago we sent the CMD_CLOCK request to the server, we don't want to change the clock if server's time which was sent to this phone is after this phone sends the request (because could have come from the server after the 'set' command was issued)
                         {
@@ -622,26 +621,26 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
                             // SYSTEMTIME is filled from the UTC value, because SetSystemTime takes
                             // UTC. Every field fits in Int16.
                             WinCE.SYSTEMTIME lcSysTime = new WinCE.SYSTEMTIME();
-                            lcSysTime.year = (Int16)currentDateTime.Year;
-                            lcSysTime.month = (Int16)currentDateTime.Month;
-                            lcSysTime.dayOfWeek = (Int16)currentDateTime.DayOfWeek;
-                            lcSysTime.day = (Int16)currentDateTime.Day;
-                            lcSysTime.hour = (Int16)currentDateTime.Hour;
-                            lcSysTime.minute = (Int16)currentDateTime.Minute;
-                            lcSysTime.second = (Int16)currentDateTime.Second;
-                            lcSysTime.millisecond = (Int16)currentDateTime.Millisecond;
+                            lcSysTime.year = (Int16)serverDateTime.Year;
+                            lcSysTime.month = (Int16)serverDateTime.Month;
+                            lcSysTime.dayOfWeek = (Int16)serverDateTime.DayOfWeek;
+                            lcSysTime.day = (Int16)serverDateTime.Day;
+                            lcSysTime.hour = (Int16)serverDateTime.Hour;
+                            lcSysTime.minute = (Int16)serverDateTime.Minute;
+                            lcSysTime.second = (Int16)serverDateTime.Second;
+                            lcSysTime.millisecond = (Int16)serverDateTime.Millisecond;
                             setClock(lcSysTime); //Set device time vai Native methods
                         }
                     } 
                     catch (FormatException ex)
                     {
                         ex.printStackTrace();
-                        currentDateTime = DateTime.MinValue; //represents a bad value
+                        serverDateTime = DateTime.MinValue; //represents a bad value
                     }
                 }
                 else
                 {
-                    currentDateTime = DateTime.MinValue; //represents a bad value
+                    serverDateTime = DateTime.MinValue; //represents a bad value
                 }
             }
         }
@@ -662,11 +661,11 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
         verDate = verDate + ":" + verString.Substring(8, 2);
         try
         {
-            DateTime CurrentDate = DateTime.Parse(verDate);
+            DateTime buildDate = DateTime.Parse(verDate);
             // A negative minute difference means the device clock reads earlier than the build
             // time, which cannot be right, so the clock is reported as wrong. A date that fails to
             // parse leaves the result false.
-            if (VisualBasic.DateAndTime.DateDiff(Microsoft.VisualBasic.DateInterval.Minute, CurrentDate, DateTime.Now, Microsoft.VisualBasic.FirstDayOfWeek.System, Microsoft.VisualBasic.FirstWeekOfYear.Jan1) < 0)
+            if (VisualBasic.DateAndTime.DateDiff(Microsoft.VisualBasic.DateInterval.Minute, buildDate, DateTime.Now, Microsoft.VisualBasic.FirstDayOfWeek.System, Microsoft.VisualBasic.FirstWeekOfYear.Jan1) < 0)
             {
                 rc = true;
             }
@@ -1086,20 +1085,20 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
                 // LPTR allocates fixed, zero-filled memory, so every byte after the three header
                 // ints starts at 0. If allocation fails, IntPtr.Zero is returned and nothing is
                 // written.
-                IntPtr ptr1 = this.AllocHGlobal(dwTotalSize);
-                if (ptr1 == IntPtr.Zero)
+                IntPtr ptr = this.AllocHGlobal(dwTotalSize);
+                if (ptr == IntPtr.Zero)
                 {
-                    return ptr1;
+                    return ptr;
                 }
                 int offset = 0;
                 // Only the three leading header ints are written. Their order, total, needed and
                 // used, each 4 bytes, must match the native layout.
-                System.Runtime.InteropServices.Marshal.WriteInt32(ptr1, offset, dwTotalSize);
+                System.Runtime.InteropServices.Marshal.WriteInt32(ptr, offset, dwTotalSize);
                 offset += 4;
-                System.Runtime.InteropServices.Marshal.WriteInt32(ptr1, offset, dwNeededSize);
+                System.Runtime.InteropServices.Marshal.WriteInt32(ptr, offset, dwNeededSize);
                 offset += 4;
-                System.Runtime.InteropServices.Marshal.WriteInt32(ptr1, offset, dwUsedSize);
-                return ptr1;
+                System.Runtime.InteropServices.Marshal.WriteInt32(ptr, offset, dwUsedSize);
+                return ptr;
             }
 
             public void PtrToStructure(IntPtr ptr)
@@ -1131,11 +1130,11 @@ this.imsi = EcUtil.stringToAscii(lpLineGeneralInfo_expanded.IMSIorSIMId, true);
 
                 // The strings are UTF-16, two bytes per character, and trailing null terminators
                 // are trimmed. A size of 0 gives an empty string.
-                manufacturer = System.Text.Encoding.Unicode.GetString(buffer, dwManufacturerOffset, Convert.ToInt32(dwManufacturerSize)).Trim("\0".ToCharArray());
-                model = System.Text.Encoding.Unicode.GetString(buffer, dwModelOffset, Convert.ToInt32(dwModelSize)).Trim("\0".ToCharArray());
-                revision = System.Text.Encoding.Unicode.GetString(buffer, dwRevisionOffset, Convert.ToInt32(dwRevisionSize)).Trim("\0".ToCharArray());
-                IMEI = System.Text.Encoding.Unicode.GetString(buffer, dwSerialNumberOffset, Convert.ToInt32(dwSerialNumberSize)).Trim("\0".ToCharArray());
-                IMSIorSIMId = System.Text.Encoding.Unicode.GetString(buffer, dwSubscriberNumberOffset, Convert.ToInt32(dwSubscriberNumberSize)).Trim("\0".ToCharArray());
+                manufacturer = System.Text.Encoding.Unicode.GetString(buffer, dwManufacturerOffset, dwManufacturerSize).Trim("\0".ToCharArray());
+                model = System.Text.Encoding.Unicode.GetString(buffer, dwModelOffset, dwModelSize).Trim("\0".ToCharArray());
+                revision = System.Text.Encoding.Unicode.GetString(buffer, dwRevisionOffset, dwRevisionSize).Trim("\0".ToCharArray());
+                IMEI = System.Text.Encoding.Unicode.GetString(buffer, dwSerialNumberOffset, dwSerialNumberSize).Trim("\0".ToCharArray());
+                IMSIorSIMId = System.Text.Encoding.Unicode.GetString(buffer, dwSubscriberNumberOffset, dwSubscriberNumberSize).Trim("\0".ToCharArray());
                 // SIMStatus is "Ready" whenever a subscriber ID came back, and "Not available"
                 // when it is empty.
                 if (!String.IsNullOrEmpty(IMSIorSIMId))

@@ -44,16 +44,16 @@ namespace com.almevan.mobile.dotNet.ui
          // Only fallback values -1 to 4 are kept; any other value becomes -1, which means no
          // fallback sound.
          switch(fallback){
-            case -1:
-            case 0:
-            case 1:
-            case 2:
-            case 3:
-            case 4:
+            case com.almevan.mobile.data.ApplicationData.ALERT_NONE:
+            case com.almevan.mobile.data.ApplicationData.ALERT_INFO:
+            case com.almevan.mobile.data.ApplicationData.ALERT_CONFIRMATION:
+            case com.almevan.mobile.data.ApplicationData.ALERT_WARNING:
+            case com.almevan.mobile.data.ApplicationData.ALERT_ERROR:
+            case com.almevan.mobile.data.ApplicationData.ALERT_ALARM:
                this.fallback = fallback;
                break;
             default:
-               this.fallback = -1;
+               this.fallback = com.almevan.mobile.data.ApplicationData.ALERT_NONE;
                break;
          }
 
@@ -61,7 +61,7 @@ namespace com.almevan.mobile.dotNet.ui
          this.soundTimeout = soundTimeout;
 
          //determine if we should play the given sound
-         this.bPlaySound = (soundFile != null || this.fallback != -1);
+         this.bPlaySound = (soundFile != null || this.fallback != com.almevan.mobile.data.ApplicationData.ALERT_NONE);
       }
 
 
@@ -69,7 +69,7 @@ namespace com.almevan.mobile.dotNet.ui
       /// Fallback -1 and timeout -1 mean any sound found in the config plays once.
       /// </summary>
       public EcAlertDialog(IApplication app, int dialogID, string title, string message, string buttonOneText, string buttonTwoText, string buttonThreeText, object listener, object data)
-         : this(app, dialogID, title, message, buttonOneText, buttonTwoText, buttonThreeText, listener, data, null, -1, -1){}
+         : this(app, dialogID, title, message, buttonOneText, buttonTwoText, buttonThreeText, listener, data, null, com.almevan.mobile.data.ApplicationData.ALERT_NONE, -1){}
 
 
       ~EcAlertDialog()
@@ -95,7 +95,7 @@ namespace com.almevan.mobile.dotNet.ui
 
       public void show(){
          // Alert 34 clears the new-message markers before any sound plays.
-         if(dialogID == 34) {
+         if(dialogID == com.almevan.mobile.data.ApplicationData.DIALOG_NEW_MESSAGES) {
             app.getData().messageHandler.clearNewItems();
          }
          

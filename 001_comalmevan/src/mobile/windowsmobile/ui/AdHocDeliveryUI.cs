@@ -83,13 +83,13 @@ namespace com.almevan.mobile.windowsmobile.ui
          IDevice device = app.getDevice();
          int platform = app.getPlatform();
 
-         // 4. Bind incoming and outgoing data fields to data handler
+         // Bind incoming and outgoing data fields to data handler
          dataHandler.tfPodName = (ITextField)com.almevan.mobile.Factory.wrap(platform, typeof(ITextField), tfPodName);
          // The handler reads the piece through this wrapper, so barcode input written through it
          // lands in tfDeliver.
          dataHandler.tfPiece = (ITextField)com.almevan.mobile.Factory.wrap(platform, typeof(ITextField), tfDeliver);
 
-         // 5. Set listeners for various data fields, including button actions
+         // Set listeners for various data fields, including button actions
          treatCarriageReturnAsScan(tfDeliver);
 
          // An empty culture name is treated like en-US, so the pickers show a fixed month/day/year
@@ -134,7 +134,7 @@ namespace com.almevan.mobile.windowsmobile.ui
          }
          else if (device is WindowsMobileDevice && device.hasCamera())
          {
-            btnPhoto.Click += delegate(System.Object a, System.EventArgs b)
+            btnPhoto.Click += delegate(System.Object sender, System.EventArgs e)
             {
                // The returned URI is kept until the next submit or Back. showUI then reloads it
                // into the preview.

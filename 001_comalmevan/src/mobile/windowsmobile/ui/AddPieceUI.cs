@@ -120,14 +120,14 @@ namespace com.almevan.mobile.windowsmobile.ui
 			dataHandler.cbContainer = (IChoiceBox) Factory.wrap(platformId, typeof(IChoiceBox), Container);
 			dataHandler.cbScanned = (IChoiceBox) Factory.wrap(platformId, typeof(IChoiceBox), LastNScanned);
 			ComboBoxWithLabelAbove missingPiecesBox = new ComboBoxWithLabelAbove("Missing Pieces: ");
-			dataHandler.cbMissingPieces = (IChoiceBox) missingPiecesBox;
+			dataHandler.cbMissingPieces = missingPiecesBox;
 			
 			#endregion
 			
 			// scanMode 1 is pickup, 0 is deliver
-			this.Text = (scanMode == 1 ? "Pickup" : "Deliver") + " Pieces";
+			this.Text = (scanMode == ScanOnOffHandler.MODE_SCAN_ON ? "Pickup" : "Deliver") + " Pieces";
 			// Prompt mode 6 creates pieces; it also skips the missing pieces box further down.
-			if (promptMode == 6)
+			if (promptMode == ScanOnOffHandler.PROMPT_MODE_CREATE)
 			{
 				this.Text = "Create Pieces";
 			}
@@ -140,11 +140,11 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// others Done/Enter.
 			switch (promptMode)
 			{
-				case 0:
+				case ScanOnOffHandler.PROMPT_MODE_MATCH:
 					cancelText = "Back";
 					enterText = "Add";
 					break;
-				case 1:
+				case ScanOnOffHandler.PROMPT_MODE_ADD:
 					enterText = "Add";
 					break;
 			}
@@ -165,7 +165,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			JobStopPU.Visible = JobStopPU.Items.Count > 0;
 			lblJobStopPU.Visible = JobStopPU.Items.Count > 0;
 
-			if (scanMode == 1)
+			if (scanMode == ScanOnOffHandler.MODE_SCAN_ON)
 			{
 				JobStopPU.SelectedIndexChanged += delegate(System.Object sender, System.EventArgs e)
 					{
@@ -187,7 +187,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 					// pickup stop is then reselected.
 					dataHandler.bAutoAdd = false;
 					// If pickup, select appropriate pickup stop
-					if (scanMode == 1)
+					if (scanMode == ScanOnOffHandler.MODE_SCAN_ON)
 					{
 						dataHandler.setSelectedPU();
 					}
@@ -260,8 +260,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 				};
 
 			// Piece alias only displayed for create or scan
-			if (scanMode == 1 && ParameterSet.getInt(ParameterSet.DisplayPieceAliasPickup) <= 0
-				|| scanMode == 0 && ParameterSet.getInt(ParameterSet.DisplayPieceAliasDelivery) <= 0)
+			if (scanMode == ScanOnOffHandler.MODE_SCAN_ON && ParameterSet.getInt(ParameterSet.DisplayPieceAliasPickup) <= 0
+				|| scanMode == ScanOnOffHandler.MODE_SCAN_OFF && ParameterSet.getInt(ParameterSet.DisplayPieceAliasDelivery) <= 0)
 			{
 				PieceAlias.Enabled = false;
 				PieceAlias.Visible = false;
@@ -343,7 +343,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// The recent scans list is disabled while it is empty.
 			dataHandler.cbScanned.setEnabled(dataHandler.cbScanned.size() > 0);
 			
-			if (promptMode != 6)
+			if (promptMode != ScanOnOffHandler.PROMPT_MODE_CREATE)
 			{
 				// Missing pieces
 				missingPiecesBox.useButton = true;
@@ -352,7 +352,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 					{
 						// Output is {selected missing piece, 15, current field values}; the 15 and
 						// the values let the detail state return here with the entries intact.
-						this.stateOutput = new Object[] {dataHandler.cbMissingPieces.getSelectedObject(), new Integer(15), dataHandler.getUIValues()};
+						this.stateOutput = new Object[] {dataHandler.cbMissingPieces.getSelectedObject(), new Integer(StateMachine.ADD_PIECE_STATE), dataHandler.getUIValues()};
 						// The same stateConfig is passed, so coming back rebuilds this screen with
 						// the same scan and prompt modes.
 						app.transitionState(StateMachine.PIECE_DETAIL_STATE, stateConfig);	// Back down on the same stack
@@ -427,10 +427,10 @@ namespace com.almevan.mobile.windowsmobile.ui
 		protected override void btnLeftClicked()
 		{
 			// If called from the stop detail screen, clicking this button is the equivalent of Done
-			if (promptMode == 0)
+			if (promptMode == ScanOnOffHandler.PROMPT_MODE_MATCH)
 			{
-				int[] stateInput = new int[] {scanMode, promptMode};
-				app.transitionState(StateMachine.SCAN_MATCH_STATE, stateInput);
+				int[] scanConfig = new int[] {scanMode, promptMode};
+				app.transitionState(StateMachine.SCAN_MATCH_STATE, scanConfig);
 			}
 			else
 			{

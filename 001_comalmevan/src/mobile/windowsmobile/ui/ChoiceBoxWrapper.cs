@@ -44,7 +44,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 		public void insert(int index, object obj)
 		{
-			_combobox.Items.Insert(index, (object)obj);
+			_combobox.Items.Insert(index, obj);
 		}
 		public int append(String text, Object obj)
 		{
@@ -59,7 +59,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		/// </summary>
 		public int append(Object obj)
 		{
-			return _combobox.Items.Add((object)obj);
+			return _combobox.Items.Add(obj);
 		}
 
 		public void delete(int index) { _combobox.Items.RemoveAt(index); }

@@ -73,7 +73,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 				app.transitionState(StateMachine.HTTP_STATE, new Integer(1000004));
 			}
 			else {
-				app.showOkDialog(6, null, "No jobs selected to reject");
+				app.showOkDialog(ApplicationData.DIALOG_REJECT_JOB, null, "No jobs selected to reject");
 			}
 		}
 	}

@@ -103,7 +103,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             _label.Text = labelText;
             // All choice-box calls go through this wrapper around the combo box, so entry handling
             // lives in one place.
-            _cbWrapper = (IChoiceBox) Factory.wrap(2, typeof(IChoiceBox), (System.Windows.Forms.ComboBox)_comboBox);
+            _cbWrapper = (IChoiceBox) Factory.wrap(EcPlatform.WINDOWS_MOBILE, typeof(IChoiceBox), _comboBox);
 
             // Size depends on the parent, so it is set on every reparenting; a null parent means
             // the control was removed and the size is kept.

@@ -64,7 +64,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             _button.Visible = false;           
             // List operations go through this wrapper so callers see the IChoiceBox interface
             // instead of the raw ComboBox.
-            _cbWrapper = (IChoiceBox)Factory.wrap(2, typeof(IChoiceBox), _comboBox);
+            _cbWrapper = (IChoiceBox)Factory.wrap(EcPlatform.WINDOWS_MOBILE, typeof(IChoiceBox), _comboBox);
             // Width is known only once a parent exists. It fills the parent less 20 pixels, e.g. a
             // 240-wide parent gives 220. Parent is read without a null check, so removing the
             // control from its parent would hit a null Parent here.

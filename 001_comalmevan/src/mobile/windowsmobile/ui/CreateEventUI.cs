@@ -119,21 +119,21 @@ namespace com.almevan.mobile.windowsmobile.ui
 				};
 			}
 
-			TextBoxWithLabel vwtf = new TextBoxWithLabel("Note");
-			dataHandler.tfNote = vwtf;
-			vwtf.Location = new Point(x, y);
-			this.Controls.Add(vwtf);
+			TextBoxWithLabel vwtfNote = new TextBoxWithLabel("Note");
+			dataHandler.tfNote = vwtfNote;
+			vwtfNote.Location = new Point(x, y);
+			this.Controls.Add(vwtfNote);
 			if (inStepMode)
 			{
 				y = 10;
 			}
 			else
 			{
-				y += vwtf.Bounds.Height + yPad;
+				y += vwtfNote.Bounds.Height + yPad;
 			}
 	
 			//a inputPanel doesn't show up when a textbox is fwd on a PocketPC screen
-			showInputPanelOnFocus(vwtf.textBox);
+			showInputPanelOnFocus(vwtfNote.textBox);
 
 			// The container list appears only when parameter 154 is positive and not in simple
 			// mode.
@@ -350,7 +350,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		{
 			removeAllPhotosFromUI();
 			// In step mode photos are shown only at step 3.
-			if (!dataHandler.inStepMode() || dataHandler.getStep() == 3)
+			if (!dataHandler.inStepMode() || dataHandler.getStep() == CreateEventHandler.LAST_STEP)
 			{ 
 				addPhotosToUI(dataHandler.photoURIs, true);
 			}

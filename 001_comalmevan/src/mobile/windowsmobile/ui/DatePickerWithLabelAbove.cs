@@ -33,7 +33,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 				if(Environment.OSVersion.Platform == PlatformID.WinCE) 
 				{
 					// Send a synthesized Alt+Down Arrow key combination
-					WindowsMobileDevice.WinCE.SendMessage(_dateTimePicker.Handle, 0x0104, 0x28, 0);
+					WindowsMobileDevice.WinCE.SendMessage(_dateTimePicker.Handle, WindowsMobileDevice.WinCE.WM_SYSKEYDOWN, 0x28, 0);
 				}
 			}); 
 			_btnWrapper = new ButtonWrapper(_button, bl);

@@ -99,7 +99,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		{ 
 			bool bResult = false;
 		
-			System.IO.Stream s_encode = null;
+			System.IO.Stream base64Stream = null;
 			try 
 			{
 				// Only file URIs are loaded; other schemes return false.
@@ -115,11 +115,11 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 						if( isBase64 ) 
 						{
-							s_encode = new Base64InputStream(file.OpenRead());
+							base64Stream = new Base64InputStream(file.OpenRead());
 							System.IO.MemoryStream decoded = new System.IO.MemoryStream();
 							byte[] chunk = new byte[4096];
 							int count;
-							while((count = s_encode.Read(chunk, 0, chunk.Length)) > 0)
+							while((count = base64Stream.Read(chunk, 0, chunk.Length)) > 0)
 							{
 								decoded.Write(chunk, 0, count);
 							}
@@ -145,8 +145,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 			finally 
 			{
 				// Closed in finally so the file handle is released on success and failure alike.
-				if(s_encode != null)
-					s_encode.Close();
+				if(base64Stream != null)
+					base64Stream.Close();
 			}
 
 			return bResult;

@@ -53,12 +53,12 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// result used. Retry is 4 and No is 7.
 			aButtonSpecs = new ButtonSpec[8];
 			this.data = data;
-			if ((dialogID == 29) || (dialogID == 54)) {
+			if ((dialogID == ApplicationData.DIALOG_EDIT) || (dialogID == ApplicationData.DIALOG_EDIT2)) {
 				buttons = MessageBoxButtons.OKCancel;
 				aButtonSpecs[(int) DialogResult.OK] = buttonOneSpec;
 				aButtonSpecs[(int) DialogResult.Cancel] = buttonTwoSpec;
 			}
-			else if (dialogID == 48) {
+			else if (dialogID == ApplicationData.DIALOG_LIST) {
 				buttons = MessageBoxButtons.OK;
 				aButtonSpecs[(int) DialogResult.OK] = buttonOneSpec;
 			}
@@ -102,22 +102,22 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// A fallback outside -1 to 4 is stored as -1, meaning none.
 			switch (fallback)
 			{
-				case -1:
-				case 0:
-				case 1:
-				case 2:
-				case 3:
-				case 4:
+				case ApplicationData.ALERT_NONE:
+				case ApplicationData.ALERT_INFO:
+				case ApplicationData.ALERT_CONFIRMATION:
+				case ApplicationData.ALERT_WARNING:
+				case ApplicationData.ALERT_ERROR:
+				case ApplicationData.ALERT_ALARM:
 					this.fallback = fallback;
 					break;
 				default:
-					this.fallback = -1;
+					this.fallback = ApplicationData.ALERT_NONE;
 						break;
 			}
 			this.soundTimeout = soundTimeout;
 			// Sound plays when a file is configured or a fallback is given.
 			bPlaySound = (soundFile != null ||
-						  (this.fallback != -1));
+						  (this.fallback != ApplicationData.ALERT_NONE));
 		}
 		public EcAlertDialog(IApplication app,
 							 int dialogID,
@@ -127,7 +127,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 							 ButtonSpec buttonTwoSpec,
 							 ButtonSpec buttonThreeSpec,
 							 Object data) :
-			this(app, dialogID, sTitle, sMessage, buttonOneSpec, buttonTwoSpec, buttonThreeSpec, data, null, -1, -1)
+			this(app, dialogID, sTitle, sMessage, buttonOneSpec, buttonTwoSpec, buttonThreeSpec, data, null, ApplicationData.ALERT_NONE, -1)
 		{
 
 		}
@@ -164,7 +164,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 		{
 			((EcMobileWindowsMobile)app).displayingDialog++;
 			// Dialog 34 clears the new-item flags on show.
-			if (dialogID == 34)
+			if (dialogID == ApplicationData.DIALOG_NEW_MESSAGES)
 			{
 				app.getData().messageHandler.clearNewItems();
 			}
@@ -202,7 +202,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 				}
 			}
 			DialogResult result = 0;
-			if ((dialogID == 29) || (dialogID == 54))
+			if ((dialogID == ApplicationData.DIALOG_EDIT) || (dialogID == ApplicationData.DIALOG_EDIT2))
 			{
 				EcEditDialog editDialog = new EcEditDialog(title, message);
 				result = editDialog.ShowDialog();
@@ -211,7 +211,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 					data = editDialog.editedValue;
 				}
 			}
-			else if (dialogID == 48) {
+			else if (dialogID == ApplicationData.DIALOG_LIST) {
 				EcListDialog menuDialog = new EcListDialog(title, data is Vector ? (Vector) data : null, selectedIndex, listener is ListSelectionListener ? (ListSelectionListener) listener : null);
 				result = menuDialog.ShowDialog();
 				if (listener is ListSelectionListener && result == DialogResult.OK) {

@@ -79,7 +79,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			int selectedIndex = getSelectedIndex();
 			if(selectedIndex >= 0) 
 			{
-				ListViewItem item = listView.Items[selectedIndex] as ListViewItem;
+				ListViewItem item = listView.Items[selectedIndex];
 				if(item != null)
 					result = item.Tag;
 			}

@@ -305,14 +305,14 @@ namespace com.almevan.mobile.windowsmobile.ui {
         /// should drop that scan. The cast requires app to be an EcMobileWindowsMobile.
         /// </summary>
         protected bool canAcceptBarcode() {
-            bool b = !((EcMobileWindowsMobile)app).isDisplayingDialog();
+            bool bCanAccept = !((EcMobileWindowsMobile)app).isDisplayingDialog();
 
-            if(!b) {
+            if(!bCanAccept) {
                 string sound = (string)app.getData().hNvConfig.get("MobileNvcfgSoundBarcodeScannerError");
-                app.getDevice().playSound(sound, 3);
+                app.getDevice().playSound(sound, ApplicationData.ALERT_ERROR);
             }
 
-            return b;
+            return bCanAccept;
         }
 
         private void symbolDeviceKeyHandler(object sender, KeyEventArgs e) {

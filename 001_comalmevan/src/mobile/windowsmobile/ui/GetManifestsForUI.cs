@@ -87,8 +87,8 @@ namespace com.almevan.mobile.windowsmobile.ui
         {
             setButtonText("Back", "Enter");
 
-            cbDriverRoute.Items.Add(new EcListItem("Driver", 1, null));
-            cbDriverRoute.Items.Add(new EcListItem("Route", 2, null));
+            cbDriverRoute.Items.Add(new EcListItem("Driver", ApplicationData.MANIFESTS_FOR_DRIVER_CODE, null));
+            cbDriverRoute.Items.Add(new EcListItem("Route", ApplicationData.MANIFESTS_FOR_ROUTE_NAME, null));
             cbDriverRoute.SelectedIndex = 0;
 
             // Switching between Driver and Route clears the code, so a driver code is never sent

@@ -80,7 +80,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             // Unknown modes fall back to "Downloading"; modes 31 and 1000003 share the "Sending
             // Message" text.
             switch (this.mode) {
-                case 2:
+                case StateMachine.LOGIN_STATE:
                     statusText = "Logging In";
                     break;
 
@@ -88,18 +88,18 @@ namespace com.almevan.mobile.windowsmobile.ui
                     statusText = "Logging Out";
                     break;
 
-                case 6:
+                case StateMachine.LIST_MANIFESTS_STATE:
                     statusText = "Getting Manifests";
                     break;
-                case 11:
+                case StateMachine.LIST_STOPS_STATE:
                     statusText = "Getting Stops";
                     break;
 
-                case 7:
+                case StateMachine.CREATE_MANIFEST_STATE:
                     statusText = "Creating Manifest";
                     break;
 
-                case 8:
+                case StateMachine.CLOSE_MANIFEST_STATE:
                     statusText = "Closing Manifest";
                     break;
 
@@ -115,7 +115,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                     statusText = "Updating Data";
                     break;
 
-                case 31:
+                case StateMachine.MESSAGE_SEND_STATE:
                     statusText = "Sending Message";
                     break;
 

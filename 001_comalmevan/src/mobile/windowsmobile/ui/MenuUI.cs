@@ -46,7 +46,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
                 // there is a valid manifest; and, no any selected stop
                 if ((!EcUtil.isNullEmpty(appData.ManifestID)) &&
-                    (appData.iStopIndex == -1))
+                    (appData.iStopIndex == ApplicationData.NO_STOP_SELECTED))
                 {
                     scanField = new TextBox();
                     treatCarriageReturnAsScan(scanField);
@@ -96,7 +96,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                 // User stopped entering update at stop level & chose stop.
                 // Allow user to view updates before entering
                 ApplicationData appData = app.getData();
-                if (appData.iStopIndex != -1)
+                if (appData.iStopIndex != ApplicationData.NO_STOP_SELECTED)
                 {
                     // A chosen stop may carry notes the driver should see before going on.
                     appData.checkShowNotesDialog();
@@ -128,18 +128,18 @@ namespace com.almevan.mobile.windowsmobile.ui
 
                 // 1 means connected; -2 is reported as a weak signal, any other value as no
                 // connection.
-                if (status == 1)
+                if (status == HttpResult.RESULT_CONNECTED)
                 {
-                    app.getData().mapAddress(1);
+                    app.getData().mapAddress(ApplicationData.MAP_TYPE_MAP);
                 }
                 else
                 {
                     var msg = "You are not currently connected to the internet";
-                    if (status == -2)
+                    if (status == HttpResult.RESULT_WEAK_SIGNAL)
                     {
                         msg = "Signal is weak, please try again later";
                     }
-                    app.showOkDialog(3, null, msg);
+                    app.showOkDialog(ApplicationData.DIALOG_HTTP_FAIL, null, msg);
                 }
             }
             else if (item == (object)"Check New Version")

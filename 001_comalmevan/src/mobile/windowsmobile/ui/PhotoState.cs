@@ -78,7 +78,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                             }
                         });
                         
-                        app.showDialog(58, null, "Do you want to delete this photo?", new ButtonSpec.Yes(yesDeleteBl), ButtonSpec.No.NoOp, data);
+                        app.showDialog(ApplicationData.DIALOG_CONFIRM_DELETE_PHOTO, null, "Do you want to delete this photo?", new ButtonSpec.Yes(yesDeleteBl), ButtonSpec.No.NoOp, data);
                     });
 
                     pbImage = new DeletablePictureBox(photoURI, bl);

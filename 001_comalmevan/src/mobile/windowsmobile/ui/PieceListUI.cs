@@ -119,8 +119,8 @@ namespace com.almevan.mobile.windowsmobile.ui {
                         // Top-level groups whose intData is 1 or 2 start expanded; all other
                         // groups start collapsed.
                         switch (item.intData) {
-                            case 1:
-                            case 2:
+                            case PieceListHandler.GROUP_PICKUP_TO_DO:
+                            case PieceListHandler.GROUP_DELIVERY_TO_DO:
                                 pieceNode.Expand();
                                 break;
                             default:
@@ -150,7 +150,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
                     String title = item.text[0];
 
                     switch (item.intData) {
-                        case -1:
+                        case PieceListHandler.GROUP_CONTAINER:
                             // Group type -1 shows as "[first text] (child count) second text", for
                             // example "[R12] (3) Express".
                             title = "[" + item.text[0] + "] (" + ((Vector)item.objData).size() + ")";
@@ -158,12 +158,12 @@ namespace com.almevan.mobile.windowsmobile.ui {
                                 title += " " + item.text[1];
                             }
                             break;
-                        case 1:
-                        case 2:
-                        case 5:
-                        case 6:
-                        case 9:
-                        case 10:
+                        case PieceListHandler.GROUP_PICKUP_TO_DO:
+                        case PieceListHandler.GROUP_DELIVERY_TO_DO:
+                        case PieceListHandler.GROUP_PICKUP_COMPLETED:
+                        case PieceListHandler.GROUP_DELIVERY_COMPLETED:
+                        case PieceListHandler.GROUP_PICKUP_OTHER:
+                        case PieceListHandler.GROUP_DELIVERY_OTHER:
                             title = item.toString();
                             break;
                         default:

@@ -357,7 +357,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			{
 				// The handler snaps any pick back to the first item, so the list can be opened but
 				// its selection never changes.
-				this.WeightNumPieces.SelectedIndexChanged += new EventHandler((a, b) =>
+				this.WeightNumPieces.SelectedIndexChanged += new EventHandler((sender, e) =>
 				{
 					if (this.WeightNumPieces.SelectedIndex != 0)
 					{
@@ -406,7 +406,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			}
 			else
 			{
-				this.btnSign.Click += new EventHandler((a, b) =>
+				this.btnSign.Click += new EventHandler((sender, e) =>
 				{
 					// The current entries are saved into stateOutput before leaving for the
 					// signature screen, so they can be restored on return.
@@ -426,7 +426,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			else if (device is WindowsMobileDevice)
 			{
 				dataHandler.btnPhoto = new ButtonWrapper(btnPhoto);
-				this.btnPhoto.Click += new EventHandler((a, b) =>
+				this.btnPhoto.Click += new EventHandler((sender, e) =>
 				{
 					Uri photoURI = ((WindowsMobileDevice) device).capturePhoto(dataHandler.getPodPhotoFileName(false), "Photo POD");
 					// The photo list goes back into the state input only when the input is an
@@ -451,7 +451,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 			// stopItem is dereferenced here, so a selected stop must exist when the UI is built.
 			if (ParameterSet.getInt(PARAM_DELIVERED_BY_JOB) == POD_MODE_MULTIPLE_JOBS && stopItem.numJobStops > 1)
 			{
-				this.btnJobs.Click += new EventHandler((a, b) =>
+				this.btnJobs.Click += new EventHandler((sender, e) =>
 				{
 					// The current entries are saved before moving to the per-job state. This path
 					// exists only in multiple-job mode, for a stop with more than one job stop.

@@ -91,12 +91,12 @@ namespace com.almevan.mobile.windowsmobile.ui
 			treatCarriageReturnAsScan(vwtfReference.textBox);
 			showInputPanelOnFocus(vwtfReference.textBox);
 
-			TextBoxWithLabel vwtf = new TextBoxWithLabel("Note");
-			dataHandler.tfNote = vwtf;
-			vwtf.Location = new Point(x, y);
-			this.Controls.Add(vwtf);
-			y += vwtf.Bounds.Height + yPad;
-			showInputPanelOnFocus(vwtf.textBox);
+			TextBoxWithLabel vwtfNote = new TextBoxWithLabel("Note");
+			dataHandler.tfNote = vwtfNote;
+			vwtfNote.Location = new Point(x, y);
+			this.Controls.Add(vwtfNote);
+			y += vwtfNote.Bounds.Height + yPad;
+			showInputPanelOnFocus(vwtfNote.textBox);
 
 			ComboBoxWithLabelAbove vwlCreatedEvents = new ComboBoxWithLabelAbove("Created Events");
 			dataHandler.cbCreatedEvents = vwlCreatedEvents;

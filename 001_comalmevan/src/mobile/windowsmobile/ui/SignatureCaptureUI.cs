@@ -177,7 +177,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 
 				// Populate the Completed tab
 				PieceListHandler pieceListHandler;
-				pieceListHandler = new PieceListHandler(app, 1);
+				pieceListHandler = new PieceListHandler(app, PieceListHandler.FILTER_COMPLETED);
 				vecItems = pieceListHandler.getPieceList(true);
 
 				int iSortIndex;
@@ -219,18 +219,18 @@ namespace com.almevan.mobile.windowsmobile.ui {
 				}
 				
 				// Populate the Missing tab
-				pieceListHandler = new PieceListHandler(app, 2);
+				pieceListHandler = new PieceListHandler(app, PieceListHandler.FILTER_NOT_COMPLETED);
 				vecItems = pieceListHandler.getPieceList();
 				for(int i = 0; i < vecItems.size(); i++) {
-					Object objItem2 = vecItems.elementAt(i);
-					if(objItem2 is EcListItem) {
-						EcListItem item2 = (EcListItem) objItem2;
-						ListViewItem listItem = new ListViewItem(item2.text[0]);
+					Object missingObj = vecItems.elementAt(i);
+					if(missingObj is EcListItem) {
+						EcListItem missingItem = (EcListItem) missingObj;
+						ListViewItem listItem = new ListViewItem(missingItem.text[0]);
 						// Subitems are capped at the column count, so extra text fields are
 						// dropped and a short text array adds fewer cells instead of failing.
-						for(int column = 1, columns = System.Math.Min(item2.text.Length, MissingPieces.Columns.Count);
+						for(int column = 1, columns = System.Math.Min(missingItem.text.Length, MissingPieces.Columns.Count);
 						    column < columns; column++) {
-							listItem.SubItems.Add(item2.text[column]);
+							listItem.SubItems.Add(missingItem.text[column]);
 						}
 						MissingPieces.Items.Add(listItem);
 					}

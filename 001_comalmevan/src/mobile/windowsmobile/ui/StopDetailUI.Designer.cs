@@ -1150,11 +1150,11 @@ namespace com.almevan.mobile.windowsmobile.ui
         private bool setJobStopIndex(IChoiceBox cbSender)
         {
             bool bChanged = false;
-            System.Object sender = cbSender.getSelectedObject();
-            if (sender is EcListItem &&
-                dataHandler.jobStopIndex != ((EcListItem)sender).intData)
+            System.Object selected = cbSender.getSelectedObject();
+            if (selected is EcListItem &&
+                dataHandler.jobStopIndex != ((EcListItem)selected).intData)
             {
-                dataHandler.jobStopIndex = ((EcListItem)sender).intData;
+                dataHandler.jobStopIndex = ((EcListItem)selected).intData;
                 bChanged = true;
             }
 
@@ -1173,8 +1173,8 @@ namespace com.almevan.mobile.windowsmobile.ui
                 dataHandler.setTabNotesValues(jobStop);
                 this.notesNote.Text = jobStop.Note;
                 this.notesNotes.Text = "";
-                int deliveryConsolidation = ParameterSet.getInt(ParameterSet.DisplayNotes);
-                if (deliveryConsolidation == 1 || deliveryConsolidation == 2)
+                int displayNotes = ParameterSet.getInt(ParameterSet.DisplayNotes);
+                if (displayNotes == 1 || displayNotes == 2)
                 {
                     if (!EcUtil.isNullEmpty(jobStop.OrderNotes))
                     {
@@ -1253,7 +1253,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
             //
             // Handle the event
-            this.listViewJobs.SelectedIndexChanged += (a, b) =>
+            this.listViewJobs.SelectedIndexChanged += (sender, e) =>
             {
                 if (this.listViewJobs.SelectedIndices.Count > 0)
                 {

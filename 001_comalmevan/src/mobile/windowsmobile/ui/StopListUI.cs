@@ -313,7 +313,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 		
 		protected override void btnLeftClicked() {
 			// Clears the selected stop before returning to the menu.
-			app.getData().setSelectedStop(-1);
+			app.getData().setSelectedStop(ApplicationData.NO_STOP_SELECTED);
 			app.transitionState(StateMachine.MENU_STATE);
 		}
 		

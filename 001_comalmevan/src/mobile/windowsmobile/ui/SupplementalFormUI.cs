@@ -57,7 +57,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                 Control control = null;
                 switch (element.formElementEditType)
                 {
-                    case -3: // photo
+                    case SupplementalFormElement.EDIT_TYPE_PHOTO: // photo
                         // Only the first photo element gets a button; firstPhotoY is set below
                         // once it is placed, so later photo elements add nothing.
                         if (firstPhotoY == -1)
@@ -90,17 +90,17 @@ namespace com.almevan.mobile.windowsmobile.ui
                             dataHandler.hFormElements.put(element, dataHandler.btnPhoto);
                         }
                         break;
-                    case -2: // date
+                    case SupplementalFormElement.EDIT_TYPE_DATE: // date
                         control = new DatePickerWithLabelAbove(element.parseLabel(), true);
                         ((DatePickerWithLabelAbove) control).button.Text = "-- Set Date --";
                         dataHandler.hFormElements.put(element, ((DatePickerWithLabelAbove) control).btnWrapper);
                         break;
-                    case -1: // text
+                    case SupplementalFormElement.EDIT_TYPE_TEXT: // text
                         control = new TextBoxWithLabelAbove(element.parseLabel());
                         showInputPanelOnFocus(((TextBoxWithLabelAbove) control).textBox);
                         dataHandler.hFormElements.put(element, ((TextBoxWithLabelAbove) control).tfWrapper);
                         break;
-                    case -4: // signature
+                    case SupplementalFormElement.EDIT_TYPE_SIGNATURE: // signature
                         // The signature pad places and adds its own label, pad and clear button,
                         // so it is skipped by the shared placement after the switch.
                         if (signaturePad == null)
@@ -143,7 +143,7 @@ namespace com.almevan.mobile.windowsmobile.ui
                                         signaturePad.clear();
                                     };
                                     ButtonListener listener = new ButtonListener(meth);
-                                    app.showDialog(38, null, "Clear Signature?", new ButtonSpec.Yes(listener), ButtonSpec.No.NoOp);
+                                    app.showDialog(ApplicationData.DIALOG_CONFIRM_CLEAR_SIG, null, "Clear Signature?", new ButtonSpec.Yes(listener), ButtonSpec.No.NoOp);
                                 }
                             };
 
@@ -167,12 +167,12 @@ namespace com.almevan.mobile.windowsmobile.ui
                         break;
                 }
                 // Photo elements after the first leave control null and are skipped here.
-                if (control != null && element.formElementEditType != -4)
+                if (control != null && element.formElementEditType != SupplementalFormElement.EDIT_TYPE_SIGNATURE)
                 {
                     control.Location = new Point(x, y);
                     Controls.Add(control);
                     y += control.Bounds.Height + padding;
-                    if (element.formElementEditType == -3 && firstPhotoY == -1)
+                    if (element.formElementEditType == SupplementalFormElement.EDIT_TYPE_PHOTO && firstPhotoY == -1)
                     {
                         // Records the y just below the first photo button, which getFirstPhotoY
                         // reports so added photos can be placed beneath it.
@@ -188,7 +188,7 @@ namespace com.almevan.mobile.windowsmobile.ui
             int triggerType = dataHandler.triggerType;
             // For trigger type 5 the screen passes on its own output; for anything else it passes
             // its input through unchanged.
-            if (triggerType == 5)
+            if (triggerType == SupplementalForm.TRIGGER_LOGIN)
             {
                 retval = base.stateOutput;
             }

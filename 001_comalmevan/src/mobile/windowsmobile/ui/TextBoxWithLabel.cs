@@ -100,7 +100,7 @@ namespace com.almevan.mobile.windowsmobile.ui
 
 			// All ITextField calls below go through this wrapper, except requestFocus, which
 			// focuses the inner text box directly.
-			_tfWrapper = (ITextField)Factory.wrap(2, typeof(ITextField), _textBox);
+			_tfWrapper = (ITextField)Factory.wrap(EcPlatform.WINDOWS_MOBILE, typeof(ITextField), _textBox);
 
 			//! why don't the previous until we actually parent initialized then, 
 			//! it looks like it doesn't have the width that we want at this point.

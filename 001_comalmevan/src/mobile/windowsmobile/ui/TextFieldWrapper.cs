@@ -195,11 +195,11 @@ public class TextFieldWrapper : com.almevan.mobile.ui.ITextField, com.almevan.mo
 	/// </summary>
 	protected bool processNumericKey(Keys keyCode, int precision)
 	{
-		bool bCanProcess = true;
+		bool bBlockKey = true;
 		
 		try
 		{
-            bool bNumPadKey = false;
+            bool bNavigationKey = false;
 			
 			switch (keyCode)
 			{
@@ -207,8 +207,8 @@ public class TextFieldWrapper : com.almevan.mobile.ui.ITextField, com.almevan.mo
 				case Keys.Tab:
 				case Keys.Left:
 				case Keys.Right:
-					bCanProcess = false;
-                    bNumPadKey = true;
+					bBlockKey = false;
+                    bNavigationKey = true;
 					break;
 
 				case Keys.D0:
@@ -231,39 +231,39 @@ public class TextFieldWrapper : com.almevan.mobile.ui.ITextField, com.almevan.mo
 				case Keys.NumPad7:
 				case Keys.NumPad8:
 				case Keys.NumPad9:
-					bCanProcess = false;
+					bBlockKey = false;
 					break;
 
 				case Keys.Decimal:
 				case Keys.OemPeriod:
-					bCanProcess = (precision <= 0) || (textBox != null && (textBox.Text.IndexOf('.') != -1));
+					bBlockKey = (precision <= 0) || (textBox != null && (textBox.Text.IndexOf('.') != -1));
 					break;
 
                 default:
-					bCanProcess = true;
+					bBlockKey = true;
 					break;
 			}
 			
 			// Once a decimal point exists, a digit is blocked when the digits after it already
 			// reach precision. For example, with "1.25" and precision 2: 4 - 1 = 3 > 2, so a new
 			// digit is blocked.
-			if (!bCanProcess && !bNumPadKey && precision > 0 && textBox != null)
+			if (!bBlockKey && !bNavigationKey && precision > 0 && textBox != null)
 			{
 				int decimalPoint = textBox.Text.IndexOf('.');
 				
 				if (decimalPoint >= 0)
 				{
-					bCanProcess = (textBox.Text.Length - decimalPoint) > precision;
+					bBlockKey = (textBox.Text.Length - decimalPoint) > precision;
 				}
 			}
 		}
 		catch(Exception ex)
 		{
-			bCanProcess = true;
+			bBlockKey = true;
 			ex.printStackTrace();
 		}
 		
-		return bCanProcess;
+		return bBlockKey;
 	}
 }
 }

@@ -13,7 +13,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
         private System.ComponentModel.IContainer components;
         private MainMenu mainMenu1;
         private WebBrowser webView;
-        protected int transitionToState = 5;
+        protected int transitionToState = StateMachine.MENU_STATE;
 
         public WebUI() {
             InitializeComponent();
@@ -31,19 +31,19 @@ namespace com.almevan.mobile.windowsmobile.ui {
             } else if(stateConfig is string) {
                 this.sURL = (string)stateConfig;
             } else if(stateConfig is object[]) {
-                object[] @params = (object[])stateConfig;
-                if(@params.Length > 0 && @params[0] is string) {
-                    this.sURL = (string)@params[0];
+                object[] configParts = (object[])stateConfig;
+                if(configParts.Length > 0 && configParts[0] is string) {
+                    this.sURL = (string)configParts[0];
                 }
-                if(@params.Length > 1 && @params[1] is Integer) {
-                    this.transitionToState = ((Integer)@params[1]).intValue();
+                if(configParts.Length > 1 && configParts[1] is Integer) {
+                    this.transitionToState = ((Integer)configParts[1]).intValue();
                 }
             } else {
                 throw new IllegalArgumentException("stateConfig is not a String or an Object[]");
             }
 
             if(transitionToState == -1)
-                transitionToState = 5;
+                transitionToState = StateMachine.MENU_STATE;
 
             base.initState(app, stateID, stateConfig);
         }
@@ -146,7 +146,7 @@ namespace com.almevan.mobile.windowsmobile.ui {
 
         protected override void btnLeftClicked() {
             // -1 is mapped to the default here as well.
-            app.transitionState((this.transitionToState == -1) ? 5 : this.transitionToState);
+            app.transitionState((this.transitionToState == -1) ? StateMachine.MENU_STATE : this.transitionToState);
         }
 
         protected override void Dispose(bool disposing) {

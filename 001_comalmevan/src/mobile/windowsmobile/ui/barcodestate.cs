@@ -6,13 +6,13 @@ namespace com.almevan.mobile.windowsmobile.ui {
     public abstract class BarcodeState : FormState,IBarcodeListener {
 
         public override void enterState(object stateInput){
-            IDevice idevice = app.getDevice();
-            if(idevice.hasBarcodeReader()){
+            IDevice device = app.getDevice();
+            if(device.hasBarcodeReader()){
 
-                IBarcodeReader ibarcodereader=idevice.getBarcodeReader();
-                if(ibarcodereader!=null){
-                    ibarcodereader.enable();
-                    ibarcodereader.addBarcodeListener(this);
+                IBarcodeReader barcodeReader=device.getBarcodeReader();
+                if(barcodeReader!=null){
+                    barcodeReader.enable();
+                    barcodeReader.addBarcodeListener(this);
                 }
             } 
             // The scanner is enabled and this screen registered before base entry runs, so scans
@@ -21,15 +21,15 @@ namespace com.almevan.mobile.windowsmobile.ui {
         }
 
         public override Object exitState(){
-            IDevice idevice = app.getDevice();
-            if(idevice.hasBarcodeReader()){
+            IDevice device = app.getDevice();
+            if(device.hasBarcodeReader()){
 
-                IBarcodeReader ibarcodereader=idevice.getBarcodeReader();
-                if(ibarcodereader!=null){
+                IBarcodeReader barcodeReader=device.getBarcodeReader();
+                if(barcodeReader!=null){
                     // The listener is removed before the reader is disabled, so no scan arriving
                     // during shutdown reaches a screen that is leaving.
-                    ibarcodereader.removeBarcodeListener(this);
-                    ibarcodereader.disable();
+                    barcodeReader.removeBarcodeListener(this);
+                    barcodeReader.disable();
                 }
             } 
             return base.exitState();
