@@ -13,4 +13,4 @@ trap 'kill $server 2>/dev/null' EXIT
 until grep -q Listening .run/server.log; do kill -0 $server; sleep 0.2; done
 cat .run/server.log
 export MONO_IOMAP=all
-$( [ -z "$DISPLAY" ] && echo xvfb-run -a ) mono 001_comalmevan/bin/Debug/net48/comalmevan.exe
+$( [ -z "$DISPLAY" ] && echo xvfb-run -a ) mono comalmevan/bin/Debug/net48/comalmevan.exe

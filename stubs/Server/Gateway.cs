@@ -1,5 +1,5 @@
 // The commands of the courier server stand-in (see Server.cs), acting on its data. The request
-// and reply formats are those HttpHandler documents (001_comalmevan/src/mobile/data), plus the
+// and reply formats are those HttpHandler documents (comalmevan/src/mobile/data), plus the
 // commands the handheld program builds elsewhere: getparamsets and getsupforms
 // (ApplicationData), getfile (order documents), getmessagesq (MessageHandler), gettime
 // (WindowsMobileDevice), sendmessage (ApplicationData's remote log) and putfile (PhotoInfo).
