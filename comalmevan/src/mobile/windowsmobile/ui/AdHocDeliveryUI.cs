@@ -221,15 +221,10 @@ namespace com.almevan.mobile.windowsmobile.ui
                      if (isEncoded)
                      {
                         fis = new Base64InputStream(jpgFile.OpenRead());
-                        MemoryStream decoded = new MemoryStream();
-                        byte[] chunk = new byte[4096];
-                        int count;
-                        while ((count = fis.Read(chunk, 0, chunk.Length)) > 0)
+                        using (Bitmap decoded = new Bitmap(fis))
                         {
-                           decoded.Write(chunk, 0, count);
+                           pictureBox1.Image = new Bitmap(decoded);
                         }
-                        decoded.Position = 0;
-                        pictureBox1.Image = new Bitmap(decoded);
                      }
                      else
                      {

@@ -211,15 +211,10 @@ namespace com.almevan.mobile.windowsmobile.ui
                             if (bBase64)
                             {
                                 inputStream = new Base64InputStream(photoFile.OpenRead());
-                                MemoryStream decoded = new MemoryStream();
-                                byte[] chunk = new byte[4096];
-                                int count;
-                                while ((count = inputStream.Read(chunk, 0, chunk.Length)) > 0)
+                                using (Bitmap decoded = new Bitmap(inputStream))
                                 {
-                                    decoded.Write(chunk, 0, count);
+                                    this.pictureBox1.Image = new Bitmap(decoded);
                                 }
-                                decoded.Position = 0;
-                                this.pictureBox1.Image = new Bitmap(decoded);
                             }
                             else
                             {

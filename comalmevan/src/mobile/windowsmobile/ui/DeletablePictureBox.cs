@@ -116,15 +116,10 @@ namespace com.almevan.mobile.windowsmobile.ui
 						if( isBase64 ) 
 						{
 							base64Stream = new Base64InputStream(file.OpenRead());
-							System.IO.MemoryStream decoded = new System.IO.MemoryStream();
-							byte[] chunk = new byte[4096];
-							int count;
-							while((count = base64Stream.Read(chunk, 0, chunk.Length)) > 0)
+							using (System.Drawing.Bitmap decoded = new System.Drawing.Bitmap(base64Stream))
 							{
-								decoded.Write(chunk, 0, count);
+								this.Image = new System.Drawing.Bitmap(decoded);
 							}
-							decoded.Position = 0;
-							this.Image = new System.Drawing.Bitmap(decoded);
 						}
 						else 
 						{
