@@ -208,7 +208,7 @@ namespace com.almevan.mobile.data
                                                 // the sent text is cut out and any later additions
                                                 // stay queued. For example, queued "A|B" with "A"
                                                 // sent leaves "|B".
-                                                lock (data.sMessagesToSend)
+                                                lock (data)
                                                 {
                                                     if (sToSend.Equals(data.sMessagesToSend))
                                                     {
@@ -701,9 +701,8 @@ namespace com.almevan.mobile.data
             {
                 ApplicationData data = app.getData();
                 String sMessageToSend = getSendMessageString(message, replyToMessageIndex);
-                // This lock is taken on the string object, and pollMessages replaces that object,
-                // so the two locks can land on different objects.
-                lock(data.sMessagesToSend)
+                // The lock is on data, as in pollMessages: the string itself is replaced by both.
+                lock(data)
                 {  // multi-thread safety
                     if (data.sMessagesToSend.Length > 0)
                     {
