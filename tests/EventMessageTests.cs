@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using com.almevan.mobile;
@@ -200,6 +201,22 @@ public class EventMessageTests
 			s.WaitFor<MenuUI>();
 			Assert.Equal(new[] { "R", "X" }, server.Records("message").Where(m => m.Split('|')[7] == "in" && m.Split('|')[2] == "101").Select(m => m.Split('|')[3]));
 			Assert.Contains("Messages (0N/0U/1R)", s.Items());
+
+			// A poll that brings a new text while the list is open puts it first; a row chosen
+			// still opens its own message.
+			s.Choose("Messages");
+			s.WaitFor<MessageListUI>();
+			server.Stop();
+			File.AppendAllText(server.Data, "message|8|101|N|12/31/2030 08:20:00|Fresh one|2|in|\n");
+			server.Restart();
+			MessageHandler poller = s.App.getData().messageHandler;
+			s.Until(() => { poller.poll(); return s.Dialogs.Contains("1 New Text\n"); }, "the new text's alert");
+			list = Ui.Get<ListView>(s.State, "listView");
+			list.SelectedIndices.Clear();
+			list.Items[1].Selected = true;
+			s.Right();
+			s.WaitFor<MessageDetailUI>();
+			Assert.Equal("Msg 1", s.Control<Label>("lblMsgID").Text);
 		}
 	}
 

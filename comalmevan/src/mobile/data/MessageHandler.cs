@@ -481,11 +481,12 @@ namespace com.almevan.mobile.data
                                         bits[2],
                                         text
                                     };
-                            // The item keeps the index into aMessages, so getMessage and
-                            // deleteMessage can find the entry even when X entries are hidden.
+                            // The item keeps the entry's place counted from the end of aMessages,
+                            // which a poll keeps as it puts new entries first, so getMessage and
+                            // deleteMessage find the entry even when X entries are hidden.
                             list.addElement(new EcListItem(
                                 line,
-                                i,
+                                n - 1 - i,
                                 null));
                             if (bits[1].Equals("N")) nNewText++;
                         }
@@ -629,6 +630,7 @@ namespace com.almevan.mobile.data
         public String[] getMessage(int messageIndex, bool bMarkAsRead)
         {
             String[] message = null;
+            messageIndex = EcUtil.arrayLength(aMessages) - 1 - messageIndex;
             // An index outside the list returns null, and displayMessage then shows an error text.
             if (aMessages != null && 0 <= messageIndex && messageIndex < aMessages.Length)
             {
@@ -680,6 +682,7 @@ namespace com.almevan.mobile.data
         public void deleteMessage(int messageIndex)
         {
             ApplicationData data = app.getData();
+            messageIndex = EcUtil.arrayLength(aMessages) - 1 - messageIndex;
             if (aMessages != null && 0 <= messageIndex && messageIndex < aMessages.Length)
             {
                 string[] msg = EcUtil.sSplit(aMessages[messageIndex], "|");
@@ -725,6 +728,7 @@ namespace com.almevan.mobile.data
             {
                 ApplicationData data = app.getData();
                 sMessageToSend = "mobilemessage|" + EcUtil.MobileEncode(message);
+                replyToMessageIndex = EcUtil.arrayLength(aMessages) - 1 - replyToMessageIndex;
                 // A reply index outside the list sends the text without "!msgId".
                 if (0 <= replyToMessageIndex && replyToMessageIndex < EcUtil.arrayLength(aMessages))
                 { // replying to a specific text message, specified by index

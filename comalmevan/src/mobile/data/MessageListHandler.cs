@@ -23,7 +23,8 @@ namespace com.almevan.mobile.data
 		}
 
 		/// <summary>
-		/// Row 0 is the "New Message" entry; every other row's intData is the message's index.
+		/// Row 0 is the "New Message" entry; every other row's intData is the message's place, counted
+		/// from the end of the list.
 		/// </summary>
 		public virtual Vector getMessageList()
 		{
