@@ -255,6 +255,15 @@ public class MenuScreenTests
 			s.WaitFor<MenuUI>();
 			string[] item = server.Records("event|selfassign").Single().Split('|')[4].Split('!');
 			Assert.Equal(new[] { "1001", "Delivered", "1Z703A", "Scan" }, new[] { item[0], item[1], item[3], item[5] });
+
+			// With a stop chosen the menu has no scan box, and a scan there is not taken.
+			Ui.Get<System.Windows.Forms.ListView>(s.State, "listView").Focus();
+			s.Choose("Stops");
+			s.WaitFor<StopListUI>();
+			Stops.Select(s, "200 Oak Ave");
+			((MenuUI)s.State).onReadBarcode("LOC2");
+			s.Pump(300);
+			Assert.IsType<MenuUI>(s.State);
 		}
 	}
 

@@ -151,8 +151,8 @@ namespace com.almevan.mobile.windowsmobile.ui
 
         public override void onReadBarcode(String barcodeData)
         {
-            // is a multi-functional scanner
-            if ((ParameterSet.getInt(ParameterSet.ScanFromMenu) > 0) &&
+            // is a multi-functional scanner, and its scan box is shown
+            if ((ParameterSet.getInt(ParameterSet.ScanFromMenu) > 0) && (scanField != null) &&
                  canAcceptBarcode())
             {
                 scanField.Text = barcodeData;
