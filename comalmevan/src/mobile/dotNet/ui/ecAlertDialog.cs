@@ -99,6 +99,13 @@ namespace com.almevan.mobile.dotNet.ui
             app.getData().messageHandler.clearNewItems();
          }
          
+         // No dialog holds show() open here, so the timer runs on to its end time; only an
+         // earlier show's timer is stopped, and the finalizer disposes the last one.
+         if(beepTimer != null) {
+            this.beepTimer.Dispose();
+            beepTimer = null;
+         }
+
          if(this.bPlaySound)  {
             // Negative timeout plays once; 0 repeats for one day; positive repeats for that many
             // milliseconds, e.g. 12000 with a 5000 interval plays at 0, 5000 and 10000.
@@ -120,11 +127,6 @@ namespace com.almevan.mobile.dotNet.ui
 
                Thread.Sleep(0);
             }
-         }
-
-         if(beepTimer != null) {
-            this.beepTimer.Dispose();
-            beepTimer = null;
          }
       }
    }
