@@ -211,10 +211,7 @@ public class EventMessageTests
 			server.Restart();
 			MessageHandler poller = s.App.getData().messageHandler;
 			s.Until(() => { poller.poll(); return s.Dialogs.Contains("1 New Text\n"); }, "the new text's alert");
-			list = Ui.Get<ListView>(s.State, "listView");
-			list.SelectedIndices.Clear();
-			list.Items[1].Selected = true;
-			s.Right();
+			Stops.SelectRow(s, "Good morning");
 			s.WaitFor<MessageDetailUI>();
 			Assert.Equal("Msg 1", s.Control<Label>("lblMsgID").Text);
 		}
